@@ -1,0 +1,83 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Windows.Forms;
+using System.IO;
+
+namespace BradeRo
+{
+    public static class Utility_Restart
+    {
+        /// <summary>
+        /// Relaunches the executable and exits. The new instance must call RestartWait to block
+        /// until this process is gone.
+        /// </summary>
+        public static bool RestartProgram()
+        {
+            var filePath = Assembly.GetExecutingAssembly().Location;
+            var AppName = Path.GetFileName(filePath);
+            var Path_ = Directory.GetCurrentDirectory();
+            System.Diagnostics.Debug.WriteLine("RestartProgram  Path=" + Path_ + "\\" + AppName);
+            try
+            {
+                var Process_ = System.Diagnostics.Process.GetCurrentProcess();
+                // The path is built from the current directory, not the assembly location, so the
+                // two must match for the relaunch to find the file.
+                Process.Start(Path_ + "\\" + AppName, "/upDate " + Process_.Id.ToString());
+                // Exit runs only after Start succeeded. If launching throws, the current instance
+                // keeps running and false is returned.
+                Application.Exit();
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+        public static void RestartWait()
+        {
+            // GetCommandLineArgs()[2] is the process id: [0] is the exe and [1] is "/upDate".
+            if (Environment.CommandLine.IndexOf("/upDate", StringComparison.CurrentCultureIgnoreCase) != -1)
+            {
+                System.Diagnostics.Debug.WriteLine("RestartWait  Id=" + Environment.GetCommandLineArgs()[2]);
+                // A parse failure or an already-exited process is ignored, and startup continues.
+                try { System.Diagnostics.Process.GetProcessById(Convert.ToInt32(Environment.GetCommandLineArgs()[2])).WaitForExit(); }
+                catch { }
+            }
+        }
+        public static void UpDateProgram(string UpDatePath)
+        {
+            var filePath = Assembly.GetExecutingAssembly().Location;
+            var AppName = Path.GetFileName(filePath);
+            var AppNameTmp = Path.GetFileNameWithoutExtension(AppName) + ".tmp";
+            var Path_ = Directory.GetCurrentDirectory();
+            System.Diagnostics.Debug.WriteLine("UpDateProgram  Path=" + Path_ + "\\" + AppName);
+            try
+            {
+                // File.Delete does not throw when the .tmp file is absent.
+                File.Delete(Path_ + "\\" + AppNameTmp);
+                // The running executable is renamed first because Windows allows renaming a file
+                // in use but not overwriting it.
+                File.Move(Path_ + "\\" + AppName, Path_ + "\\" + AppNameTmp);
+                File.Copy(UpDatePath + "\\" + AppName, Path_ + "\\" + AppName, true);
+                var Process_ = System.Diagnostics.Process.GetCurrentProcess();
+                Process.Start(Path_ + "\\" + AppName, "/upDate " + Process_.Id.ToString());
+                Application.Exit();
+            }
+            catch
+            {
+                // Restores the original name when the copy or launch fails.
+                File.Move(Path_ + "\\" + AppNameTmp, Path_ + "\\" + AppName);
+            }
+        }
+        public static void UpDateWait()
+        {
+            if (Environment.CommandLine.IndexOf("/upDate", StringComparison.CurrentCultureIgnoreCase) != -1)
+            {
+                System.Diagnostics.Debug.WriteLine("UpDateWait  Id=" + Environment.GetCommandLineArgs()[2]);
+                try { System.Diagnostics.Process.GetProcessById(Convert.ToInt32(Environment.GetCommandLineArgs()[2])).WaitForExit(); }
+                catch { }
+            }
+        }
+    }
+}
