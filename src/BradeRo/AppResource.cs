@@ -158,26 +158,25 @@ namespace BradeRo
         }
         /// <summary>
         /// Maps bitmap width to a slot (32→0, 48→1, 64→2, 96→3, 128→4). Any other width is ignored.
-        /// GetHicon creates a native icon that is never destroyed here.
         /// </summary>
         public void SetCursor(List<Cursor> Target, int Size, Bitmap Src)
         {
             switch (Size)
             {
                 case 32: 
-                    Target[0] = new Cursor(Src.GetHicon());
+                    Target[0] = CustomCursor.CreateCursor(Src, Src.Width / 2, Src.Height / 2);
                     break;
                 case 48: 
-                    Target[1] = new Cursor(Src.GetHicon());
+                    Target[1] = CustomCursor.CreateCursor(Src, Src.Width / 2, Src.Height / 2);
                     break;
                 case 64: 
-                    Target[2] = new Cursor(Src.GetHicon());
+                    Target[2] = CustomCursor.CreateCursor(Src, Src.Width / 2, Src.Height / 2);
                     break;
                 case 96: 
-                    Target[3] = new Cursor(Src.GetHicon());
+                    Target[3] = CustomCursor.CreateCursor(Src, Src.Width / 2, Src.Height / 2);
                     break;
                 case 128: 
-                    Target[4] = new Cursor(Src.GetHicon());
+                    Target[4] = CustomCursor.CreateCursor(Src, Src.Width / 2, Src.Height / 2);
                     break;
             }
         }

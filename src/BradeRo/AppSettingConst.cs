@@ -614,6 +614,7 @@ namespace BradeRo
         enTemporary = 0,
         enUpdate = 1,
         enUpdatePointMove = 2,
+        enOrgMove = 3,
     }
 
     /// <summary>
@@ -810,6 +811,7 @@ namespace BradeRo
         enTipMark = 13,
         enTipInner = 14,
         enConnectMark = 15,
+        enTipConnect = 16,
     }
 
     public enum ShapeSelectMode

@@ -33,7 +33,7 @@ namespace BradeRo
             const float penThickness = 2;
 
             // 그리기 버튼이 아니면 공백처리
-            if (Type == SmallButton.DrawType.enEmpty) return;
+            if (Type == SmallButton.DrawType.enNon) return;
 
             // 버튼 그림을 위한 기본 도형 데이터 작성한다.
             List<PointF[]> lstDrawPoint = new List<PointF[]>();

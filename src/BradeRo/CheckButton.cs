@@ -300,6 +300,7 @@ namespace BradeRo
 		Rectangle IBounds<CheckButton>.Bounds
 		{
 			set => Bounds = value;
+			get => Bounds;
 		}
 		#endregion
 		#region IBounds.Top強制実装

@@ -3,7 +3,6 @@ namespace BradeRo
     using System;
     using System.Drawing;
     using System.IO;
-    using SelleNia;
 
     /// <summary>
     /// Static table of two-language captions for the graph settings dialog. Each private array

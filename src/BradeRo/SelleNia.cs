@@ -7,11 +7,7 @@ using System.IO.MemoryMappedFiles;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
-using static BradeRo.AppType;
-using static BradeRo.ProcTextType;
 using static BradeRo.ShapeCapData;
-using static BradeRo.ShapeElement_Basic;
-using static BradeRo.ShapeElement_Graph;
 
 namespace BradeRo
 {
@@ -794,7 +790,8 @@ namespace BradeRo
                     try
                     {
                         int Capacity = this.gHeaderSize + (this.gCmdBufSize * Length);
-                        this.gMmf = MemoryMappedFile.CreateNew(this.gFileName, Capacity);
+                        this.gMmf = IsWindows ? MemoryMappedFile.CreateNew(this.gFileName, Capacity)
+                            : MemoryMappedFile.CreateFromFile(ShmFilePath, FileMode.Create, this.gFileName, Capacity);
                         this.gMmf_Accessor = gMmf.CreateViewAccessor();
                         // The area is filled with zeros so both indexes start at 0, which means an
                         // empty buffer.
@@ -866,8 +863,15 @@ namespace BradeRo
         private void Release()
         {
             ReadTimerStop();
+            bool Owner = gMmf != null && gType == MemoryType.enRead;
             ReleaseMmf();
+            if (Owner && !IsWindows) { File.Delete(ShmFilePath); }
         }
+
+        // Windows 以外 (Mono) では名前付き共有メモリが他のプロセスから見えないため、
+        // 共有メモリの名前のファイル (/dev/shm) で裏打ちする
+        private static bool IsWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
+        private string ShmFilePath => Path.Combine("/dev/shm", gFileName);
 
         /// <summary>
         /// MMFã®éæ¾å¦ç
@@ -1045,7 +1049,8 @@ namespace BradeRo
 
                 // The mapping is opened for each call and released afterwards, so the writer does
                 // not hold it between commands.
-                gMmf = MemoryMappedFile.OpenExisting(gFileName);
+                gMmf = IsWindows ? MemoryMappedFile.OpenExisting(gFileName)
+                    : MemoryMappedFile.CreateFromFile(ShmFilePath, FileMode.Open, null, 0);
                 gMmf_Accessor = gMmf.CreateViewAccessor();
                 return true;
             }

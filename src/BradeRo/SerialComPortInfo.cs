@@ -59,7 +59,7 @@ namespace BradeRo
         /// <summary>
         /// 通信メッセージをセットする
         /// </summary>
-        public SerialComMessage Message = null;
+        public SerialComMessage Message = SerialComMessage.MES_NON;
         /// <summary>
         /// シリアル通信データをセットする
         /// </summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System;
 using System.Linq;
-using CommonTool;
 
 namespace BradeRo
 {

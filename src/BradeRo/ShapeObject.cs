@@ -221,7 +221,7 @@ namespace BradeRo
         // メッセージ送信
         private void SendMessage(ShapeBoxMessage Message, ShapeInfo _Info, MouseEventArgs Org_e, KeyEventArgs Key)
         {
-            if (Message == ShapeBoxMessage.enNon)
+            if (Message == ShapeBoxMessage.MES_NON)
             {
                 return;
             }
@@ -1284,7 +1284,7 @@ namespace BradeRo
                         {
                             if (gDeform != null)
                             {
-                                if (gDeform.State != ShapeDeform.DeformState.enNon)
+                                if (gDeform.State != ShapeDeform.DeformState.enStandby)
                                 {
                                     // Once a real drag starts, the deferred single-tip selection
                                     // on mouse up is cancelled.
@@ -1360,7 +1360,7 @@ namespace BradeRo
                     // 図形変形終了
                     if (gDeform != null)
                     {
-                        if (gDeform.State != ShapeDeform.DeformState.enNon)
+                        if (gDeform.State != ShapeDeform.DeformState.enStandby)
                         {
                             SendMessage(ShapeBoxMessage.MES_DEFORM_END, gDeform.Info, org_e, null);
                         }
@@ -1396,7 +1396,7 @@ namespace BradeRo
                     // 図形変形終了
                     if (gDeform != null)
                     {
-                        if (gDeform.State != ShapeDeform.DeformState.enNon)
+                        if (gDeform.State != ShapeDeform.DeformState.enStandby)
                         {
                             SendMessage(ShapeBoxMessage.MES_DEFORM_END, gDeform.Info, org_e, null);
                         }
@@ -1415,7 +1415,7 @@ namespace BradeRo
                         {
                             if (gDeform != null)
                             {
-                                if (gDeform.State != ShapeDeform.DeformState.enNon)
+                                if (gDeform.State != ShapeDeform.DeformState.enStandby)
                                 {
                                     SendMessage(ShapeBoxMessage.MES_DEFORM_END, gDeform.Info, org_e, null);
 

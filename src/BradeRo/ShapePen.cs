@@ -22,6 +22,7 @@ namespace BradeRo
             enArrowLine,                   // 화살표
             enArrowTraiangle,              // 화살표2
             enArrowNarrow,                 // 좁은 화살표
+            enNone,                        // 없음
         };
 
         private CapType gType;                                 // 종류

@@ -8,10 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using SelleNia_DataType;
-using AppInfo = SelleNia_CommonInfo.CommonInfo;
-using Utility = SelleNia_General.Utility;
-using Utility_List = SelleNia_General.Utility_List;
 
 namespace BradeRo
 {
@@ -442,7 +438,7 @@ Data : 10 20 30 40 90 180 45 135
                     {
                         Lines[i] = Lines[i].Substring(0, comSt);
                     }
-                    List<string> Words = Utility.GetWords(Lines[i]);
+                    string[] Words = Utility.GetWords(Lines[i]);
                     foreach (string item in Words)
                     {
                         switch (item)

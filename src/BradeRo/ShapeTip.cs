@@ -499,7 +499,7 @@ namespace BradeRo
         /// </summary>
         public bool SetTextBox(double OffsetX, double OffsetY, double RegionOffsetX, double RegionOffsetY, Control TextBoxControl)
         {
-            if (TextBoxControl is null || gTextType == ShapeTextType.enNotUse)
+            if (TextBoxControl is null || gTextType == ShapeTextType.enNon)
             {
                 return false;
             }
@@ -534,7 +534,7 @@ namespace BradeRo
         /// </summary>
         public bool ShowTextBox(double OffsetX, double OffsetY, double RegionOffsetX, double RegionOffsetY)
         {
-            if (gTextBoxControl is null || gTextType == ShapeTextType.enNotUse || gRegClient is null)
+            if (gTextBoxControl is null || gTextType == ShapeTextType.enNon || gRegClient is null)
             {
                 return false;
             }
@@ -558,7 +558,7 @@ namespace BradeRo
         /// </summary>
         public bool HideTextBox()
         {
-            if (gTextType == ShapeTextType.enNotUse)
+            if (gTextType == ShapeTextType.enNon)
             {
                 return false;
             }
@@ -1046,7 +1046,7 @@ namespace BradeRo
 
         private void DrawText(double OffsetX, double OffsetY, double RegionOffsetX, double RegionOffsetY, Graphics GraphicObj)
         {
-            if (gTextType == ShapeTextType.enNotUse)
+            if (gTextType == ShapeTextType.enNon)
             {
                 return;
             }

@@ -473,7 +473,7 @@ namespace BradeRo
 
                 // Frames and handles are drawn only when no drag is in progress or a drag has just
                 // ended; during a move or resize only the outlines are drawn.
-                if (Status == ShapeDrawStatus.enNon || Status == ShapeDrawStatus.enDeformEnd)
+                if (Status == ShapeDrawStatus.enNormal || Status == ShapeDrawStatus.enDeformEnd)
                 {
                     switch (Mode)
                     {
@@ -492,7 +492,7 @@ namespace BradeRo
                 }
             }
 
-            if (Status == ShapeDrawStatus.enNon || Status == ShapeDrawStatus.enDeformEnd)
+            if (Status == ShapeDrawStatus.enNormal || Status == ShapeDrawStatus.enDeformEnd)
             {
                 // The group frame shows only in frame mode and only while the group is selected;
                 // line mode draws no group frame.

@@ -188,7 +188,7 @@ namespace BradeRo
         /// Sets up an item with a usable Value. Handlers are added, never replaced, so calling this
         /// again on the same item subscribes them twice.
         /// </summary>
-        public void Set(string _GroupName, string _Text, int _Value, bool _CheckParent, EventHandler ClickEvent, EventHandler ChangeEvent, EventHandler ClosedEvent)
+        public void Set(string _GroupName, string _Text, int _Value, bool _CheckParent, EventHandler ClickEvent, EventHandler ChangeEvent = null, EventHandler ClosedEvent = null)
         {
             Name = _GroupName;
             Text = _Text;
@@ -226,7 +226,7 @@ namespace BradeRo
                 Menu.ChildClosed += ClosedEvent;
             }
         }
-        public ToolStripMenuEx AddChild(string _GroupName, string _Text, int _Value, bool _CheckParent, EventHandler ClickEvent, EventHandler ChangeEvent, EventHandler ClosedEvent)
+        public ToolStripMenuEx AddChild(string _GroupName, string _Text, int _Value, bool _CheckParent, EventHandler ClickEvent = null, EventHandler ChangeEvent = null, EventHandler ClosedEvent = null)
         {
             ToolStripMenuEx ret = CreateChild(_GroupName, _Text, _Value, _CheckParent, ClickEvent, ChangeEvent, ClosedEvent);
             this.DropDownItems.Add(ret);

@@ -16,13 +16,11 @@ namespace BradeRo
         {
             var filePath = Assembly.GetExecutingAssembly().Location;
             var AppName = Path.GetFileName(filePath);
-            var Path_ = Directory.GetCurrentDirectory();
+            var Path_ = Path.GetDirectoryName(filePath);
             System.Diagnostics.Debug.WriteLine("RestartProgram  Path=" + Path_ + "\\" + AppName);
             try
             {
                 var Process_ = System.Diagnostics.Process.GetCurrentProcess();
-                // The path is built from the current directory, not the assembly location, so the
-                // two must match for the relaunch to find the file.
                 Process.Start(Path_ + "\\" + AppName, "/upDate " + Process_.Id.ToString());
                 // Exit runs only after Start succeeded. If launching throws, the current instance
                 // keeps running and false is returned.
@@ -37,7 +35,7 @@ namespace BradeRo
         public static void RestartWait()
         {
             // GetCommandLineArgs()[2] is the process id: [0] is the exe and [1] is "/upDate".
-            if (Environment.CommandLine.IndexOf("/upDate", StringComparison.CurrentCultureIgnoreCase) != -1)
+            if (Environment.GetCommandLineArgs().Length > 2 && Environment.GetCommandLineArgs()[1] == "/upDate")
             {
                 System.Diagnostics.Debug.WriteLine("RestartWait  Id=" + Environment.GetCommandLineArgs()[2]);
                 // A parse failure or an already-exited process is ignored, and startup continues.
@@ -72,7 +70,7 @@ namespace BradeRo
         }
         public static void UpDateWait()
         {
-            if (Environment.CommandLine.IndexOf("/upDate", StringComparison.CurrentCultureIgnoreCase) != -1)
+            if (Environment.GetCommandLineArgs().Length > 2 && Environment.GetCommandLineArgs()[1] == "/upDate")
             {
                 System.Diagnostics.Debug.WriteLine("UpDateWait  Id=" + Environment.GetCommandLineArgs()[2]);
                 try { System.Diagnostics.Process.GetProcessById(Convert.ToInt32(Environment.GetCommandLineArgs()[2])).WaitForExit(); }

@@ -684,7 +684,7 @@ namespace BradeRo
 				List<VideoConvertType> ConvertType,
 				Bitmap SrcData,
 				out Bitmap DstData32,
-				EventHandler MessageEvent)
+				EventHandler MessageEvent = null)
 		{
 			OpenCvWrapper wOpenCv = null;
 			DstData32 = null;
@@ -1012,19 +1012,19 @@ namespace BradeRo
 		public const string CommentField = "Comment:";
 		public const string OrgMessageField = "OrgMessage:";
 		/// <summary>
-		/// Does nothing when Success is true, so it can follow a call as a one-line check.
+		/// Does nothing when c is true, so it can follow a call as a one-line check.
 		/// Otherwise it always throws a UtilityException. For comment "abc" and a sub-code whose
 		/// value is 3, the message is "Comment:abc (SubCode3) OrgMessage:", with the inner
 		/// exception's message appended when one is given.
 		/// </summary>
-		public static void ThrowException(bool Success, string Comment, ExceptSubCode SubCode, Exception Except = null)
+		public static void ThrowException(bool c, string ReferencedMessage, ExceptSubCode subCode = ExceptSubCode.enSub00, Exception ThrowException = null)
 		{
-			if (!Success)
+			if (!c)
 			{
-				if (Except != null)
-				{ throw new UtilityException(CommentField + Comment + " (SubCode" + ((int)SubCode).ToString() + ") " + OrgMessageField + Except.Message, Except); }
+				if (ThrowException != null)
+				{ throw new UtilityException(CommentField + ReferencedMessage + " (SubCode" + ((int)subCode).ToString() + ") " + OrgMessageField + ThrowException.Message, ThrowException); }
 				else
-				{ throw new UtilityException(CommentField + Comment + " (SubCode" + ((int)SubCode).ToString() + ") " + OrgMessageField); }
+				{ throw new UtilityException(CommentField + ReferencedMessage + " (SubCode" + ((int)subCode).ToString() + ") " + OrgMessageField); }
 			}
 		}
 	}

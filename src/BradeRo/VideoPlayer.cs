@@ -85,7 +85,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.FileName;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -105,7 +105,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.Width;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -125,7 +125,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.Height;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -145,7 +145,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.SrcBitmap;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -165,7 +165,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.FrameRate;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -189,7 +189,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         gMF_Video.RecordFrameRate = value;
                         break;
 
@@ -213,7 +213,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         gMF_Video.PlayFrameRate = value;
                         break;
 
@@ -233,7 +233,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.CrtTime100ns;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -256,7 +256,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.LastTime100ns;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -277,7 +277,7 @@ namespace BradeRo
                 // ビデオエンコーダー判定
                 switch (AppInfo.AppSetting.VideoEncorder)
                 {
-                    case VideoEncorder.enMFFrameWork:   // Media Foundation
+                    case VideoEncorder.enMediaFoundation:   // Media Foundation
                         return gMF_Video.Error;
 
                     case VideoEncorder.enOpenCv:        // OpenCv
@@ -296,7 +296,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     return gMF_Video.GetConvertType();
 
                 case VideoEncorder.enOpenCv:        // OpenCv
@@ -313,7 +313,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     gMF_Video.SetConvertType(ConvertType);
                     break;
 
@@ -333,7 +333,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     // Only the Media Foundation engine takes the reader output codec; the OpenCv
                     // engine opens the file without it.
                     return gMF_Video.Open(Url, ReaderOutputCodec);
@@ -355,7 +355,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     gMF_Video.SetTime(CrtTime100ns, OrgOffset100ns);
                     break;
 
@@ -374,7 +374,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     gMF_Video.SendImage();
                     break;
 
@@ -393,7 +393,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     {
                         // Both engines raise their own EventArgsEx, so every event is copied into
                         // one MouvieEventArgsEx, and subscribers never need to know which engine
@@ -442,7 +442,7 @@ namespace BradeRo
             // ビデオエンコーダー判定
             switch (AppInfo.AppSetting.VideoEncorder)
             {
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     {
                         MF_VideoPlayer.EventArgsEx mea = (MF_VideoPlayer.EventArgsEx)e;
 
@@ -491,7 +491,7 @@ namespace BradeRo
             {
                 // Re-encoding is only carried out by the OpenCv engine; with Media Foundation
                 // selected this always returns false and writes nothing.
-                case VideoEncorder.enMFFrameWork:   // Media Foundation
+                case VideoEncorder.enMediaFoundation:   // Media Foundation
                     return false;
 
                 case VideoEncorder.enOpenCv:        // OpenCv

@@ -626,6 +626,7 @@ namespace LanreNia
         {
             // 描写が行われたとき
             if (m.Msg == WM_NCPAINT && !this.DesignMode &&
+                Environment.OSVersion.Platform == PlatformID.Win32NT &&
                 Environment.OSVersion.Version.Major >= 6)
             {
                 // DWMの機能が有効

@@ -232,7 +232,7 @@ namespace LanreNia
             gHint = new LabelEx
             {
                 BackColor = Color.White,
-                Height = GraphCanvasConst.HintHeight,
+                Height = CommonValue.HintHeight,
                 TextPadding = 0,
                 Visible = false
             };
@@ -241,8 +241,8 @@ namespace LanreNia
             gHintMarker = new Marker
             {
                 FillColor = Color.Black,
-                Bounds = new Rectangle(0, 0, (Int32)(GraphCanvasConst.HintMarkerWidth * AppInfo.AppSetting.DpiScale()),
-                    (Int32)(GraphCanvasConst.HintMarkerWidth * AppInfo.AppSetting.DpiScale())),
+                Bounds = new Rectangle(0, 0, (Int32)(CommonValue.GraphMarkerWidth * AppInfo.AppSetting.DpiScale()),
+                    (Int32)(CommonValue.GraphMarkerWidth * AppInfo.AppSetting.DpiScale())),
                 Visible = false
             };
             // Mouse events on the marker are routed into this control's own handlers, so pointing
@@ -1487,7 +1487,7 @@ namespace LanreNia
 
                 // ResizeDir and ScaleInterval are set just before the base handler because the
                 // base reads them for this wheel step.
-                ScaleInterval = GraphCanvasConst.ScaleInterval;
+                ScaleInterval = ShapeConst.ScaleInterval;
                 base.OnMouseWheel(sender, e);
             }
         }

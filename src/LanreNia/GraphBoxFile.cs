@@ -1177,7 +1177,7 @@ namespace LanreNia
             };
             string[,] ShapeCapType = new string[,]
             {
-                { "enSquar", "enRound", "enCircle", "enRectangle", "enReversedTraiangle", "enArrowLine", "enArrowTraiangle", "enArrowNarrow" }
+                { "enSquar", "enRound", "enCircle", "enRectangle", "enReversedTraiangle", "enArrowLine", "enArrowTraiangle", "enArrowNarrow", "enNone" }
             };
             string[,] ShapeSelectMode = new string[,]
             {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using BradeRo;
-using static MediaFoundation.MFAttributesClsid;
 using System.Runtime.ExceptionServices;
 using System.Drawing.Imaging;
 
@@ -112,7 +111,7 @@ namespace LanreNia
             Graph.GridEnabled        = GetGridEnabled();
         }
 
-        private void SetLayoutWithUnVisibled(List<GraphPanel> NewGraph)
+        private void SetLayoutWithUnVisibled(List<GraphPanel> NewGraph = null)
         {
             for (int i = 0; i < gGraphPanel.Count; i++)
             {
@@ -187,7 +186,7 @@ namespace LanreNia
             ShowTool();
         }
 
-        private void SetLayout(bool Draw, int MaskIndex)
+        private void SetLayout(bool Draw = false, int MaskIndex = -1)
         {
             SetGraphPanelLayout(MaskIndex);
 
@@ -887,9 +886,10 @@ namespace LanreNia
             }
 
             //---- 削除 ----
-            foreach (int x in removeList)
+            // 後ろから削除して、残りの番号がずれないようにする
+            for (int k = removeList.Count - 1; k >= 0; k--)
             {
-                gGraphPanel[Id].Series.RemoveData(x);
+                gGraphPanel[Id].Series.RemoveData(removeList[k]);
             }
 
             // Graph tools are refreshed after removal so they stop pointing at deleted series.

@@ -6,7 +6,6 @@ namespace LanreNia
     using System.Linq;
     using System.Windows.Forms;
     using BradeRo;
-    using AppSetting = BradeRo.AppInfo.AppSetting;
     using Excp = BradeRo.ExceptSubCode;
     using GetError = BradeRo.GraphError;
 

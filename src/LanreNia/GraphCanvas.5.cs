@@ -1,4 +1,3 @@
-using ColorDialog;
 using BradeRo;
 
 using Utility_AxisMenu = BradeRo.Utility_AxisMenu;

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using SelleNia_Report;
-using SelleNia_Save;
 using BradeRo;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
-using MediaFoundation;
 using static System.Windows.Forms.AxHost;
-using SelleNia_Data;
 using LanreNia.Properties;
 
 namespace LanreNia

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using SelleNia_Control;
 using BradeRo;
 
 namespace LanreNia

@@ -13,7 +13,9 @@ namespace LanreNia
         public enum BoxStyle
         {
             enMinimize,
-            enMaximize
+            enMaximize,
+            enNormal,
+            ENpause
         }
 
         public enum DropCheck

@@ -60,6 +60,10 @@ namespace LanreNia
 		private Syncro gSyncro;
 		private Remote gRemote;
 
+		// AppInfo の設定・リソース (using BradeRo と using static BradeRo.AppInfo の曖昧さを避ける)
+		private static BradeRo.AppSetting AppSetting => BradeRo.AppInfo.AppSetting;
+		private static BradeRo.AppResource AppResource => BradeRo.AppInfo.AppResource;
+
 		public GraphCanvas()
 		{
 			gMenuEditFill = BradeRo.CanvasMenu.MenuEditFill;

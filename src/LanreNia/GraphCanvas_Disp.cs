@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using BradeRo;
 using static BradeRo.AppInfo;
-using static BradeRo.SwControl;
 
 
 namespace LanreNia

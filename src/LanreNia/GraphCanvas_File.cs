@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BradeRo;
 using static BradeRo.AppInfo;
 using static BradeRo.CommonText;
-using static BradeRo.SwControl;
 
 
 namespace LanreNia

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 using BradeRo;
 using static BradeRo.AppInfo;
-using static BradeRo.SwControl;
 
 
 namespace LanreNia

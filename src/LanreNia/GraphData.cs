@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 
 using BradeRo;
-using BradeRo.AppInfo;
 
 namespace LanreNia
 {
@@ -33,6 +32,7 @@ namespace LanreNia
         private double[] gPlotDataY;                                                //プロットデータ(Y)
         private bool gSyncEnabled;                                                  //同期機能 ON/OFF
         protected Utility_Axis gGraphAxis;                                          //軸
+        private static AppSetting AppSetting => AppInfo.AppSetting;                 //アプリ設定
         /// <summary>
         /// Only one of wavelet, bitmap and video is in use at a time, chosen by gProperty.DataType.
         /// All three stay allocated, and ByteSize counts all three.
@@ -913,7 +913,7 @@ namespace LanreNia
         //------------------------------------------------------------------------------
         //データ設定(プロットデータ):参照渡し
         //------------------------------------------------------------------------------
-        public bool SetDataRef(double[] PlotDataX, double[] PlotDataY, GraphType Type, DataType DataType)
+        public bool SetDataRef(double[] PlotDataX, double[] PlotDataY, GraphType Type, DataType DataType = DataType.enDataNormal)
         {
             // Both arrays must be non-null, non-empty and of equal length. On failure nothing is
             // changed and false is returned.

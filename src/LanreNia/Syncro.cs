@@ -440,7 +440,7 @@ namespace LanreNia
             //ファイルに書き込み
             try
             {
-                if (!UtilityGraph.WriteWaveFile(Audiofile, AudioList, GraphConvertInfo.MediaDataPCM, MessageEvent))
+                if (!UtilityGraph.WriteWaveFile(Audiofile, AudioList, false, MessageEvent))
                 {
                     Audiofile = "";
                     return false;

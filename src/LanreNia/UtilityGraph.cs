@@ -2793,7 +2793,7 @@ namespace LanreNia
                         c: rt,
                         ReferencedMessage: GraphError.GetConvertType,
                         subCode: ExceptSubCode.enSub01);
-                    Utility_GraphConvert.GetIirFilterCoef(GraphConvertType, iir, iir.SamplingF, out A, out B);
+                    rt = Utility_GraphConvert.GetIirFilterCoef(GraphConvertType, iir, iir.SamplingF, out A, out B, null);
                     UtilityError.ThrowException(
                         c: rt,
                         ReferencedMessage: GraphError.GetIirFilterCoef,
@@ -2816,7 +2816,7 @@ namespace LanreNia
                         c: rt,
                         ReferencedMessage: GraphError.GetConvertType,
                         subCode: ExceptSubCode.enSub04);
-                    Utility_GraphConvert.GetFirFilterCoef(GraphConvertType, fir, fir.SamplingF, out A);
+                    rt = Utility_GraphConvert.GetFirFilterCoef(GraphConvertType, fir, fir.SamplingF, out A, null);
                     UtilityError.ThrowException(
                         c: rt,
                         ReferencedMessage: GraphError.GetIirFilterCoef,

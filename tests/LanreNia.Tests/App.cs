@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using LanreNia;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LanreNia.Tests
+{
+    /// <summary>
+    /// The program as Program.Main starts it (FormGraph, shown), shared by all tests, with
+    /// reflection helpers to reach the handlers a user's click or key runs.
+    /// </summary>
+    internal static class App
+    {
+        private static FormGraph gForm;
+
+        public static FormGraph Form
+        {
+            get
+            {
+                if (gForm == null || gForm.IsDisposed)
+                {
+                    gForm = new FormGraph();
+                    gForm.Show();
+                    Pump();
+                }
+                return gForm;
+            }
+        }
+
+        public static GraphCanvas Canvas => (GraphCanvas)Get(Form, "graphCanvas");
+
+        /// <summary>A private field's value.</summary>
+        public static object Get(object Target, string Name)
+        {
+            for (Type t = Target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null) { return f.GetValue(Target); }
+            }
+            throw new MissingFieldException(Target.GetType().Name, Name);
+        }
+
+        /// <summary>Calls a method (any access) by name and argument count.</summary>
+        public static object Call(object Target, string Name, params object[] Args)
+        {
+            MethodInfo m = Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                .First(x => x.Name == Name && x.GetParameters().Length == Args.Length
+                    && x.GetParameters().Select((p, i) => Args[i] == null || p.ParameterType.IsInstanceOfType(Args[i])).All(ok => ok));
+            object r = m.Invoke(Target, Args);
+            Pump();
+            return r;
+        }
+
+        /// <summary>Lets queued window messages and timers run.</summary>
+        public static void Pump(int Milliseconds = 30)
+        {
+            DateTime End = DateTime.Now.AddMilliseconds(Milliseconds);
+            do { Application.DoEvents(); System.Threading.Thread.Sleep(5); } while (DateTime.Now < End);
+        }
+
+        /// <summary>A new empty folder for a test's files.</summary>
+        public static string NewFolder()
+        {
+            string Dir = Path.Combine(Path.GetTempPath(), "LanreNiaTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Dir);
+            return Dir;
+        }
+    }
+}
