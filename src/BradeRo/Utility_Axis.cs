@@ -30,8 +30,6 @@ namespace BradeRo
         {
             // 目盛ごとの文字
             public List<Utility_AxisText> Texts = new List<Utility_AxisText>();
-            // 目盛ごとの表示文字（指数があれば "^指数" 付き）
-            public List<string> Labels = new List<string>();
             // 目盛のキャンバス座標
             public List<int> Canvas = new List<int>();
             // 単位
@@ -48,7 +46,6 @@ namespace BradeRo
             {
                 foreach (Utility_AxisText Text in Texts) { Text.Dispose(); }
                 Texts.Clear();
-                Labels.Clear();
                 Canvas.Clear();
                 Unit = "";
                 Rect = new Rectangle();
@@ -200,15 +197,6 @@ namespace BradeRo
             return GetUnitRect(GraphicObj, gInfoX, gScaleX.Unit, true);
         }
 
-        /// <summary>
-        /// X軸の目盛ごとの表示文字（SetX の Plot の順。指数があれば "15 x10^3" の形）
-        /// </summary>
-        /// <returns></returns>
-        public List<string> GetTextX()
-        {
-            return new List<string>(gScaleX.Labels);
-        }
-
         //----
         // Y軸
         //----
@@ -290,15 +278,6 @@ namespace BradeRo
             return GetUnitRect(GraphicObj, gInfoY, gScaleY.Unit, false);
         }
 
-        /// <summary>
-        /// Y軸の目盛ごとの表示文字（SetY の Plot の順。指数があれば "15 x10^3" の形）
-        /// </summary>
-        /// <returns></returns>
-        public List<string> GetTextY()
-        {
-            return new List<string>(gScaleY.Labels);
-        }
-
         //----
         // 左上
         //----
@@ -331,7 +310,6 @@ namespace BradeRo
                     ClearLT();
                     return false;
                 }
-                TrimExp(AxisText, gInfoLT.Aligne);
                 gTextLT.Add(AxisText);
                 Rect = Rectangle.Union(Rect, AxisText.Rect);
             }
@@ -397,10 +375,8 @@ namespace BradeRo
                     Scale.Clear();
                     return false;
                 }
-                if (Exp == "0") { TrimExp(AxisText, Info.Aligne); }
                 Rect = (i == 0) ? AxisText.Rect : Rectangle.Union(Rect, AxisText.Rect);
                 Scale.Texts.Add(AxisText);
-                Scale.Labels.Add(Exp == "0" ? Text : Text + "^" + Exp);
                 Scale.Canvas.Add(Canvas[i]);
             }
             // X軸は文字の上端、Y軸は文字の左端を 0 に揃える
@@ -417,37 +393,6 @@ namespace BradeRo
             Scale.Unit = Unit ?? "";
             Scale.Enabled = true;
             return true;
-        }
-
-        /// <summary>
-        /// 描かれない指数 "0" の幅を文字の矩形から除く
-        /// <br/>Utility_AxisText.Set measures ExpText even when it is "0", which Draw never
-        /// draws, so the text would sit off its alignment point by that width (half of it when
-        /// centred). Does nothing once Set leaves "0" unmeasured.
-        /// </summary>
-        private static void TrimExp(Utility_AxisText AxisText, Utility_AxisInfo.Alignement Aligne)
-        {
-            // 指数部分の幅（Set は ExpPos.X を文字の右端に置く）
-            int ExpWidth = AxisText.Rect.Width - (AxisText.ExpPos.X - AxisText.TextPos.X);
-            if (ExpWidth <= 0) { return; }
-            int Shift = 0;
-            switch (Aligne)
-            {
-                case Utility_AxisInfo.Alignement.enMidTop:
-                case Utility_AxisInfo.Alignement.enMidMid:
-                case Utility_AxisInfo.Alignement.enMidBottom:
-                    Shift = ExpWidth / 2;
-                    break;
-                case Utility_AxisInfo.Alignement.enRightTop:
-                case Utility_AxisInfo.Alignement.enRightMid:
-                case Utility_AxisInfo.Alignement.enRightBottom:
-                    Shift = ExpWidth;
-                    break;
-            }
-            AxisText.Rect.Width -= ExpWidth;
-            AxisText.Rect.X += Shift;
-            AxisText.TextPos.X += Shift;
-            AxisText.ExpPos.X += Shift;
         }
 
         /// <summary>

@@ -109,8 +109,9 @@ namespace BradeRo
 			gExpText = ExpText;
 			// Textの幅を算出
 			if (!Utility.GetStringRect(GraphicObj, gText, Info.TextFont, null, out Rectangle TextSz)) { return false; }
-			// ExpTextの幅を算出
-			if (!Utility.GetStringRect(GraphicObj, gExpText, Info.ExpFont, null, out Rectangle ExpSz)) { return false; }
+			// ExpTextの幅を算出 (描画しない "" と "0" は幅なし)
+			Rectangle ExpSz = new Rectangle();
+			if (gExpText != "" && gExpText != "0" && !Utility.GetStringRect(GraphicObj, gExpText, Info.ExpFont, null, out ExpSz)) { return false; }
 			// Textの位置設定
 			TextPos = new Point(0, 2);
 			// ExpTextの位置設定

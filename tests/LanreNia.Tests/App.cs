@@ -56,6 +56,15 @@ namespace LanreNia.Tests
             return r;
         }
 
+        /// <summary>Removes every graph, as App Syncro's RemoveAll command does.</summary>
+        public static void RemoveAll()
+        {
+            Call(Canvas, "OnRemoteRemoveAll", null, EventArgs.Empty);
+        }
+
+        /// <summary>The graph panels on the canvas.</summary>
+        public static System.Collections.Generic.List<GraphPanel> Panels => (System.Collections.Generic.List<GraphPanel>)Get(Canvas, "gGraphPanel");
+
         /// <summary>Lets queued window messages and timers run.</summary>
         public static void Pump(int Milliseconds = 30)
         {
