@@ -670,7 +670,7 @@ namespace BradeRo
             // Released first, because the renderer belongs to the session that is about to close.
             if (gVideoDisplay != null)
             {
-                Marshal.ReleaseComObject(gVideoDisplay);
+                SafeRelease(gVideoDisplay);
                 gVideoDisplay = null;
             }
             if (gSession != null)
@@ -696,14 +696,14 @@ namespace BradeRo
             if (gSession != null)
             {
                 MFError.ThrowExceptionForHR(gSession.Shutdown());
-                Marshal.ReleaseComObject(gSession);
+                SafeRelease(gSession);
                 gSession = null;
             }
 
             // Wenn vorhanden, Presentation-Clock freigeben
             if (gPresentationClock != null)
             {
-                Marshal.ReleaseComObject(gPresentationClock);
+                SafeRelease(gPresentationClock);
                 gPresentationClock = null;
             }
 
@@ -739,7 +739,7 @@ namespace BradeRo
             }
             finally
             {
-                Marshal.ReleaseComObject(pSourceResolver);
+                SafeRelease(pSourceResolver);
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the managed Media Foundation wrapper, written from its callers in src/BradeRo.
-// Memory buffers (unmanaged memory, freed when the buffer is collected) and samples.
+// Memory buffers (managed arrays, pinned while locked) and samples.
 
 using System;
 using System.Collections.Generic;
@@ -8,50 +8,65 @@ using System.Runtime.InteropServices;
 namespace MediaFoundation
 {
     /// <summary>
-    /// A block of unmanaged memory with a maximum and a current length. The memory lives until
-    /// the buffer object is collected, because samples and callers share buffers without counting
-    /// references.
+    /// A block of memory with a maximum and a current length. The memory is a managed array,
+    /// pinned from the first Lock to the matching Unlock (or until the buffer is collected, for a
+    /// caller that never unlocks).
     /// </summary>
     [ComVisible(true)]
     internal sealed class MemoryBuffer : IMFMediaBuffer
     {
-        private IntPtr gData;
-        private readonly int gMaxLength;
+        private readonly byte[] gData;
         private int gCurrentLength;
+        private GCHandle gPin;
+        private int gLockCount;
 
         public MemoryBuffer(int MaxLength)
         {
-            gMaxLength = Math.Max(0, MaxLength);
-            gData = Marshal.AllocHGlobal(Math.Max(1, gMaxLength));
-            GC.AddMemoryPressure(Math.Max(1, gMaxLength));
+            gData = new byte[Math.Max(0, MaxLength)];
         }
 
         ~MemoryBuffer()
         {
-            if (gData != IntPtr.Zero)
+            if (gPin.IsAllocated)
             {
-                Marshal.FreeHGlobal(gData);
-                GC.RemoveMemoryPressure(Math.Max(1, gMaxLength));
-                gData = IntPtr.Zero;
+                gPin.Free();
             }
         }
 
         public HResult Lock(out IntPtr ppbBuffer, out int pcbMaxLength, out int pcbCurrentLength)
         {
-            ppbBuffer = gData;
-            pcbMaxLength = gMaxLength;
+            lock (gData)
+            {
+                if (gLockCount++ == 0)
+                {
+                    gPin = GCHandle.Alloc(gData, GCHandleType.Pinned);
+                }
+                ppbBuffer = gPin.AddrOfPinnedObject();
+            }
+            pcbMaxLength = gData.Length;
             pcbCurrentLength = gCurrentLength;
             return HR.S_OK;
         }
 
         public HResult Unlock()
         {
+            lock (gData)
+            {
+                if (gLockCount == 0)
+                {
+                    return HR.MF_E_INVALIDREQUEST;
+                }
+                if (--gLockCount == 0)
+                {
+                    gPin.Free();
+                }
+            }
             return HR.S_OK;
         }
 
         public HResult SetCurrentLength(int cbCurrentLength)
         {
-            if (cbCurrentLength < 0 || cbCurrentLength > gMaxLength)
+            if (cbCurrentLength < 0 || cbCurrentLength > gData.Length)
             {
                 return HR.E_INVALIDARG;
             }
@@ -60,16 +75,16 @@ namespace MediaFoundation
         }
 
         /// <summary>
-        /// Start of the memory.
+        /// The memory.
         /// </summary>
-        internal IntPtr Data
+        internal byte[] Data
         {
             get { return gData; }
         }
 
         internal int MaxLength
         {
-            get { return gMaxLength; }
+            get { return gData.Length; }
         }
 
         internal int CurrentLength
@@ -83,7 +98,7 @@ namespace MediaFoundation
         internal static MemoryBuffer FromBytes(byte[] Source, int Count)
         {
             MemoryBuffer Buffer = new MemoryBuffer(Count);
-            Marshal.Copy(Source, 0, Buffer.gData, Count);
+            System.Buffer.BlockCopy(Source, 0, Buffer.gData, 0, Count);
             Buffer.gCurrentLength = Count;
             return Buffer;
         }
@@ -94,17 +109,19 @@ namespace MediaFoundation
         internal byte[] ToBytes()
         {
             byte[] Data = new byte[gCurrentLength];
-            Marshal.Copy(gData, Data, 0, gCurrentLength);
+            System.Buffer.BlockCopy(gData, 0, Data, 0, gCurrentLength);
             return Data;
         }
     }
 
     /// <summary>
     /// A list of buffers with a time stamp and a duration (100-ns units). ComVisible, so that
-    /// MF_VideoReader.MftConvert can pass it through Marshal.GetIUnknownForObject.
+    /// MF_VideoReader.MftConvert can pass it through Marshal.GetIUnknownForObject. Mono keeps an
+    /// object passed that way alive for good, so releasing a sample (COMBase.SafeRelease) lets go
+    /// of its buffers; the buffers live on while a caller holds them.
     /// </summary>
     [ComVisible(true)]
-    internal sealed class Sample : IMFSample
+    internal sealed class Sample : IMFSample, IDisposable
     {
         private readonly List<IMFMediaBuffer> gBuffers = new List<IMFMediaBuffer>();
         private long gTime;
@@ -147,6 +164,17 @@ namespace MediaFoundation
         {
             gDuration = hnsSampleDuration;
             return HR.S_OK;
+        }
+
+        /// <summary>
+        /// Lets go of the buffers (the sample's last release).
+        /// </summary>
+        public void Dispose()
+        {
+            lock (gBuffers)
+            {
+                gBuffers.Clear();
+            }
         }
 
         internal long Time

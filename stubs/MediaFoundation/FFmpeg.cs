@@ -19,12 +19,12 @@ namespace MediaFoundation
     {
         /// <summary>
         /// The path as ffmpeg needs it. The callers build paths with "\" (dir + "\\temp.wav"),
-        /// which Mono maps with MONO_IOMAP=all but ffmpeg does not, so on Unix a path that does
-        /// not exist as written is tried with "/" instead.
+        /// which Mono maps with MONO_IOMAP=all but ffmpeg does not, so on Unix "\" becomes "/"
+        /// when the file exists under that name.
         /// </summary>
         public static string LocalPath(string Url)
         {
-            if (Path.DirectorySeparatorChar == '/' && Url.IndexOf('\\') >= 0 && !File.Exists(Url))
+            if (Path.DirectorySeparatorChar == '/' && Url.IndexOf('\\') >= 0 && File.Exists(Url.Replace('\\', '/')))
             {
                 return Url.Replace('\\', '/');
             }
@@ -162,6 +162,10 @@ namespace MediaFoundation
         public int Channels;
         public int BitsPerSample;
         public int BitRate;
+        /// <summary>
+        /// ffprobe's color_space ("bt709", "smpte170m" …), "" if not told.
+        /// </summary>
+        public string ColorSpace = "";
 
         /// <summary>
         /// The stream's own media type, as GetNativeMediaType gives it.
@@ -177,6 +181,7 @@ namespace MediaFoundation
                 Type.PutPair(MFAttributesClsid.MF_MT_FRAME_RATE, RateNumerator, RateDenominator);
                 Type.PutPair(MFAttributesClsid.MF_MT_PIXEL_ASPECT_RATIO, AspectNumerator, AspectDenominator);
                 Type.SetUINT32(MFAttributesClsid.MF_MT_INTERLACE_MODE, 2);
+                PutMatrix(Type);
             }
             else
             {
@@ -200,6 +205,21 @@ namespace MediaFoundation
                 Type.SetUINT32(MFAttributesClsid.MF_MT_AVG_BITRATE, BitRate);
             }
             return Type;
+        }
+
+        /// <summary>
+        /// Puts the colour matrix into a video type if the file tells it.
+        /// </summary>
+        public void PutMatrix(Attributes Type)
+        {
+            if (ColorSpace == "bt709")
+            {
+                Type.SetUINT32(VideoFormat.YuvMatrixKey, VideoFormat.MatrixBt709);
+            }
+            else if (ColorSpace == "smpte170m" || ColorSpace == "bt470bg")
+            {
+                Type.SetUINT32(VideoFormat.YuvMatrixKey, VideoFormat.MatrixBt601);
+            }
         }
 
         /// <summary>
@@ -348,6 +368,19 @@ namespace MediaFoundation
                     Seconds = Math.Max(Seconds, ToDouble(Values, "streams.stream." + i + ".duration"));
                 }
             }
+            // ffprobe prints durations to the microsecond; a stream's duration in its own time
+            // base gives the exact value when it is the same length (e.g. 100000 samples at 48 kHz).
+            for (int i = 0; Values.ContainsKey("streams.stream." + i + ".index"); i++)
+            {
+                if (ToRatio(Text(Values, "streams.stream." + i + ".time_base"), out int Numerator, out int Denominator))
+                {
+                    double Exact = ToDouble(Values, "streams.stream." + i + ".duration_ts") * Numerator / Denominator;
+                    if (Math.Abs(Exact - Seconds) < 2e-6)
+                    {
+                        Seconds = Exact;
+                    }
+                }
+            }
             if (NewInfo.Video == null && NewInfo.Audio == null)
             {
                 return HR.MF_E_UNSUPPORTED_BYTESTREAM_TYPE;
@@ -388,6 +421,7 @@ namespace MediaFoundation
                 SampleRate = ToInt(Values, Prefix + "sample_rate"),
                 Channels = ToInt(Values, Prefix + "channels"),
                 BitRate = ToInt(Values, Prefix + "bit_rate"),
+                ColorSpace = Text(Values, Prefix + "color_space"),
             };
             if (Stream.IsVideo)
             {
@@ -474,6 +508,13 @@ namespace MediaFoundation
             /// <summary>Four bytes B, G, R, X/A.</summary>
             Bgr32,
         }
+
+        /// <summary>
+        /// Key of the colour matrix in a video type (MF_MT_YUV_MATRIX); set from the file.
+        /// </summary>
+        public static readonly Guid YuvMatrixKey = new Guid("3e23d450-2c75-4d25-a00e-b91670d12327");
+        public const uint MatrixBt709 = 1;
+        public const uint MatrixBt601 = 2;
 
         public Guid Subtype;
         public string PixelFormat;

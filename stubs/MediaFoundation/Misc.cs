@@ -13,9 +13,10 @@ namespace MediaFoundation.Misc
     public class COMBase
     {
         /// <summary>
-        /// Lets go of an object. The stand-in's objects are managed, so this only ends the ones
-        /// that hold an outside resource (a source reader's ffmpeg process, an unfinished sink
-        /// writer's file); a real COM object is released as such. null is ignored.
+        /// Lets go of an object: the last release, as the callers use it. The stand-in's objects
+        /// are managed; those that hold something end it here (a source reader its ffmpeg
+        /// processes, an unfinished sink writer its file, a sample its buffers). A real COM object
+        /// is released as such; null is ignored.
         /// </summary>
         public static void SafeRelease(object o)
         {

@@ -53,6 +53,10 @@ namespace MediaFoundation
             public long NextIndex;
             public bool Ended;
             public bool GotData;
+            /// <summary>
+            /// Buffer the decoder's output is read into.
+            /// </summary>
+            public byte[] Scratch;
         }
 
         private readonly object gLock = new object();
@@ -283,6 +287,7 @@ namespace MediaFoundation
             Type.SetUINT32(MFAttributesClsid.MF_MT_DEFAULT_STRIDE, Format.Stride(Info.Width));
             Type.SetUINT32(MFAttributesClsid.MF_MT_SAMPLE_SIZE, Format.FrameSize(Info.Width, Info.Height));
             Type.SetUINT32(MFAttributesClsid.MF_MT_ALL_SAMPLES_INDEPENDENT, 1);
+            Info.PutMatrix(Type);
             return Type;
         }
 
@@ -365,7 +370,11 @@ namespace MediaFoundation
             }
 
             int Size = State.Format.FrameSize(Info.Width, Info.Height);
-            byte[] Data = new byte[Size];
+            if (State.Scratch == null || State.Scratch.Length != Size)
+            {
+                State.Scratch = new byte[Size];
+            }
+            byte[] Data = State.Scratch;
             int Read = FFmpeg.ReadFull(State.Decoder.StandardOutput.BaseStream, Data, Size);
             if (Read < Size)
             {
@@ -417,7 +426,11 @@ namespace MediaFoundation
             }
 
             int BlockAlign = Channels * Bits / 8;
-            byte[] Data = new byte[AudioBlockFrames * BlockAlign];
+            if (State.Scratch == null || State.Scratch.Length != AudioBlockFrames * BlockAlign)
+            {
+                State.Scratch = new byte[AudioBlockFrames * BlockAlign];
+            }
+            byte[] Data = State.Scratch;
             int Read = FFmpeg.ReadFull(State.Decoder.StandardOutput.BaseStream, Data, Data.Length);
             int Frames = Read / BlockAlign;
             if (Frames == 0)

@@ -11,7 +11,8 @@ namespace MediaFoundation
     /// <summary>
     /// Video processor MFT. The caller supplies the output sample (GetOutputStreamInfo gives no
     /// flags); ProcessOutput fills its first buffer with Width * Height * 4 bytes of B, G, R, X,
-    /// rows top-down. YUV is read as limited range, BT.601 below 720 lines and BT.709 from 720.
+    /// rows top-down. YUV is read as limited range with the file's colour matrix, or if it has
+    /// none BT.601 below 720 lines and BT.709 from 720.
     /// </summary>
     internal sealed class VideoProcessor : IMFTransform
     {
@@ -21,6 +22,34 @@ namespace MediaFoundation
         private Attributes gInputType;
         private Attributes gOutputType;
         private Sample gPending;
+        private MatrixTables gTables = MatrixTables.Bt601;
+
+        /// <summary>
+        /// Y'CbCr to R'G'B' terms in 8.8 fixed point, limited range, for one colour matrix.
+        /// </summary>
+        private sealed class MatrixTables
+        {
+            public readonly int[] Luma = new int[256];
+            public readonly int[] RedV = new int[256];
+            public readonly int[] GreenU = new int[256];
+            public readonly int[] GreenV = new int[256];
+            public readonly int[] BlueU = new int[256];
+
+            public static readonly MatrixTables Bt601 = new MatrixTables(1.596, 0.392, 0.813, 2.017);
+            public static readonly MatrixTables Bt709 = new MatrixTables(1.793, 0.213, 0.533, 2.112);
+
+            private MatrixTables(double Rv, double Gu, double Gv, double Bu)
+            {
+                for (int i = 0; i < 256; i++)
+                {
+                    Luma[i] = (int)Math.Round(1.164 * 256 * (i - 16)) + 128;
+                    RedV[i] = (int)Math.Round(Rv * 256 * (i - 128));
+                    GreenU[i] = (int)Math.Round(Gu * 256 * (i - 128));
+                    GreenV[i] = (int)Math.Round(Gv * 256 * (i - 128));
+                    BlueU[i] = (int)Math.Round(Bu * 256 * (i - 128));
+                }
+            }
+        }
 
         public HResult SetInputType(int dwInputStreamID, IMFMediaType pType, MFTSetTypeFlags dwFlags)
         {
@@ -42,6 +71,9 @@ namespace MediaFoundation
             {
                 return HR.MF_E_INVALIDMEDIATYPE;
             }
+            // The type's colour matrix if the file tells it, else BT.709 from 720 lines up.
+            uint Matrix = Type.GetUInt32Or(VideoFormat.YuvMatrixKey, Height >= 720 ? VideoFormat.MatrixBt709 : VideoFormat.MatrixBt601);
+            gTables = Matrix == VideoFormat.MatrixBt709 ? MatrixTables.Bt709 : MatrixTables.Bt601;
             gInputFormat = Format;
             gWidth = Width;
             gHeight = Height;
@@ -135,15 +167,11 @@ namespace MediaFoundation
                 return HR.E_INVALIDARG;
             }
 
-            byte[] Source = Gather(gPending);
-            if (Source.Length < gInputFormat.FrameSize(gWidth, gHeight))
+            if (!ConvertSample(gPending, Target))
             {
                 gPending = null;
                 return HR.E_INVALIDARG;
             }
-            byte[] Bgrx = new byte[Size];
-            Convert(Source, Bgrx);
-            Marshal.Copy(Bgrx, 0, Target.Data, Size);
             Target.SetCurrentLength(Size);
             Output.SetSampleTime(gPending.Time);
             Output.SetSampleDuration(gPending.Duration);
@@ -199,62 +227,66 @@ namespace MediaFoundation
         }
 
         /// <summary>
-        /// The data of all buffers of a sample, in order.
+        /// Converts the frame of a sample into Target (B, G, R, X). false if the sample holds
+        /// less than a frame.
         /// </summary>
-        private static byte[] Gather(Sample Input)
+        private unsafe bool ConvertSample(Sample Input, MemoryBuffer Target)
         {
+            int Needed = gInputFormat.FrameSize(gWidth, gHeight);
             IMFMediaBuffer[] Buffers = Input.Buffers;
+            byte[] Source;
             if (Buffers.Length == 1 && Buffers[0] is MemoryBuffer Single)
             {
-                return Single.ToBytes();
-            }
-            System.IO.MemoryStream All = new System.IO.MemoryStream();
-            foreach (IMFMediaBuffer Item in Buffers)
-            {
-                if (Item is MemoryBuffer Buffer)
-                {
-                    byte[] Bytes = Buffer.ToBytes();
-                    All.Write(Bytes, 0, Bytes.Length);
-                }
-            }
-            return All.ToArray();
-        }
-
-        /// <summary>
-        /// One input frame to B, G, R, X.
-        /// </summary>
-        private void Convert(byte[] Src, byte[] Dst)
-        {
-            int W = gWidth;
-            int H = gHeight;
-            // Y'CbCr to R'G'B' in 8.8 fixed point, limited range: 1.164 for Y, then Cr to R,
-            // Cb and Cr to G, Cb to B.
-            int Kr, Kgu, Kgv, Kb;
-            if (H >= 720)
-            {
-                Kr = 459; Kgu = 55; Kgv = 136; Kb = 541;
+                Source = Single.CurrentLength >= Needed ? Single.Data : null;
             }
             else
             {
-                Kr = 409; Kgu = 100; Kgv = 208; Kb = 516;
+                // Several buffers: joined into one block first.
+                System.IO.MemoryStream All = new System.IO.MemoryStream();
+                foreach (IMFMediaBuffer Item in Buffers)
+                {
+                    if (Item is MemoryBuffer Buffer)
+                    {
+                        All.Write(Buffer.Data, 0, Buffer.CurrentLength);
+                    }
+                }
+                Source = All.Length >= Needed ? All.GetBuffer() : null;
             }
+            if (Source == null)
+            {
+                return false;
+            }
+            fixed (byte* Src = Source, Dst = Target.Data)
+            {
+                Convert(Src, Dst);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// One input frame at Src to B, G, R, X at Dst.
+        /// </summary>
+        private unsafe void Convert(byte* Src, byte* Dst)
+        {
+            int W = gWidth;
+            int H = gHeight;
             int CW = (W + 1) / 2;
             int CH = (H + 1) / 2;
             switch (gInputFormat.Layout)
             {
                 case VideoFormat.LayoutKind.Packed422:
                     {
-                        int[] O = gInputFormat.Offsets;
-                        int Stride = CW * 4;
+                        int Y0 = gInputFormat.Offsets[0];
+                        int U = gInputFormat.Offsets[1];
+                        int Y1 = gInputFormat.Offsets[2];
+                        int V = gInputFormat.Offsets[3];
                         for (int y = 0; y < H; y++)
                         {
-                            int Row = y * Stride;
-                            int Out = y * W * 4;
-                            for (int x = 0; x < W; x++)
+                            byte* Pair = Src + y * CW * 4;
+                            byte* Out = Dst + y * W * 4;
+                            for (int x = 0; x < W; x += 2, Pair += 4, Out += 8)
                             {
-                                int Pair = Row + (x >> 1) * 4;
-                                int Luma = Src[Pair + ((x & 1) == 0 ? O[0] : O[2])];
-                                Put(Dst, Out + x * 4, Luma, Src[Pair + O[1]], Src[Pair + O[3]], Kr, Kgu, Kgv, Kb);
+                                PutPair(Out, Pair[Y0], Pair[Y1], Pair[U], Pair[V], x + 1 < W);
                             }
                         }
                         break;
@@ -263,69 +295,86 @@ namespace MediaFoundation
                 case VideoFormat.LayoutKind.SemiPlanar420:
                     {
                         bool Semi = gInputFormat.Layout == VideoFormat.LayoutKind.SemiPlanar420;
-                        int UPlane = W * H;
-                        int VPlane = UPlane + CW * CH;
+                        // Step between the chroma samples of two pixel pairs, and from U to V.
+                        int Step = Semi ? 2 : 1;
+                        int ToV = Semi ? 1 : CW * CH;
+                        int ChromaStride = Semi ? CW * 2 : CW;
+                        byte* Chroma = Src + W * H;
                         if (gInputFormat.SwapUV)
                         {
-                            int Swap = UPlane;
-                            UPlane = VPlane;
-                            VPlane = Swap;
+                            Chroma += CW * CH;
+                            ToV = -ToV;
                         }
                         for (int y = 0; y < H; y++)
                         {
-                            int Out = y * W * 4;
-                            int ChromaRow = (y >> 1) * (Semi ? CW * 2 : CW);
-                            for (int x = 0; x < W; x++)
+                            byte* Luma = Src + y * W;
+                            byte* UV = Chroma + (y >> 1) * ChromaStride;
+                            byte* Out = Dst + y * W * 4;
+                            for (int x = 0; x < W; x += 2, UV += Step, Out += 8)
                             {
-                                int U, V;
-                                if (Semi)
-                                {
-                                    int At = W * H + ChromaRow + (x >> 1) * 2;
-                                    U = Src[At];
-                                    V = Src[At + 1];
-                                }
-                                else
-                                {
-                                    U = Src[UPlane + ChromaRow + (x >> 1)];
-                                    V = Src[VPlane + ChromaRow + (x >> 1)];
-                                }
-                                Put(Dst, Out + x * 4, Src[y * W + x], U, V, Kr, Kgu, Kgv, Kb);
+                                PutPair(Out, Luma[x], x + 1 < W ? Luma[x + 1] : 0, UV[0], UV[ToV], x + 1 < W);
                             }
                         }
                         break;
                     }
                 case VideoFormat.LayoutKind.Bgr24:
-                    for (int i = 0, j = 0; i < W * H; i++, j += 3)
+                    for (int i = 0; i < W * H; i++)
                     {
-                        Dst[i * 4] = Src[j];
-                        Dst[i * 4 + 1] = Src[j + 1];
-                        Dst[i * 4 + 2] = Src[j + 2];
+                        Dst[i * 4] = Src[i * 3];
+                        Dst[i * 4 + 1] = Src[i * 3 + 1];
+                        Dst[i * 4 + 2] = Src[i * 3 + 2];
                         Dst[i * 4 + 3] = 255;
                     }
                     break;
                 case VideoFormat.LayoutKind.Bgr32:
-                    Buffer.BlockCopy(Src, 0, Dst, 0, W * H * 4);
+                    Buffer.MemoryCopy(Src, Dst, (long)W * H * 4, (long)W * H * 4);
                     break;
             }
         }
 
         /// <summary>
-        /// Writes one pixel from Y, U (Cb), V (Cr).
+        /// Writes two pixels (or one, if Second is false) that share U (Cb) and V (Cr).
         /// </summary>
-        private static void Put(byte[] Dst, int At, int Y, int U, int V, int Kr, int Kgu, int Kgv, int Kb)
+        private unsafe void PutPair(byte* Out, int Luma0, int Luma1, int U, int V, bool Second)
         {
-            int C = 298 * (Y - 16) + 128;
-            int D = U - 128;
-            int E = V - 128;
-            Dst[At] = Clamp((C + Kb * D) >> 8);
-            Dst[At + 1] = Clamp((C - Kgu * D - Kgv * E) >> 8);
-            Dst[At + 2] = Clamp((C + Kr * E) >> 8);
-            Dst[At + 3] = 255;
+            MatrixTables T = gTables;
+            byte[] Clip = ClampTable;
+            int B = T.BlueU[U] + ClampOffset;
+            int G = ClampOffset - T.GreenU[U] - T.GreenV[V];
+            int R = T.RedV[V] + ClampOffset;
+            int C = T.Luma[Luma0];
+            Out[0] = Clip[(C + B) >> 8];
+            Out[1] = Clip[(C + G) >> 8];
+            Out[2] = Clip[(C + R) >> 8];
+            Out[3] = 255;
+            if (Second)
+            {
+                C = T.Luma[Luma1];
+                Out[4] = Clip[(C + B) >> 8];
+                Out[5] = Clip[(C + G) >> 8];
+                Out[6] = Clip[(C + R) >> 8];
+                Out[7] = 255;
+            }
         }
 
-        private static byte Clamp(int Value)
+        /// <summary>
+        /// Offset (in 8.8 fixed point) that keeps every sum positive for the table below.
+        /// </summary>
+        private const int ClampOffset = 512 << 8;
+
+        /// <summary>
+        /// Value clamped to 0..255, indexed by value + 512.
+        /// </summary>
+        private static readonly byte[] ClampTable = MakeClampTable();
+
+        private static byte[] MakeClampTable()
         {
-            return (byte)(Value < 0 ? 0 : (Value > 255 ? 255 : Value));
+            byte[] Table = new byte[1536];
+            for (int i = 0; i < Table.Length; i++)
+            {
+                Table[i] = (byte)Math.Max(0, Math.Min(255, i - 512));
+            }
+            return Table;
         }
     }
 }
