@@ -2793,7 +2793,7 @@ namespace LanreNia
                         c: rt,
                         ReferencedMessage: GraphError.GetConvertType,
                         subCode: ExceptSubCode.enSub01);
-                    rt = Utility_GraphConvert.GetIirFilterCoef(GraphConvertType, iir, iir.SamplingF, out A, out B, null);
+                    rt = Utility_GraphConvert.GetIirFilterCoef(GraphConvertType, iir, SamplingF, out A, out B, null);
                     UtilityError.ThrowException(
                         c: rt,
                         ReferencedMessage: GraphError.GetIirFilterCoef,
@@ -2816,7 +2816,7 @@ namespace LanreNia
                         c: rt,
                         ReferencedMessage: GraphError.GetConvertType,
                         subCode: ExceptSubCode.enSub04);
-                    rt = Utility_GraphConvert.GetFirFilterCoef(GraphConvertType, fir, fir.SamplingF, out A, null);
+                    rt = Utility_GraphConvert.GetFirFilterCoef(GraphConvertType, fir, SamplingF, out A, null);
                     UtilityError.ThrowException(
                         c: rt,
                         ReferencedMessage: GraphError.GetIirFilterCoef,
