@@ -769,13 +769,13 @@ namespace LanreNia
 
         public void OnSyncroVolume(object sender, EventArgs e)
         {
+            var arg = (FormGraphInfo.EventArgsEx)e;
+            AppInfo.AppSetting.SyncroVolume = arg.SyncroVolume;
+
             if (gSyncroPlayer == null)
             {
                 return;
             }
-
-            var arg = (FormGraphInfo.EventArgsEx)e;
-            AppInfo.AppSetting.SyncroVolume = arg.SyncroVolume;
 
             //再生中だったら、設定を反映させて再スタート
             if (SyncroPlaySuspended())

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using BradeRo;
@@ -184,6 +185,47 @@ namespace LanreNia.Tests
             App.Call(App.Canvas, "ReadFile", (object)new[] { Missing });
             App.Call(App.Canvas, "OnLogOpen", null, EventArgs.Empty);
             Assert.Contains(GraphError.FileExists, Ctl<TextBox>("LogText").Text);
+            Info.Close();
+        }
+
+        /// <summary>
+        /// The player's range as its Media Foundation session reports it once playing (0.125-8 in the
+        /// stand-in); playback itself does not start here (see the report), so the player is set in.
+        /// </summary>
+        [Theory]
+        [InlineData(10, 8.0, "x8")]
+        [InlineData(-10, 0.125, "x0.125")]
+        public void SyncroSpeedIsClampedToPlayersRange(int Slider, double Rate, string Shown)
+        {
+            Assert.NotNull(App.Form);
+            object Syncro = App.Get(App.Canvas, "gSyncro");
+            AudioPlayer Player = new AudioPlayer(App.Canvas.Handle);
+            typeof(AudioPlayer).GetField("gFastestTimeRate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Player, 8f);
+            typeof(AudioPlayer).GetField("gSlowestTimeRate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Player, 0.125f);
+            FieldInfo PlayerField = Syncro.GetType().GetField("gSyncroPlayer", BindingFlags.Instance | BindingFlags.NonPublic);
+            PlayerField.SetValue(Syncro, Player);
+
+            App.Call(Menu, "OnSyncroInfo", null, EventArgs.Empty);
+            Ctl<TrackBar>("SyncroTimeRate").Value = Slider;
+            App.Pump();
+            Assert.Equal(Rate, AppInfo.AppSetting.SyncroTimeRate);
+            Assert.Equal(Shown, Ctl<Label>("SyncroTimeRateValue").Text);
+
+            PlayerField.SetValue(Syncro, null);
+            Player.Dispose();
+            Click("Clear");
+            Info.Close();
+        }
+
+        [Fact]
+        public void SyncroVolumeIsKeptWithoutPlayer()
+        {
+            Assert.NotNull(App.Form);
+            App.Call(Menu, "OnSyncroInfo", null, EventArgs.Empty);
+            Ctl<TrackBar>("SyncroVolume").Value = 80;
+            App.Pump();
+            Assert.Equal(0.8, AppInfo.AppSetting.SyncroVolume);
+            Click("Clear");
             Info.Close();
         }
     }
