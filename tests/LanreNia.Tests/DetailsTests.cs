@@ -98,12 +98,14 @@ namespace LanreNia.Tests
 
             Convert(0, GraphConvertType.enFft_Z);
             Assert.Equal(32, Y(0).Length);
+            string InfoTxt = GraphInfo.GetInfoFile();
+            byte[] Before = File.Exists(InfoTxt) ? File.ReadAllBytes(InfoTxt) : null;
             Assert.True(InfoFile.WriteFile());
-            Assert.Contains(File.ReadAllLines(GraphInfo.GetInfoFile()), l => l.StartsWith("FftLength") && l.EndsWith("\t64"));
+            Assert.Contains(File.ReadAllLines(InfoTxt), l => l.StartsWith("FftLength") && l.EndsWith("\t64"));
 
+            if (Before == null) { File.Delete(InfoTxt); } else { File.WriteAllBytes(InfoTxt, Before); }
             Ctl<TextBox>("FftLength").Text = "2048";
             Click("Ok");
-            InfoFile.WriteFile();
             RemoveAll();
             Info.Close();
         }
