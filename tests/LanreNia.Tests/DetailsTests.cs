@@ -134,13 +134,15 @@ namespace LanreNia.Tests
             Info.Close();
         }
 
-        [Fact]
-        public void FilterDisplayAddsGainAndPhase()
+        [Theory]
+        [InlineData("Iir")]
+        [InlineData("Fir")]
+        public void FilterDisplayAddsGainAndPhase(string Kind)
         {
             Assert.NotNull(App.Form);
             App.Call(Menu, "OnInfoOpening", null, EventArgs.Empty);
-            Ctl<FlowLayoutPanel>("FilterIirSampling").Controls.OfType<RadioButton>().Last().Checked = true;
-            Click("FilterIirShow");
+            Ctl<FlowLayoutPanel>("Filter" + Kind + "Sampling").Controls.OfType<RadioButton>().Last().Checked = true;
+            Click("Filter" + Kind + "Show");
             Assert.Equal(2, Panels.Count);
             Assert.Equal(CommonText.Gain, Panels[0].Series.GetReferrenceData()[0].MainTitle);
             Assert.Equal(CommonText.Phase, Panels[1].Series.GetReferrenceData()[0].MainTitle);
