@@ -444,7 +444,8 @@ namespace BradeRo
                             // values set before Open are overwritten here.
                             gRecordFps = gWrapper.FrameRate;
                             gPlayFps = gWrapper.FrameRate;
-                            gTimer.Change(0, gTimerStandByInt);
+                            // The first tick can run before TimerStart has stored the timer.
+                            gTimer?.Change(0, gTimerStandByInt);
                             gTimerState = TimerState.enStandby;
                             // The request is set to enStandby too, so the state check in enStandby
                             // does not switch the timer back out.
