@@ -625,6 +625,9 @@ namespace BradeRo
             }
             catch (Exception e)
             {
+                // The timer stopped above runs again, so the player still follows SetTime after a
+                // failed export.
+                TimerStart();
                 // Errors already raised as UtilityException keep their specific code; any other
                 // exception is wrapped as a FileWrite error.
                 if (e is UtilityException)
