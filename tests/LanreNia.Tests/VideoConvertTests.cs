@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using BradeRo;
+using Xunit;
+
+namespace LanreNia.Tests
+{
+    /// <summary>
+    /// G3/G4/G5: the video context menu's conversions on an image panel (File > Open of a .png),
+    /// and CV_VideoPlayer reading, seeking and exporting a video, through the native OpenCvWrapper64.
+    /// </summary>
+    public class VideoConvertTests
+    {
+        // "HELLO-LANRENIA", made with `qrencode -s 4 -m 4` (116 x 116, 1 bit).
+        private const string QrPng =
+            "iVBORw0KGgoAAAANSUhEUgAAAHQAAAB0AQMAAABuVIRkAAAABlBMVEUAAAD///+l2Z/dAAAAAnRSTlP//8i138cAAAAJcEhZcwAACxIAAAsSAdLd" +
+            "fvwAAACcSURBVDiN5ZSxEcRACAPVgfrvUh3wCI9/3s6QMz/BcUtwA0I26hr4PwbAIicl3Ccdc0sYDZgUs598wsADnlJd5tuwheRN3w07eNvvhqE+" +
+            "0S0h4+5FlOo735Y1+8SUAu5CiRBPPZbczbCzyIxHRsqaRIzDTOXnEj6M5LUwY3ghY+mYLcc5T8J2VDFkW0r+oDLGMYnqV98Fb/+3r+IPh6V+jWUd" +
+            "Yz4AAAAASUVORK5CYII=";
+
+        private static readonly Color Red = Color.FromArgb(200, 30, 30);
+
+        static VideoConvertTests()
+        {
+            // xunit shadow-copies LanreNia.exe, and Mono looks for the native library beside the copy.
+            string So = Path.Combine(Path.GetDirectoryName(typeof(GraphBox).Assembly.Location), "libOpenCvWrapper64.so");
+            if (!File.Exists(So)) { File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libOpenCvWrapper64.so"), So); }
+        }
+
+        /// <summary>File > Open of an image: the canvas's ReadFile, giving the new panel's GraphBox.</summary>
+        private static GraphBox OpenImage(string File_)
+        {
+            Assert.True((bool)App.Call(App.Canvas, "ReadFile", (object)new string[] { File_ }));
+            return (GraphBox)App.Get(((List<GraphPanel>)App.Get(App.Canvas, "gGraphPanel")).Last(), "gGraphBox");
+        }
+
+        /// <summary>Opens the panel's video context menu and clicks the conversion's item.</summary>
+        private static Bitmap Click(GraphBox Box, VideoConvertType Type)
+        {
+            VideoContext Menu = (VideoContext)App.Get(Box, "gMenuVideo");
+            App.Call(Menu, "OnOpening", Menu, EventArgs.Empty);
+            Menu.Items.OfType<ToolStripMenuEx>().SelectMany(x => x.DropDownItems.OfType<ToolStripMenuEx>())
+                .First(x => x.Value == (int)Type).PerformClick();
+            App.Pump();
+            return Box.Series.GetCrtBitmap32();
+        }
+
+        private static void RemoveAll() => App.Call(App.Canvas, "OnRemoteRemoveAll", null, EventArgs.Empty);
+
+        /// <summary>2 s at 10 fps, 64 x 48 grey; frame n has the grey level 12 n.</summary>
+        private static string MakeVideo(string Dir)
+        {
+            string File_ = Path.Combine(Dir, "in.avi");
+            using (Process P = Process.Start(new ProcessStartInfo("ffmpeg",
+                "-v error -f lavfi -i \"color=c=black:s=64x48:r=10:d=2,format=gray,geq=lum='N*12'\" -y " + File_) { UseShellExecute = false }))
+            {
+                P.WaitForExit();
+            }
+            return File_;
+        }
+
+        /// <summary>A CV_VideoPlayer on File_ whose frames (time, grey at 10,10) are queued.</summary>
+        private static CV_VideoPlayer OpenVideo(string File_, ConcurrentQueue<Tuple<long, int>> Frames)
+        {
+            CV_VideoPlayer Player = new CV_VideoPlayer();
+            Player.NotifyVideoPlayer += (s, e) =>
+            {
+                CV_VideoPlayer.EventArgsEx a = (CV_VideoPlayer.EventArgsEx)e;
+                Frames.Enqueue(Tuple.Create(a.CrtTime100ns, (int)a.Bitmap32.GetPixel(10, 10).R));
+            };
+            Assert.True(Player.Open(File_));
+            return Player;
+        }
+
+        /// <summary>Seeks and waits for the frame shown: (time, grey), or null.</summary>
+        private static Tuple<long, int> Seek(CV_VideoPlayer Player, ConcurrentQueue<Tuple<long, int>> Frames, long Time100ns)
+        {
+            while (Frames.TryDequeue(out _)) { }
+            Player.SetTime(Time100ns, 0);
+            Stopwatch Watch = Stopwatch.StartNew();
+            Tuple<long, int> Frame;
+            while (!Frames.TryDequeue(out Frame) && Watch.ElapsedMilliseconds < 3000) { System.Threading.Thread.Sleep(10); }
+            return Frame;
+        }
+
+        [Theory]
+        [InlineData(VideoConvertType.enReverseH, 34, 5, 200, 30, 30)]
+        [InlineData(VideoConvertType.enReverseV, 5, 25, 200, 30, 30)]
+        [InlineData(VideoConvertType.enBinary, 5, 5, 255, 255, 255)]
+        [InlineData(VideoConvertType.enBinaryLabeling, 25, 20, 0, 0, 0)]
+        [InlineData(VideoConvertType.enDilation, 25, 5, 200, 30, 30)]
+        [InlineData(VideoConvertType.enErosion, 15, 5, 0, 0, 0)]
+        [InlineData(VideoConvertType.enGrayscale, 5, 5, 81, 81, 81)]
+        [InlineData(VideoConvertType.enInvert, 5, 5, 55, 225, 225)]
+        [InlineData(VideoConvertType.enColorExtraction, 25, 5, 255, 255, 255)]
+        public void ImagePanelConversionIsShownAndUndone(VideoConvertType Type, int X, int Y, int R, int G, int B)
+        {
+            // Black 40 x 30 with red blocks top left (20 x 15) and bottom right (10 x 10).
+            string Png = Path.Combine(App.NewFolder(), "a.png");
+            using (Bitmap Bmp = new Bitmap(40, 30))
+            {
+                using (Graphics Gr = Graphics.FromImage(Bmp))
+                using (SolidBrush Brush = new SolidBrush(Red))
+                {
+                    Gr.Clear(Color.Black);
+                    Gr.FillRectangle(Brush, 0, 0, 20, 15);
+                    Gr.FillRectangle(Brush, 30, 20, 10, 10);
+                }
+                Bmp.Save(Png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            try
+            {
+                GraphBox Box = OpenImage(Png);
+                Color Org = Box.Series.GetCrtBitmap32().GetPixel(X, Y);
+
+                Bitmap Done = Click(Box, Type);
+                Assert.Equal(Color.FromArgb(R, G, B).ToArgb(), Done.GetPixel(X, Y).ToArgb());
+                if (Type == VideoConvertType.enBinaryLabeling)
+                {
+                    // the two blocks get labels of their own
+                    Assert.NotEqual(Done.GetPixel(35, 25), Done.GetPixel(5, 5));
+                    Assert.NotEqual(Color.Black.ToArgb(), Done.GetPixel(5, 5).ToArgb());
+                }
+
+                Assert.Equal(Org.ToArgb(), Click(Box, Type).GetPixel(X, Y).ToArgb());
+                Assert.Empty(Box.Series.GetConvertType());
+            }
+            finally
+            {
+                RemoveAll();
+            }
+        }
+
+        [Theory]
+        [InlineData(true, false)]
+        [InlineData(false, true)]
+        public void QrCodeOutlineAndTextAreDrawnAsSet(bool DrawFrame, bool DrawCode)
+        {
+            string Png = Path.Combine(App.NewFolder(), "qr.png");
+            File.WriteAllBytes(Png, Convert.FromBase64String(QrPng));
+            VideoConvertInfo.QrDrawFrame = DrawFrame;
+            VideoConvertInfo.QrDrawCode = DrawCode;
+            try
+            {
+                Bitmap Done = Click(OpenImage(Png), VideoConvertType.enQrCode);
+
+                // frame red (255,0,0), text blue (0,0,255) by default
+                List<Color> Px = Enumerable.Range(0, Done.Width * Done.Height).Select(i => Done.GetPixel(i % Done.Width, i / Done.Width)).ToList();
+                Assert.Equal(DrawFrame, Px.Count(c => c.R > 200 && c.G < 50 && c.B < 50) > 100);
+                Assert.Equal(DrawCode, Px.Count(c => c.B > 200 && c.R < 50 && c.G < 50) > 20);
+            }
+            finally
+            {
+                VideoConvertInfo.QrDrawFrame = VideoConvertInfoConst.QrDrawFrame;
+                VideoConvertInfo.QrDrawCode = VideoConvertInfoConst.QrDrawCode;
+                RemoveAll();
+            }
+        }
+
+        [Fact]
+        public void VideoPlayerReadsFramesAndSeeks()
+        {
+            var Frames = new ConcurrentQueue<Tuple<long, int>>();
+            using (CV_VideoPlayer Player = OpenVideo(MakeVideo(App.NewFolder()), Frames))
+            {
+                Assert.True(Frames.TryDequeue(out Tuple<long, int> First));
+                Assert.Equal(Tuple.Create(0L, 0), First);
+                Assert.Equal(64, Player.Width);
+                Assert.Equal(20000000L, Player.LastTime100ns);
+
+                // frame by frame, forward, back, and past the end (the last frame, 19)
+                foreach (int Index in new[] { 1, 2, 15, 3, 25 })
+                {
+                    int Shown = Math.Min(Index, 19);
+                    Tuple<long, int> Frame = Seek(Player, Frames, Index * 1000000L);
+                    Assert.NotNull(Frame);
+                    Assert.Equal(Shown * 1000000L, Frame.Item1);
+                    Assert.InRange(Frame.Item2, Shown * 12 - 3, Shown * 12 + 3);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("avi")]
+        [InlineData("mp4")]
+        [InlineData("wmv")]
+        public void FileWriteWritesTheConvertedVideo(string Ext)
+        {
+            string Dir = App.NewFolder();
+            string Out = Path.Combine(Dir, "out." + Ext);
+            var Frames = new ConcurrentQueue<Tuple<long, int>>();
+            using (CV_VideoPlayer Player = OpenVideo(MakeVideo(Dir), Frames))
+            {
+                Player.SetConvertType(new List<VideoConvertType> { VideoConvertType.enInvert });
+                Assert.True(Player.FileWrite(Out, null));
+            }
+
+            // all 20 frames, inverted
+            using (CV_VideoPlayer Player = OpenVideo(Out, Frames))
+            {
+                Assert.Equal(20000000L, Player.LastTime100ns);
+                Assert.InRange(Seek(Player, Frames, 15000000L).Item2, 255 - 180 - 4, 255 - 180 + 4);
+            }
+        }
+
+        [Fact]
+        public void VideoPlayerStillSeeksAfterAFailedFileWrite()
+        {
+            string Dir = App.NewFolder();
+            var Frames = new ConcurrentQueue<Tuple<long, int>>();
+            using (CV_VideoPlayer Player = OpenVideo(MakeVideo(Dir), Frames))
+            {
+                // .ssv is in the export table, but FFmpeg knows no such container: the writer fails
+                Assert.Throws<UtilityException>(() => Player.FileWrite(Path.Combine(Dir, "out.ssv"), null));
+
+                Assert.NotNull(Seek(Player, Frames, 5000000L));
+            }
+        }
+    }
+}
