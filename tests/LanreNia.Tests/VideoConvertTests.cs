@@ -32,8 +32,8 @@ namespace LanreNia.Tests
             if (!File.Exists(So)) { File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libOpenCvWrapper64.so"), So); }
         }
 
-        /// <summary>File > Open of an image: the canvas's ReadFile, giving the new panel's GraphBox.</summary>
-        private static GraphBox OpenImage(string File_)
+        /// <summary>File > Open: the canvas's ReadFile, giving the new panel's GraphBox.</summary>
+        private static GraphBox OpenFile(string File_)
         {
             Assert.True((bool)App.Call(App.Canvas, "ReadFile", (object)new string[] { File_ }));
             return (GraphBox)App.Get(((List<GraphPanel>)App.Get(App.Canvas, "gGraphPanel")).Last(), "gGraphBox");
@@ -115,7 +115,7 @@ namespace LanreNia.Tests
             }
             try
             {
-                GraphBox Box = OpenImage(Png);
+                GraphBox Box = OpenFile(Png);
                 Color Org = Box.Series.GetCrtBitmap32().GetPixel(X, Y);
 
                 Bitmap Done = Click(Box, Type);
@@ -147,7 +147,7 @@ namespace LanreNia.Tests
             VideoConvertInfo.QrDrawCode = DrawCode;
             try
             {
-                Bitmap Done = Click(OpenImage(Png), VideoConvertType.enQrCode);
+                Bitmap Done = Click(OpenFile(Png), VideoConvertType.enQrCode);
 
                 // frame red (255,0,0), text blue (0,0,255) by default
                 List<Color> Px = Enumerable.Range(0, Done.Width * Done.Height).Select(i => Done.GetPixel(i % Done.Width, i / Done.Width)).ToList();
@@ -158,6 +158,30 @@ namespace LanreNia.Tests
             {
                 VideoConvertInfo.QrDrawFrame = VideoConvertInfoConst.QrDrawFrame;
                 VideoConvertInfo.QrDrawCode = VideoConvertInfoConst.QrDrawCode;
+                RemoveAll();
+            }
+        }
+
+        [Fact]
+        public void VideoPanelConversionFollowsSeeking()
+        {
+            // File > Open of a video with the OpenCv engine (the program forces Media Foundation)
+            VideoEncorder Old = AppInfo.AppSetting.VideoEncorder;
+            AppInfo.AppSetting.VideoEncorder = VideoEncorder.enOpenCv;
+            try
+            {
+                GraphBox Box = OpenFile(MakeVideo(App.NewFolder()));
+                Assert.InRange(Click(Box, VideoConvertType.enInvert).GetPixel(10, 10).R, 252, 255);
+
+                // the series follows the seek bar's time as Syncro sets it: frame 15, inverted
+                Box.Series.SetVideoTime100ns(15000000L, 0);
+                Stopwatch Watch = Stopwatch.StartNew();
+                while (Math.Abs(Box.Series.GetCrtBitmap32().GetPixel(10, 10).R - 75) > 4 && Watch.ElapsedMilliseconds < 3000) { App.Pump(); }
+                Assert.InRange(Box.Series.GetCrtBitmap32().GetPixel(10, 10).R, 71, 79);
+            }
+            finally
+            {
+                AppInfo.AppSetting.VideoEncorder = Old;
                 RemoveAll();
             }
         }
