@@ -50,7 +50,8 @@ namespace LanreNia.Tests
             return Box.Series.GetCrtBitmap32();
         }
 
-        private static void RemoveAll() => App.Call(App.Canvas, "OnRemoteRemoveAll", null, EventArgs.Empty);
+        /// <summary>The close button of the last panel's title (image and video panels can't be selected).</summary>
+        private static void CloseLast() => App.Call(App.Canvas, "OnTitleClose", ((List<TitlePanel>)App.Get(App.Canvas, "gTitlePanel")).Last(), EventArgs.Empty);
 
         /// <summary>2 s at 10 fps, 64 x 48 grey; frame n has the grey level 12 n.</summary>
         private static string MakeVideo(string Dir)
@@ -132,7 +133,7 @@ namespace LanreNia.Tests
             }
             finally
             {
-                RemoveAll();
+                CloseLast();
             }
         }
 
@@ -158,7 +159,7 @@ namespace LanreNia.Tests
             {
                 VideoConvertInfo.QrDrawFrame = VideoConvertInfoConst.QrDrawFrame;
                 VideoConvertInfo.QrDrawCode = VideoConvertInfoConst.QrDrawCode;
-                RemoveAll();
+                CloseLast();
             }
         }
 
@@ -182,7 +183,7 @@ namespace LanreNia.Tests
             finally
             {
                 AppInfo.AppSetting.VideoEncorder = Old;
-                RemoveAll();
+                CloseLast();
             }
         }
 
