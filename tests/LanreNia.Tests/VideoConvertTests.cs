@@ -39,15 +39,27 @@ namespace LanreNia.Tests
             return (GraphBox)App.Get(((List<GraphPanel>)App.Get(App.Canvas, "gGraphPanel")).Last(), "gGraphBox");
         }
 
-        /// <summary>Opens the panel's video context menu and clicks the conversion's item.</summary>
-        private static Bitmap Click(GraphBox Box, VideoConvertType Type)
+        /// <summary>Opens the panel's video context menu, giving the conversion's item.</summary>
+        private static ToolStripMenuEx OpenMenu(GraphBox Box, VideoConvertType Type)
         {
             VideoContext Menu = (VideoContext)App.Get(Box, "gMenuVideo");
             App.Call(Menu, "OnOpening", Menu, EventArgs.Empty);
-            Menu.Items.OfType<ToolStripMenuEx>().SelectMany(x => x.DropDownItems.OfType<ToolStripMenuEx>())
-                .First(x => x.Value == (int)Type).PerformClick();
+            return Menu.Items.OfType<ToolStripMenuEx>().SelectMany(x => x.DropDownItems.OfType<ToolStripMenuEx>()).First(x => x.Value == (int)Type);
+        }
+
+        /// <summary>Opens the panel's video context menu and clicks the conversion's item.</summary>
+        private static Bitmap Click(GraphBox Box, VideoConvertType Type)
+        {
+            OpenMenu(Box, Type).PerformClick();
             App.Pump();
             return Box.Series.GetCrtBitmap32();
+        }
+
+        private static string QrFile()
+        {
+            string Png = Path.Combine(App.NewFolder(), "qr.png");
+            File.WriteAllBytes(Png, Convert.FromBase64String(QrPng));
+            return Png;
         }
 
         /// <summary>The close button of the last panel's title (image and video panels can't be selected).</summary>
@@ -137,13 +149,35 @@ namespace LanreNia.Tests
             }
         }
 
+        [Fact]
+        public void HoverPreviewsAConversionAndClosingTheGroupTakesItBack()
+        {
+            try
+            {
+                GraphBox Box = OpenFile(QrFile());
+                VideoContext Menu = (VideoContext)App.Get(Box, "gMenuVideo");
+                ToolStripMenuEx Item = OpenMenu(Box, VideoConvertType.enInvert);
+
+                // the item's IndexChanged (hover), then its group's ChildClosed (closed without a click)
+                App.Call(Menu, "OnChanged_Convert", Item, EventArgs.Empty);
+                Assert.Equal(VideoConvertType.enInvert, Assert.Single(Box.Series.GetConvertType()));
+                Assert.Equal(Color.Black.ToArgb(), Box.Series.GetCrtBitmap32().GetPixel(0, 0).ToArgb());
+                App.Call(Menu, "OnClosed_Convert", Item.OwnerItem, EventArgs.Empty);
+                Assert.Empty(Box.Series.GetConvertType());
+                Assert.Equal(Color.White.ToArgb(), Box.Series.GetCrtBitmap32().GetPixel(0, 0).ToArgb());
+            }
+            finally
+            {
+                CloseLast();
+            }
+        }
+
         [Theory]
         [InlineData(true, false)]
         [InlineData(false, true)]
         public void QrCodeOutlineAndTextAreDrawnAsSet(bool DrawFrame, bool DrawCode)
         {
-            string Png = Path.Combine(App.NewFolder(), "qr.png");
-            File.WriteAllBytes(Png, Convert.FromBase64String(QrPng));
+            string Png = QrFile();
             VideoConvertInfo.QrDrawFrame = DrawFrame;
             VideoConvertInfo.QrDrawCode = DrawCode;
             try
