@@ -335,7 +335,7 @@ namespace BradeRo
                 {
                     gOrgChanged = true;
                     gOrgOffset100ns = OrgOffset100ns;
-                    gCrtTime100ns = gWrapper.CrtTime100ns - gOrgOffset100ns;
+                    gCrtTime100ns = GetCrtTime100ns();
                     return;
                 }
                 gCrtTime100ns = CrtTime100ns;

@@ -91,10 +91,10 @@ namespace LanreNia.Tests
         }
 
         /// <summary>Seeks and waits for the frame shown: (time, grey), or null.</summary>
-        private static Tuple<long, int> Seek(CV_VideoPlayer Player, ConcurrentQueue<Tuple<long, int>> Frames, long Time100ns)
+        private static Tuple<long, int> Seek(CV_VideoPlayer Player, ConcurrentQueue<Tuple<long, int>> Frames, long Time100ns, long Org100ns = 0)
         {
             while (Frames.TryDequeue(out _)) { }
-            Player.SetTime(Time100ns, 0);
+            Player.SetTime(Time100ns, Org100ns);
             Stopwatch Watch = Stopwatch.StartNew();
             Tuple<long, int> Frame;
             while (!Frames.TryDequeue(out Frame) && Watch.ElapsedMilliseconds < 3000) { System.Threading.Thread.Sleep(10); }
@@ -241,6 +241,24 @@ namespace LanreNia.Tests
                     Assert.Equal(Shown * 1000000L, Frame.Item1);
                     Assert.InRange(Frame.Item2, Shown * 12 - 3, Shown * 12 + 3);
                 }
+            }
+        }
+
+        [Fact]
+        public void VideoPlayerKeepsItsFrameWhenTheOriginMoves()
+        {
+            var Frames = new ConcurrentQueue<Tuple<long, int>>();
+            using (CV_VideoPlayer Player = OpenVideo(MakeVideo(App.NewFolder()), Frames))
+            {
+                // played at twice the recorded rate: 1 s shows frame 5 (0.5 s of the file)
+                Player.RecordFrameRate = 10;
+                Player.PlayFrameRate = 20;
+                Assert.InRange(Seek(Player, Frames, 10000000L).Item2, 60 - 3, 60 + 3);
+
+                // a new origin only shifts the time reported for the frame shown
+                Tuple<long, int> Frame = Seek(Player, Frames, 10000000L, 1000000L);
+                Assert.Equal(9000000L, Frame.Item1);
+                Assert.InRange(Frame.Item2, 60 - 3, 60 + 3);
             }
         }
 
