@@ -335,7 +335,7 @@ namespace BradeRo
                 {
                     gOrgChanged = true;
                     gOrgOffset100ns = OrgOffset100ns;
-                    gCrtTime100ns = gWrapper.CrtTime100ns - gOrgOffset100ns;
+                    gCrtTime100ns = GetCrtTime100ns();
                     return;
                 }
                 gCrtTime100ns = CrtTime100ns;
@@ -444,7 +444,8 @@ namespace BradeRo
                             // values set before Open are overwritten here.
                             gRecordFps = gWrapper.FrameRate;
                             gPlayFps = gWrapper.FrameRate;
-                            gTimer.Change(0, gTimerStandByInt);
+                            // The first tick can run before TimerStart has stored the timer.
+                            gTimer?.Change(0, gTimerStandByInt);
                             gTimerState = TimerState.enStandby;
                             // The request is set to enStandby too, so the state check in enStandby
                             // does not switch the timer back out.
@@ -624,6 +625,9 @@ namespace BradeRo
             }
             catch (Exception e)
             {
+                // The timer stopped above runs again, so the player still follows SetTime after a
+                // failed export.
+                TimerStart();
                 // Errors already raised as UtilityException keep their specific code; any other
                 // exception is wrapped as a FileWrite error.
                 if (e is UtilityException)
