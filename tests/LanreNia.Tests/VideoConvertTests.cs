@@ -26,13 +26,6 @@ namespace LanreNia.Tests
 
         private static readonly Color Red = Color.FromArgb(200, 30, 30);
 
-        static VideoConvertTests()
-        {
-            // xunit shadow-copies LanreNia.exe, and Mono looks for the native library beside the copy.
-            string So = Path.Combine(Path.GetDirectoryName(typeof(GraphBox).Assembly.Location), "libOpenCvWrapper64.so");
-            if (!File.Exists(So)) { File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libOpenCvWrapper64.so"), So); }
-        }
-
         /// <summary>File > Open: the canvas's ReadFile, giving the new panel's GraphBox.</summary>
         private static GraphBox OpenFile(string File_)
         {
