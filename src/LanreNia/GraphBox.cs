@@ -2941,11 +2941,10 @@ namespace LanreNia
         private void OnRecordFps(Object sender, EventArgs e)
         {
             VideoContext.EventArgsEx Parm = (VideoContext.EventArgsEx)e;
-            // The recorded rate also becomes the play rate. The current and origin times are then
-            // reapplied, converted from seek seconds with PlayerConst.PlayTimeUnit, so the frame
-            // position follows the new rate.
+            // The current and origin times are then reapplied, converted from seek seconds with
+            // PlayerConst.PlayTimeUnit, so the frame position follows the new rate.
             gSeek.RecordFrameRate = Parm.RecordFps;
-            gSeries.SetPlayFrameRate(Parm.RecordFps);
+            gSeries.SetRecordFrameRate(Parm.RecordFps);
             gSeries.SetVideoTime100ns((Int64)(gSeek.Crt * PlayerConst.PlayTimeUnit), (Int64)(gSeek.Org * PlayerConst.PlayTimeUnit));
         }
 
