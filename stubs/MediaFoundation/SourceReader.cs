@@ -204,30 +204,35 @@ namespace MediaFoundation
             out int pdwActualStreamIndex, out MF_SOURCE_READER_FLAG pdwStreamFlags,
             out long pllTimestamp, out IMFSample ppSample)
         {
+            // The time is written only once the sample is read, as COM marshalling does: the caller
+            // may pass a field (MF_VideoReader's current time) that another thread reads meanwhile.
             pdwActualStreamIndex = dwStreamIndex;
             pdwStreamFlags = 0;
-            pllTimestamp = 0;
             ppSample = null;
             StreamState State = Find(dwStreamIndex);
             if (State == null)
             {
+                pllTimestamp = 0;
                 return HR.MF_E_INVALIDSTREAMNUMBER;
             }
             lock (gLock)
             {
                 if (gDisposed)
                 {
+                    pllTimestamp = 0;
                     return HR.MF_E_SHUTDOWN;
                 }
                 pdwActualStreamIndex = State.Info.Index;
                 if (State.Info.IsVideo && State.Format == null)
                 {
                     // Compressed samples are not handed out; a type must be set first.
+                    pllTimestamp = 0;
                     return HR.MF_E_INVALIDREQUEST;
                 }
                 HResult hr = State.Info.IsVideo ? ReadVideo(State, out Sample NewSample) : ReadAudio(State, out NewSample);
                 if (hr != HR.S_OK)
                 {
+                    pllTimestamp = 0;
                     return hr;
                 }
                 pllTimestamp = State.NextTime100ns;
