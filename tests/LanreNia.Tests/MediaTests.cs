@@ -1,0 +1,327 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BradeRo;
+using Xunit;
+
+namespace LanreNia.Tests
+{
+    /// <summary>
+    /// B5/B11 audio files, G1/G2 video panels and I1/I2 synced playback, through the canvas
+    /// handlers and the Media Foundation stand-in. The inputs are made with ffmpeg.
+    /// </summary>
+    public class MediaTests
+    {
+        /// <summary>Stereo 440 Hz sine, R = -0.5 L.</summary>
+        private const string Stereo = "-f lavfi -i \"sine=frequency=440:duration={0}\" -af \"pan=stereo|c0=c0|c1=-0.5*c0\" ";
+        /// <summary>2 s at 10 fps, 64x48; frame N has luma 16 + 10 N.</summary>
+        private const string Frames = "-f lavfi -i \"nullsrc=s=64x48:r=10:d=2,geq=lum='N*10+16':cb=128:cr=128\" ";
+
+        [Theory]
+        [InlineData("a.wav")]
+        [InlineData("a.mp3")]
+        public void OpenAudioMakesLeftRightGraphsWithTheFileSamples(string Name)
+        {
+            string File_ = Path.Combine(App.NewFolder(), Name);
+            Ffmpeg(string.Format(Stereo, 0.5) + File_);
+            float[] Expected = Decode(File_);
+            try
+            {
+                Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { File_ } }));
+
+                Assert.Equal(2, App.Panels.Count);
+                for (int ch = 0; ch < 2; ch++)
+                {
+                    GraphData Data = App.Panels[ch].Series.GetReferrenceData()[0];
+                    Assert.Equal(ch == 0 ? "L" : "R", Data.SubTitle);
+                    Assert.Equal(Name, Data.MainTitle);
+                    Assert.Equal(44100, Data.SamplingF);
+                    Assert.Equal(Expected.Length / 2, Data.PlotDataY_Ref.Length);
+                    Assert.Equal(1000 / 44100.0, Data.PlotDataX_Ref[1000], 9);
+                    for (int i = 0; i < Data.PlotDataY_Ref.Length; i++)
+                    {
+                        Assert.Equal(Expected[2 * i + ch], Data.PlotDataY_Ref[i], 6);
+                    }
+                }
+            }
+            finally
+            {
+                Clear();
+            }
+        }
+
+        /// <summary>Select All, then Save(Selected) as .wav: the series are summed into one channel.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void SaveSelectedAsWavReadsBackTheSummedSamples(bool Pcm)
+        {
+            string Dir = App.NewFolder();
+            string Source = Path.Combine(Dir, "a.wav"), Saved = Path.Combine(Dir, "saved.wav");
+            Ffmpeg(string.Format(Stereo, 0.2) + Source);
+            bool OldPcm = GraphConvertInfo.MediaDataPCM;
+            try
+            {
+                Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { Source } }));
+                double[] L = App.Panels[0].Series.GetReferrenceData()[0].PlotDataY_Ref;
+                double[] R = App.Panels[1].Series.GetReferrenceData()[0].PlotDataY_Ref;
+                App.Call(App.Canvas, "SelectAll", true);
+                GraphConvertInfo.MediaDataPCM = Pcm;
+
+                Assert.True((bool)App.Call(App.Canvas, "WriteFile", Saved, App.Call(App.Canvas, "GetSelectedGraphIndex"), false));
+
+                Assert.True(UtilityGraph.ReadFile(Saved, out List<GraphData> Back, null));
+                double[] Y = Assert.Single(Back).PlotDataY_Ref;
+                Assert.Equal(L.Length, Y.Length);
+                // PCM is written peak-normalised to 16 bits; float as it is.
+                double Peak = Pcm ? L.Zip(R, (l, r) => Math.Abs((float)(l + r))).Max() : 1.0;
+                for (int i = 0; i < Y.Length; i++)
+                {
+                    Assert.True(Math.Abs((float)(L[i] + R[i]) / Peak - Y[i]) < (Pcm ? 1.0 / 32767 : 1e-7), "sample " + i);
+                }
+            }
+            finally
+            {
+                GraphConvertInfo.MediaDataPCM = OldPcm;
+                Clear();
+            }
+        }
+
+        /// <summary>The seek bar's slider shows the first frame at or after its time.</summary>
+        [Theory]
+        [InlineData("v.mp4", "-pix_fmt yuv420p ")]
+        [InlineData("v.avi", "-c:v mpeg4 -q:v 1 ")]
+        public void OpenVideoMakesAPanelWhoseSliderShowsTheFrameForItsTime(string Name, string Codec)
+        {
+            string File_ = Path.Combine(App.NewFolder(), Name);
+            Ffmpeg(Frames + Codec + File_);
+            try
+            {
+                Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { File_ } }));
+                GraphPanel Video = Assert.Single(App.Panels);
+                Assert.Equal(DataType.enDataVideo, Video.Series.DataType);
+                Assert.Equal(10.0, Video.Seek.RecordFrameRate);
+                Assert.Equal(0, ShownFrame(Video));
+
+                foreach (double Time in new[] { 1.2, 0.3, 0.75 })
+                {
+                    Slide(Video, Time);
+                    WaitFrame(Video, (int)Math.Ceiling(Video.Seek.Crt * 10 - 1e-6));
+                }
+            }
+            finally
+            {
+                Clear();
+            }
+        }
+
+        [Fact]
+        public void VideoSeekBarPlaysPausesAndSteps()
+        {
+            string File_ = Path.Combine(App.NewFolder(), "v.avi");
+            Ffmpeg(Frames + "-c:v mpeg4 -q:v 1 " + File_);
+            try
+            {
+                Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { File_ } }));
+                GraphPanel Video = App.Panels[0];
+
+                App.Call(Video.Seek, "OnPlayClickOn", null, EventArgs.Empty);
+                App.Pump(600);
+                App.Call(Video.Seek, "OnPauseClickOn", null, EventArgs.Empty);
+                double Paused = Video.Seek.Crt;
+                Assert.InRange(Paused, 0.3, 1.0);
+                WaitFrame(Video, (int)Math.Ceiling(Paused * 10 - 1e-6));
+                App.Pump(400);
+                Assert.Equal(Paused, Video.Seek.Crt);
+
+                App.Call(Video.Seek, "OnStepFwdClick", null, EventArgs.Empty);
+                Assert.Equal(Paused + 0.1, Video.Seek.Crt, 6);
+                WaitFrame(Video, (int)Math.Ceiling((Paused + 0.1) * 10 - 1e-6));
+                App.Call(Video.Seek, "OnStepBackClick", null, EventArgs.Empty);
+                App.Call(Video.Seek, "OnStepBackClick", null, EventArgs.Empty);
+                WaitFrame(Video, (int)Math.Ceiling((Paused - 0.1) * 10 - 1e-6));
+
+                // Un-pausing resumes from the shown time.
+                App.Call(Video.Seek, "OnPauseClickOff", null, EventArgs.Empty);
+                App.Pump(300);
+                Assert.InRange(Video.Seek.Crt, Paused, Paused + 0.8);
+                App.Call(Video.Seek, "OnPlayClickOff", null, EventArgs.Empty);
+            }
+            finally
+            {
+                Clear();
+            }
+        }
+
+        /// <summary>
+        /// G2: the recording rate scales the time line by play/record (10/20 here), for the seek bar
+        /// and for the player alike; the playback rate likewise.
+        /// </summary>
+        [Fact]
+        public void VideoFpsEntriesRescaleTheTimeLine()
+        {
+            string File_ = Path.Combine(App.NewFolder(), "v.mp4");
+            Ffmpeg(Frames + "-pix_fmt yuv420p " + File_);
+            try
+            {
+                Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { File_ } }));
+                GraphPanel Video = App.Panels[0];
+                double Last = Video.Series.LastTimeSec;
+                VideoContext Menu = (VideoContext)App.Get(Video.GraphBox, "gMenuVideo");
+
+                EnterFps(Menu, "gTextRecordFps", "OnKeyDownRecordFps", "20");
+                Assert.Equal(20.0, Video.Seek.RecordFrameRate);
+                Assert.Equal(Last / 2, Video.Series.LastTimeSec, 6);
+                Assert.Equal(Last / 2, (double)App.Get(Video.Seek, "gEnd"), 6);
+                Slide(Video, 0.5);
+                WaitFrame(Video, (int)Math.Ceiling(Video.Seek.Crt * 20 - 1e-6));
+
+                EnterFps(Menu, "gTextPlayFps", "OnKeyDownPlayFps", "5");
+                Assert.Equal(Last / 4, Video.Series.LastTimeSec, 6);
+                Assert.Equal(Last / 4, (double)App.Get(Video.Seek, "gEnd"), 6);
+                Slide(Video, 0.2);
+                WaitFrame(Video, (int)Math.Ceiling(Video.Seek.Crt * 40 - 1e-6));
+            }
+            finally
+            {
+                Clear();
+            }
+        }
+
+        /// <summary>
+        /// I1 turns R's sound off, I2 plays: temp.wav holds L only, the player's clock runs, the
+        /// graphs and the video follow it, and Pause stops them.
+        /// </summary>
+        [Fact]
+        public void SyncroPlaybackPlaysTheChosenSeriesAndMovesGraphsAndVideo()
+        {
+            string Dir = App.NewFolder();
+            string Audio = Path.Combine(Dir, "a.wav"), Video_ = Path.Combine(Dir, "v.avi");
+            Ffmpeg(string.Format(Stereo, 3) + Audio);
+            Ffmpeg(Frames + "-c:v mpeg4 -q:v 1 " + Video_);
+            string Temp = VideoInfo.GetTempWaveFile();
+            File.Delete(Temp);
+            GraphMenu Menu = (GraphMenu)App.Get(App.Canvas, "gMenu");
+            CheckButton Play = Menu.Syncro.Child.Find(x => x.Text == CanvasMenu.MenuSyncroPlay);
+            CheckButton Pause = Menu.Syncro.Child.Find(x => x.Text == CanvasMenu.MenuSyncroPause);
+            try
+            {
+                Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { Audio, Video_ } }));
+                GraphPanel L = App.Panels[0], R = App.Panels[1], Video = App.Panels[2];
+                Assert.True(L.SyncEnabled && R.SyncEnabled);
+                GraphContext Context = (GraphContext)App.Get(R.GraphBox, "gMenuGraph");
+                App.Call(Context, "OnOpening", Context, EventArgs.Empty);
+                ((ToolStripMenuEx)App.Get(Context, "gSeriesPlay")).PerformClick();
+                Assert.False(R.Series.GetPlayEnabled(0));
+
+                Play.CheckOn = true;
+                App.Call(App.Canvas, "OnSyncroPlay", Play, EventArgs.Empty);
+                App.Pump(700);
+                object Player = App.Get(App.Get(App.Canvas, "gSyncro"), "gSyncroPlayer");
+                MF_AudioPlayer Session = (MF_AudioPlayer)App.Get(Player, "gPlayer");
+                Session.GetCurrentTime(out long Clock1);
+                double Graph1 = GraphTime(R), Video1 = Video.Seek.Crt;
+                App.Pump(500);
+                Session.GetCurrentTime(out long Clock2);
+                Assert.InRange((Clock2 - Clock1) / 1e7, 0.3, 0.8);
+                Assert.InRange(GraphTime(R) - Graph1, 0.3, 0.8);
+                Assert.InRange(Video.Seek.Crt - Video1, 0.3, 0.8);
+
+                Assert.True(UtilityGraph.ReadFile(Temp, out List<GraphData> Written, null));
+                double[] Expected = L.Series.GetReferrenceData()[0].PlotDataY_Ref, Sound = Assert.Single(Written).PlotDataY_Ref;
+                Assert.Equal(Expected.Length, Sound.Length);
+                Assert.True(Expected.Zip(Sound, (e, w) => Math.Abs(e - w)).Max() < 1e-7);
+
+                Pause.CheckOn = true;
+                App.Call(App.Canvas, "OnSyncroPause", Pause, EventArgs.Empty);
+                Assert.Equal(MF_AudioPlayer.PlayState.Paused, Session.GetState());
+                double Graph2 = GraphTime(L), Video2 = Video.Seek.Crt;
+                App.Pump(500);
+                Assert.Equal(Graph2, GraphTime(L));
+                Assert.Equal(Video2, Video.Seek.Crt);
+            }
+            finally
+            {
+                Play.CheckOn = false;
+                App.Call(App.Canvas, "OnSyncroPlay", Play, EventArgs.Empty);
+                Clear();
+            }
+        }
+
+        //----------------------------------------------------------------------------
+        /// <summary>Removes every graph: Remove All leaves video panels (never selected), their title's close button removes them.</summary>
+        private static void Clear()
+        {
+            App.RemoveAll();
+            var Titles = (List<TitlePanel>)App.Get(App.Canvas, "gTitlePanel");
+            while (Titles.Count != 0)
+            {
+                App.Call(App.Canvas, "OnTitleClose", Titles[0], EventArgs.Empty);
+            }
+        }
+
+        private static double GraphTime(GraphPanel Panel)
+        {
+            Panel.Series.GetReferrenceData()[0].GetCrtTimeSec(out double Time);
+            return Time;
+        }
+
+        /// <summary>Places the seek knob at Time and drags it there (SeekBarPanel's move handler).</summary>
+        private static void Slide(GraphPanel Video, double Time)
+        {
+            Video.Seek.Crt = Time;
+            App.Call(Video.Seek, "OnSeekBtnMove", null, EventArgs.Empty);
+        }
+
+        /// <summary>Types a rate into the video menu's FPS box and presses Enter.</summary>
+        private static void EnterFps(VideoContext Menu, string Box, string KeyHandler, string Text)
+        {
+            ToolStripTextBox Item = (ToolStripTextBox)App.Get(Menu, Box);
+            Item.Text = Text;
+            App.Call(Menu, KeyHandler, Item.TextBox, new KeyPressEventArgs('\r'));
+        }
+
+        /// <summary>Frame number of the picture the panel shows (-1: none).</summary>
+        private static int ShownFrame(GraphPanel Video)
+        {
+            VideoStream Stream = (VideoStream)App.Get(Video.Series.GetReferrenceData()[0], "gVideo");
+            if (Stream.CrtBitmap32 == null) { return -1; }
+            return (int)Math.Round(Stream.CrtBitmap32.GetPixel(10, 10).R / 11.64);
+        }
+
+        /// <summary>Waits for the player (its own timer thread, ffmpeg restarts on seeks) to show Frame.</summary>
+        private static void WaitFrame(GraphPanel Video, int Frame)
+        {
+            for (int i = 0; i < 100 && ShownFrame(Video) != Frame; i++) { App.Pump(50); }
+            Assert.Equal(Frame, ShownFrame(Video));
+        }
+
+        /// <summary>The file's samples as ffmpeg decodes them, interleaved L, R.</summary>
+        private static float[] Decode(string File_)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("ffmpeg", "-v error -i \"" + File_ + "\" -f f32le -ac 2 -") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                MemoryStream Raw = new MemoryStream();
+                p.StandardOutput.BaseStream.CopyTo(Raw);
+                p.WaitForExit();
+                byte[] Bytes = Raw.ToArray();
+                float[] Samples = new float[Bytes.Length / 4];
+                Buffer.BlockCopy(Bytes, 0, Samples, 0, Samples.Length * 4);
+                return Samples;
+            }
+        }
+
+        private static void Ffmpeg(string Args)
+        {
+            using (Process p = Process.Start(new ProcessStartInfo("ffmpeg", "-y -v error " + Args) { UseShellExecute = false, RedirectStandardError = true }))
+            {
+                string Error = p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                Assert.True(p.ExitCode == 0, Error);
+            }
+        }
+    }
+}
