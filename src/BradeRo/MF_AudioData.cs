@@ -363,9 +363,9 @@ namespace BradeRo
                             {
                                 case 8:
                                     {
-                                        // 8-bit PCM is unsigned, so this maps 0..255 to 0..1
-                                        // rather than -1..1.
-                                        f = WAV[i] / 255.0f;
+                                        // 8-bit PCM is unsigned with 128 as zero, so this maps
+                                        // 0..255 to -1..1 like the other depths.
+                                        f = (WAV[i] - 128) / 128.0f;
                                         break;
                                     }
                                 case 16:

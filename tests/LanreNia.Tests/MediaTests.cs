@@ -53,6 +53,34 @@ namespace LanreNia.Tests
             }
         }
 
+        /// <summary>With MediaDataPCM set the reader asks for PCM at the file's own depth.</summary>
+        [Theory]
+        [InlineData("pcm_u8")]
+        [InlineData("pcm_s16le")]
+        [InlineData("pcm_s24le")]
+        [InlineData("pcm_s32le")]
+        public void PcmModeReadsEveryDepthAsTheFileSamples(string Codec)
+        {
+            string File_ = Path.Combine(App.NewFolder(), "a.wav");
+            Ffmpeg(string.Format(Stereo, 0.1) + "-c:a " + Codec + " " + File_);
+            float[] Expected = Decode(File_);
+            bool OldPcm = GraphConvertInfo.MediaDataPCM;
+            try
+            {
+                GraphConvertInfo.MediaDataPCM = true;
+                Assert.True(UtilityGraph.ReadFile(File_, out List<GraphData> Graphs, null));
+                Assert.Equal(2, Graphs.Count);
+                for (int i = 0; i < Expected.Length; i++)
+                {
+                    Assert.True(Math.Abs(Expected[i] - Graphs[i % 2].PlotDataY_Ref[i / 2]) < 1e-4, "sample " + i);
+                }
+            }
+            finally
+            {
+                GraphConvertInfo.MediaDataPCM = OldPcm;
+            }
+        }
+
         /// <summary>Select All, then Save(Selected) as .wav: the series are summed into one channel.</summary>
         [Theory]
         [InlineData(false)]
