@@ -788,12 +788,13 @@ namespace BradeRo
             if (gType == ShapeElementType.enArc && DataIndex >= 4)
                 return false;
 
-            // For enOrgMove and enUpdatePointMove the stored matrix is changed, so the move
-            // persists. Any other type moves a clone. gData then shows the moved point but the
-            // stored matrix does not, so the next Affine from gAffineMat drops that move.
+            // For enUpdate, enOrgMove and enUpdatePointMove the stored matrix is changed, so the
+            // move persists. enTemporary moves a clone, so gData shows the moved point but the
+            // next Affine from gAffineMat drops that move.
             Matrix<double> LoAffine;
             switch (AffineType)
             {
+                case ShapeAffineType.enUpdate:
                 case ShapeAffineType.enOrgMove:
                 case ShapeAffineType.enUpdatePointMove:
                     LoAffine = gAffineMat[DataIndex];
@@ -858,11 +859,12 @@ namespace BradeRo
             if (gType == ShapeElementType.enArc && DataIndex >= 4)
                 return false;
 
-            // Same persistence rule as in AffineMove. Only enOrgMove and enUpdatePointMove keep
-            // the scale in gAffineMat. Other types scale a clone just to refresh gData.
+            // Same persistence rule as in AffineMove. enUpdate, enOrgMove and enUpdatePointMove
+            // keep the scale in gAffineMat. enTemporary scales a clone just to refresh gData.
             Matrix<double> LoAffine;
             switch (AffineType)
             {
+                case ShapeAffineType.enUpdate:
                 case ShapeAffineType.enOrgMove:
                 case ShapeAffineType.enUpdatePointMove:
                     LoAffine = gAffineMat[DataIndex];
