@@ -39,10 +39,10 @@ namespace LanreNia.Tests
             App.Call(App.Canvas, Handler, Btn, EventArgs.Empty);
         }
 
-        /// <summary>Turns the mode off again and removes every graph, as the tests found the canvas.</summary>
-        private static void End(Func<string> Caption, string Handler)
+        /// <summary>Cancels the mode as Esc does and removes every graph, as the tests found the canvas.</summary>
+        private static void End()
         {
-            if (Caption != null) { Mode(Caption, Handler); }
+            App.Call(App.Canvas, "CancelMenu", (object)null);
             App.Call(App.Canvas, "OnRemoteRemoveAll", null, EventArgs.Empty);
         }
 
@@ -106,16 +106,16 @@ namespace LanreNia.Tests
         public void LineFitBoxShowsTheFormulaOfTheDraggedLine(string GraphType, int X1, int Y1)
         {
             GraphBox Box = Load(GraphType);
-            Mode(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit");
                 Drag(Box, 50, 200, X1, Y1);
 
                 Assert.Equal(2, Shapes(Box).Count);
                 Assert.Equal(ShapeElementType.enLine, Tip(Shapes(Box)[0]).Elements[0].Type);
                 Assert.Equal(LineFormula(Box, 50, 200, X1, Y1), Text(Box, "TipLineText"));
             }
-            finally { End(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit"); }
+            finally { End(); }
         }
 
         //---- F2 ----
@@ -123,9 +123,9 @@ namespace LanreNia.Tests
         public void ExpFitBoxShowsATimeConstantOfOneFifthOfTheDraggedSpan()
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeExpFit, "OnShapeExpFit");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeExpFit, "OnShapeExpFit");
                 Drag(Box, 50, 200, 250, 40);
 
                 AreaScale S = Box.Series.GetCanvasScaleRef();
@@ -133,7 +133,7 @@ namespace LanreNia.Tests
                 Assert.Equal(ShapeElementType.enPolygonExp, Tip(Shapes(Box)[0]).Elements[0].Type);
                 Assert.Equal(CommonText.TimeConstant + " " + F(Tc), Text(Box, "TipExpText"));
             }
-            finally { End(() => CanvasMenu.MenuShapeExpFit, "OnShapeExpFit"); }
+            finally { End(); }
         }
 
         //---- F3, F4, F5 ----
@@ -145,9 +145,9 @@ namespace LanreNia.Tests
         {
             Func<string> Caption_ = () => (string)typeof(CanvasMenu).GetProperty(Caption).GetValue(null);
             GraphBox Box = Load();
-            Mode(Caption_, Handler);
             try
             {
+                Mode(Caption_, Handler);
                 Drag(Box, 200, 100, 300, 150);
                 Mouse(Box, "OnMouseDown", MouseButtons.Left, 400, 220);
                 Mouse(Box, "OnMouseUp", MouseButtons.Left, 400, 220);
@@ -161,16 +161,16 @@ namespace LanreNia.Tests
                 DblPoint Last = Type == ShapeElementType.enArc ? P[3] : P[P.Count - 1 - (Type == ShapeElementType.enRectangle ? 1 : 0)];
                 Assert.Equal(new[] { 200.0, 100, 300, 150 }, new[] { First.X, First.Y, Last.X, Last.Y });
             }
-            finally { End(Caption_, Handler); }
+            finally { End(); }
         }
 
         [Fact]
         public void RectMemoTakesTheTextTypedAfterADoubleClick()
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
                 Drag(Box, 200, 100, 300, 150);
                 Mouse(Box, "OnMouseDown", MouseButtons.Left, 250, 125);
                 Mouse(Box, "OnMouseUp", MouseButtons.Left, 250, 125);
@@ -184,7 +184,7 @@ namespace LanreNia.Tests
                 Assert.Equal("memo\r\ntext", Tip(Shapes(Box).Single()).Text);
                 Assert.DoesNotContain(Box.Controls.OfType<TextBoxEx>(), x => x.Visible);
             }
-            finally { End(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo"); }
+            finally { End(); }
         }
 
         //---- F6 ----
@@ -195,14 +195,14 @@ namespace LanreNia.Tests
         {
             Func<string> Caption_ = () => (string)typeof(CanvasMenu).GetProperty(Caption).GetValue(null);
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
-            Drag(Box, 50, 50, 100, 80);     // inside
-            Drag(Box, 120, 60, 250, 90);    // half inside
-            Drag(Box, 300, 150, 400, 200);  // outside
-            Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
-            Mode(Caption_, Handler);
             try
             {
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
+                Drag(Box, 50, 50, 100, 80);     // inside
+                Drag(Box, 120, 60, 250, 90);    // half inside
+                Drag(Box, 300, 150, 400, 200);  // outside
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
+                Mode(Caption_, Handler);
                 Drag(Box, 30, 30, 180, 120);
 
                 if (Handler == "OnShapeAreaSelect")
@@ -214,7 +214,7 @@ namespace LanreNia.Tests
                     Assert.Equal(new[] { 120.0, 300 }, Shapes(Box).Select(x => Points(x)[0].X));
                 }
             }
-            finally { End(Caption_, Handler); }
+            finally { End(); }
         }
 
         //---- F7 ----
@@ -268,12 +268,12 @@ namespace LanreNia.Tests
         public void ShapeMenuEntryChangesTheRightClickedShape(int Shape, string Group, string Entry, int Index, string What, string Expected)
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
-            Drag(Box, 200, 100, 300, 150);
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
-            Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Drag(Box, 200, 100, 300, 150);
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
                 Drag(Box, 350, 60, 450, 60);
                 ShapeTip Other = Tip(Shapes(Box)[1 - Shape]);
                 string OtherBefore = Style(Other, What);
@@ -284,7 +284,30 @@ namespace LanreNia.Tests
                 Assert.Equal(Expected, Style(Tip(Shapes(Box)[Shape]), What));
                 Assert.Equal(OtherBefore, Style(Tip(Shapes(Box)[1 - Shape]), What));
             }
-            finally { End(() => CanvasMenu.MenuShapeLine, "OnShapeLine"); }
+            finally { End(); }
+        }
+
+        /// <summary>The font name list is built from the font set in use; the standard sets list
+        /// Windows fonts, so the installed set is used here.</summary>
+        [Fact]
+        public void ShapeMenuFontNameChangesTheMemoFont()
+        {
+            GraphBox Box = Load();
+            try
+            {
+                AppInfo.AppSetting.SetFont(true);
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Drag(Box, 200, 100, 300, 150);
+                string Name = AppInfo.AppSetting.FontFamilies.Last().Name;
+                ShapeMenu(Box, 250, 125, Menu => ((ToolStripMenuItem)App.Get(App.Get(Menu, "gFont"), "gName")).DropDownItems.Cast<ToolStripItem>().Last());
+
+                Assert.Equal(Name, Tip(Shapes(Box).Single()).TextFont.Name);
+            }
+            finally
+            {
+                End();
+                AppInfo.AppSetting.SetFont(false);
+            }
         }
 
         [Theory]
@@ -293,21 +316,21 @@ namespace LanreNia.Tests
         public void ShapeMenuBringsTheShapeToFrontOrBack(string Entry, int X, int Y, string[] Order)
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
-            Drag(Box, 200, 100, 300, 150);
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
-            Mode(() => CanvasMenu.MenuShapeCircle, "OnShapeCircle");
-            Drag(Box, 50, 50, 150, 100);
-            Mode(() => CanvasMenu.MenuShapeCircle, "OnShapeCircle");
-            Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Drag(Box, 200, 100, 300, 150);
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Mode(() => CanvasMenu.MenuShapeCircle, "OnShapeCircle");
+                Drag(Box, 50, 50, 150, 100);
+                Mode(() => CanvasMenu.MenuShapeCircle, "OnShapeCircle");
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
                 Drag(Box, 150, 125, 350, 125);
                 ShapeMenu(Box, X, Y, Menu => (ToolStripItem)App.Get(Menu, Entry));
 
                 Assert.Equal(Order, Shapes(Box).Select(x => x.Name));
             }
-            finally { End(() => CanvasMenu.MenuShapeLine, "OnShapeLine"); }
+            finally { End(); }
         }
 
         //---- F8 ----
@@ -315,9 +338,9 @@ namespace LanreNia.Tests
         public void MemoMovesResizesAndNudgesWithMouseAndKeysAndDeleteRemovesIt()
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
                 Drag(Box, 200, 100, 300, 150);
                 ShapeObject Memo = Shapes(Box).Single();
                 Func<double[]> Corners = () => new[] { Points(Memo)[0].X, Points(Memo)[0].Y, Points(Memo)[2].X, Points(Memo)[2].Y };
@@ -334,16 +357,16 @@ namespace LanreNia.Tests
                 Key(Box, Keys.Delete);
                 Assert.Empty(Shapes(Box));
             }
-            finally { End(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo"); }
+            finally { End(); }
         }
 
         [Fact]
         public void DeformingAFitLineUpdatesItsFormula()
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit");
                 Drag(Box, 50, 200, 150, 150);
                 Drag(Box, 150, 150, 250, 40);           // end handle
                 Assert.Equal(LineFormula(Box, 50, 200, 250, 40), Text(Box, "TipLineText"));
@@ -351,7 +374,7 @@ namespace LanreNia.Tests
                 Drag(Box, 200, 80, 220, 90);            // body: move
                 Assert.Equal(LineFormula(Box, 70, 210, 270, 50), Text(Box, "TipLineText"));
             }
-            finally { End(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit"); }
+            finally { End(); }
         }
 
         //---- F9 ----
@@ -359,28 +382,28 @@ namespace LanreNia.Tests
         public void ShapesAreKeptThroughSsgSaveAndOpen()
         {
             GraphBox Box = Load();
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
-            Drag(Box, 200, 100, 300, 150);
-            // No memo text: under Mono, removing a graph opened from .ssg with memo text makes the
-            // text box paint with its tip's disposed region (GDI+ InvalidParameter).
-            ShapeMenu(Box, 250, 125, Menu => ((ToolStripMenuItem)App.Get(App.Get(Menu, "gPen"), "gWidth")).DropDownItems[2]);
-            Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
-            Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
-            Drag(Box, 50, 60, 150, 90);
-            Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
-            Func<GraphBox, string[]> Describe = B => Shapes(B).Select(x => Tip(x).Elements[0].Type + " "
-                + string.Join(";", Points(x).Take(3).Select(p => p.X + "," + p.Y)) + " " + Tip(x).Text + " " + Tip(x).ElementsPen.Width).ToArray();
-            string[] Before = Describe(Box);
-            string File_ = Path.Combine(App.NewFolder(), "s.ssg");
             try
             {
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Drag(Box, 200, 100, 300, 150);
+                // No memo text: under Mono, removing a graph opened from .ssg with memo text makes the
+                // text box paint with its tip's disposed region (GDI+ InvalidParameter).
+                ShapeMenu(Box, 250, 125, Menu => ((ToolStripMenuItem)App.Get(App.Get(Menu, "gPen"), "gWidth")).DropDownItems[2]);
+                Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
+                Drag(Box, 50, 60, 150, 90);
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
+                Func<GraphBox, string[]> Describe = B => Shapes(B).Select(x => Tip(x).Elements[0].Type + " "
+                    + string.Join(";", Points(x).Take(3).Select(p => p.X + "," + p.Y)) + " " + Tip(x).Text + " " + Tip(x).ElementsPen.Width).ToArray();
+                string[] Before = Describe(Box);
+                string File_ = Path.Combine(App.NewFolder(), "s.ssg");
                 Assert.True((bool)App.Call(App.Canvas, "WriteFile", File_, new List<int> { 0 }, false));
-                End(null, null);
+                End();
                 Assert.True((bool)App.Call(App.Canvas, "ReadFile", (object)new[] { File_ }));
 
                 Assert.Equal(Before, Describe(Panels().Single().GraphBox));
             }
-            finally { End(null, null); }
+            finally { End(); }
         }
     }
 }
