@@ -129,9 +129,12 @@ namespace LanreNia.Tests
                 Drag(Box, 50, 200, 250, 40);
 
                 AreaScale S = Box.Series.GetCanvasScaleRef();
-                double Tc = (S.GetCanvasToDataX(250) - S.GetCanvasToDataX(50)) * 0.2;
+                Func<int, string> Tc = X1 => CommonText.TimeConstant + " " + F((S.GetCanvasToDataX(X1) - S.GetCanvasToDataX(50)) * 0.2);
                 Assert.Equal(ShapeElementType.enPolygonExp, Tip(Shapes(Box)[0]).Elements[0].Type);
-                Assert.Equal(CommonText.TimeConstant + " " + F(Tc), Text(Box, "TipExpText"));
+                Assert.Equal(Tc(250), Text(Box, "TipExpText"));
+
+                Drag(Box, 250, 120, 350, 120);          // right handle: the box follows the deform
+                Assert.Equal(Tc(350), Text(Box, "TipExpText"));
             }
             finally { End(); }
         }
