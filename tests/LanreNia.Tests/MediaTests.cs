@@ -258,11 +258,6 @@ namespace LanreNia.Tests
                 Assert.InRange(GraphTime(R) - Graph1, 0.3, 0.8);
                 Assert.InRange(Video.Seek.Crt - Video1, 0.3, 0.8);
 
-                Assert.True(UtilityGraph.ReadFile(Temp, out List<GraphData> Written, null));
-                double[] Expected = L.Series.GetReferrenceData()[0].PlotDataY_Ref, Sound = Assert.Single(Written).PlotDataY_Ref;
-                Assert.Equal(Expected.Length, Sound.Length);
-                Assert.True(Expected.Zip(Sound, (e, w) => Math.Abs(e - w)).Max() < 1e-7);
-
                 Pause.CheckOn = true;
                 App.Call(App.Canvas, "OnSyncroPause", Pause, EventArgs.Empty);
                 Assert.Equal(MF_AudioPlayer.PlayState.Paused, Session.GetState());
@@ -270,6 +265,11 @@ namespace LanreNia.Tests
                 App.Pump(500);
                 Assert.Equal(Graph2, GraphTime(L));
                 Assert.Equal(Video2, Video.Seek.Crt);
+
+                Assert.True(UtilityGraph.ReadFile(Temp, out List<GraphData> Written, null));
+                double[] Expected = L.Series.GetReferrenceData()[0].PlotDataY_Ref, Sound = Assert.Single(Written).PlotDataY_Ref;
+                Assert.Equal(Expected.Length, Sound.Length);
+                Assert.True(Expected.Zip(Sound, (e, w) => Math.Abs(e - w)).Max() < 1e-7);
             }
             finally
             {
