@@ -11,8 +11,8 @@ namespace LanreNia
 		public const int AxisX_Height = 40;
 		/// <summary>Y軸領域の幅 (初期値、描画時に再計算)</summary>
 		public const int AxisY_Width = 60;
-		/// <summary>計測バーのマウス移動を許可</summary>
-		public const bool ToolMoveEnabled = true;
+		/// <summary>計測バー・カーソルが自分で移動するか (false: キャンバスが同期・近傍点・スクロール・キー移動を行う)</summary>
+		public const bool ToolMoveEnabled = false;
 		/// <summary>クリップボードのデータ確認で解析する最大行数</summary>
 		public const int ClipboardCheckMax = 100;
 
