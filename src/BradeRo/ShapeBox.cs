@@ -1824,7 +1824,7 @@ namespace BradeRo
             gMouseOldPoint = newPos;
             this.Focus();
 
-            if (gMouseMode == ShapeMouseMode.enNormal || gMouseEventMask == ShapeEvent.enEventMask)
+            if (gMouseMode == ShapeMouseMode.enNon || gMouseEventMask == ShapeEvent.enEventMask)
             {
                 return;
             }
@@ -1900,7 +1900,7 @@ namespace BradeRo
                 DblPoint DiffPos = new DblPoint(curPos.X - gMouseOldPoint.X, curPos.Y - gMouseOldPoint.Y);
                 gMouseOldPoint = curPos;
 
-                if (gMouseMode == ShapeMouseMode.enNormal || gMouseEventMask == ShapeEvent.enEventMask)
+                if (gMouseMode == ShapeMouseMode.enNon || gMouseEventMask == ShapeEvent.enEventMask)
                 {
                     return;
                 }
@@ -1985,7 +1985,7 @@ namespace BradeRo
             DblPoint DiffPos = new DblPoint(curPos.X - gMouseOldPoint.X, curPos.Y - gMouseOldPoint.Y);
             gMouseOldPoint = curPos;
 
-            if (gMouseMode == ShapeMouseMode.enNormal || gMouseEventMask == ShapeEvent.enEventMask)
+            if (gMouseMode == ShapeMouseMode.enNon || gMouseEventMask == ShapeEvent.enEventMask)
             {
                 return;
             }
@@ -2077,7 +2077,7 @@ namespace BradeRo
 
             DblPoint MousePos = new DblPoint(e.X, e.Y);
 
-            if (gMouseMode == ShapeMouseMode.enNormal || gMouseEventMask == ShapeEvent.enEventMask)
+            if (gMouseMode == ShapeMouseMode.enNon || gMouseEventMask == ShapeEvent.enEventMask)
             {
                 return;
             }

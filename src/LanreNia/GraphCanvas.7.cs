@@ -471,9 +471,9 @@ namespace LanreNia
 			// 同期しているCanvas全体を計算して移動量と向きを決定
 			for (int i = 0; i < this.gGraphPanel.Count; i++)
 			{
-				// Panels in normal style are skipped here; they are handled by the second loop,
-				// which excludes only maximized panels.
-				if (this.gStyle[i] == BoxStyle.enNormal) { continue; }
+				// Only maximized panels are scrolled here; the others are handled by the second
+				// loop, which excludes maximized panels.
+				if (this.gStyle[i] != BoxStyle.enMaximize) { continue; }
 				if (syncChanged && this.gGraphPanel[i].SyncEnabled)
 				{
 					this.gGraphPanel[i].PlotMoveSync(syncDiff, 0d);
@@ -527,8 +527,7 @@ namespace LanreNia
 			for (int i = 0; i < this.gGraphPanel.Count; i++)
 			{
 				// Maximized panels were already moved in the first loop, so only the other styles
-				// receive the synced shift here. Non-normal, non-maximized panels that are synced
-				// can be shifted a second time.
+				// receive the synced shift here.
 				if (this.gStyle[i] != BoxStyle.enMaximize)
 				{
 					// 同期
