@@ -113,7 +113,8 @@ namespace LanreNia
 
             List<AreaScale> AreaScales = new List<AreaScale>();
 
-            foreach (GraphPanel GraphPanel in GraphPanels) AreaScales.AddRange(GraphPanel.Series.GetCanvasScaleRefAll());
+            // One scale per panel, so each index lines up with GraphPanels in the loop below.
+            foreach (GraphPanel GraphPanel in GraphPanels) AreaScales.Add(GraphPanel.Series.GetCanvasScaleRef());
 
             double Value = ((Utility_AxisMenu.EventArgsEx)e).MinValue;
 
@@ -154,6 +155,8 @@ namespace LanreNia
                 // and zoom.
                 AreaScale Backup = AreaScales[ii].Clone();
                 AreaScales[ii].SetX(AreaScales[ii].X, AreaScales[ii].Width, X_max, X_min, Scale_X);
+                // Each curve of a combined panel has its own scale, so all of them get the range.
+                GraphPanels[ii].Series.SetCanvasScaleX(X_max, X_min);
                 SetBaseCanvasScale(GraphPanels[ii], AreaScales[ii], Backup);
             }
 
@@ -214,6 +217,8 @@ namespace LanreNia
             // available for the move and zoom calculation.
             AreaScale Backup = AreaScales.Clone();
             AreaScales.SetY(AreaScales.Y, AreaScales.Height, Y_max, Y_min, Scale_Y);
+            // Each curve of a combined panel has its own scale, so all of them get the range.
+            gGraphPanel[Id].Series.SetCanvasScaleY(Y_max, Y_min);
             SetBaseCanvasScale(gGraphPanel[Id], AreaScales, Backup);
 
             AxisResize();
@@ -264,6 +269,8 @@ namespace LanreNia
             {
                 AreaScale Backup = AreaScales[ii].Clone();
                 AreaScales[ii].SetX(AreaScales[ii].X, AreaScales[ii].Width, X_max, X_min, Scale_X);
+                // Each curve of a combined panel has its own scale, so all of them get the range.
+                GraphPanels[ii].Series.SetCanvasScaleX(X_max, X_min);
                 SetBaseCanvasScale(GraphPanels[ii], AreaScales[ii], Backup);
             }
 
@@ -323,6 +330,8 @@ namespace LanreNia
 
             AreaScale Backup = AreaScales.Clone();
             AreaScales.SetY(AreaScales.Y, AreaScales.Height, Y_max, Y_min, Scale_Y);
+            // Each curve of a combined panel has its own scale, so all of them get the range.
+            gGraphPanel[Id].Series.SetCanvasScaleY(Y_max, Y_min);
             SetBaseCanvasScale(gGraphPanel[Id], AreaScales, Backup);
 
             AxisResize();

@@ -104,5 +104,70 @@ namespace LanreNia.Tests
             Assert.Equal(RangeX(0), RangeX(2));
             App.Call(C, "OnKeyDown", C, new KeyEventArgs(Keys.D1));
         }
+
+        [Theory]
+        [InlineData("OnAxisMinValueX")]
+        [InlineData("OnAxisMaxValueX")]
+        public void D11_AxisXMinMaxReachTheWholeSyncGroup_CombinedPanelIncluded(string Handler)
+        {
+            Load("Time,a,b\r\n0,1,10\r\n1,2,20\r\n2,3,30\r\n");
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectComb", null, EventArgs.Empty);
+            Load("Time,c\r\n0,1\r\n2,3\r\n");
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectSyncOn", null, EventArgs.Empty);
+            var Before = RangeX(1);
+            App.Call(C, Handler, Panels[1], new Utility_AxisMenu.EventArgsEx { MinValue = 0.5, MaxValue = 1.5 });
+            var Want = Handler == "OnAxisMinValueX" ? (0.5, Before.Item2) : (Before.Item1, 1.5);
+            Assert.Equal(Want, RangeX(1));
+            foreach (AreaScale s in Panels[0].Series.GetCanvasScaleRefAll())
+            {
+                Assert.Equal(Want, (Math.Round(s.PlotMinX, 9), Math.Round(s.PlotMaxX, 9)));
+            }
+        }
+
+        [Fact]
+        public void D11_AxisUnitXReachesTheSyncGroup_UnitYOnlyItsGraph_MinYBeyondMaxSlides()
+        {
+            Load(Three);
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectSyncOn", null, EventArgs.Empty);
+            App.Call(C, "Select", false, 0, false);
+            App.Call(C, "OnAxisUnitX", Panels[2], new Utility_AxisMenu.EventArgsEx { Unit = "ms" });
+            Assert.All(Panels, p => Assert.Equal("ms", p.Series.UnitX));
+            App.Call(C, "OnAxisUnitY", Panels[2], new Utility_AxisMenu.EventArgsEx { Unit = "V" });
+            Assert.Equal(new[] { "", "", "V" }, Panels.Select(p => p.Series.UnitY));
+            AreaScale s = Panels[1].Series.GetCanvasScaleRef();
+            double Max = s.PlotMaxY, Span = s.PlotMaxY - s.PlotMinY;
+            App.Call(C, "OnAxisMinValueY", Panels[1], new Utility_AxisMenu.EventArgsEx { MinValue = Max + 10 });
+            s = Panels[1].Series.GetCanvasScaleRef();
+            Assert.Equal(Max + 10, s.PlotMinY, 6);
+            Assert.Equal(Max + 10 + Span, s.PlotMaxY, 6);
+        }
+
+        [Fact]
+        public void D11_AxisBackColourAndFont()
+        {
+            Load(Three);
+            Color OldBack = AppInfo.AppSetting.AxisInfoX.BackColor;
+            Font OldFont = (Font)AppInfo.AppSetting.AxisInfoY.TextFont.Clone();
+            Color OldText = AppInfo.AppSetting.AxisInfoY.TextColor;
+            try
+            {
+                App.Call(C, "OnAxisBackColorX", Panels[0], new ColorDialog.EventArgsEx { Color = Color.Pink });
+                Assert.Equal(Color.Pink, AppInfo.AppSetting.AxisInfoX.BackColor);
+                App.Call(C, "OnAxisBackColorY", Panels[1], new ColorDialog.EventArgsEx { Color = Color.Aqua });
+                App.Call(C, "OnAxisFontY", Panels[0], new ToolStrip_FontMenu.EventArgsEx { Name = OldFont.Name, Size = 20, Style = FontStyle.Regular, Color = Color.Red });
+                Assert.Equal(20f, AppInfo.AppSetting.AxisInfoY.TextFont.Size);
+                int Wide = (int)App.Get(C, "gAxisY_Width");
+                Assert.All(Panels, p => Assert.Equal(Wide, p.AxisY_Width));
+                Assert.All(Panels, p => Assert.Equal(Wide, p.GraphAxisY.Width));
+            }
+            finally
+            {
+                App.Call(C, "OnAxisBackColorX", Panels[0], new ColorDialog.EventArgsEx { Color = OldBack });
+                App.Call(C, "OnAxisFontY", Panels[0], new ToolStrip_FontMenu.EventArgsEx { Name = OldFont.Name, Size = OldFont.Size, Style = OldFont.Style, Color = OldText });
+            }
+        }
     }
 }
