@@ -169,5 +169,89 @@ namespace LanreNia.Tests
                 App.Call(C, "OnAxisFontY", Panels[0], new ToolStrip_FontMenu.EventArgsEx { Name = OldFont.Name, Size = OldFont.Size, Style = OldFont.Style, Color = OldText });
             }
         }
+
+        [Fact]
+        public void D9_EditedTitleAndSubtitleReachTheGraphData()
+        {
+            Load(Three);
+            TextBoxLabel Main = (TextBoxLabel)App.Get(Titles[1], "gTextBox");
+            Main.Text = "Volt";
+            App.Call(Main, "EditEnd");
+            TextBoxLabel Sub = ((List<TextBoxLabel>)App.Get(Titles[1], "gTextBoxItem"))[0];
+            Sub.Text = "ch2";
+            App.Call(Sub, "EditEnd");
+            GraphData d = Panels[1].Series.GetReferrenceData()[0];
+            Assert.Equal(("Volt", "ch2"), (d.MainTitle, d.SubTitle));
+            Assert.Equal("a", Panels[0].SubTitle[0]);
+        }
+
+        [Fact]
+        public void D7_TitleDraggedOntoAnotherGraphTakesItsPlace_WindowResizeRelaysOut()
+        {
+            Load(Three);
+            TitlePanel T = Titles[0];
+            App.Call(C, "OnTitleMouseDown", T, Mouse(10, 10));
+            Cursor.Position = C.PointToScreen(new Point(Panels[2].Left + 20, Panels[2].Top + 10));
+            App.Call(C, "OnTitleMouseMove", T, Mouse(10, 30));
+            App.Call(C, "OnTitleMouseUp", T, Mouse(10, 30));
+            Assert.Equal(new[] { "b", "c", "a" }, Panels.Select(p => p.SubTitle[0]));
+            Assert.Equal(new[] { 0, 1, 2 }, Panels.Select(p => p.Id));
+            Assert.Same(T, Titles[2]);
+            Assert.True(Panels[0].Top < Panels[1].Top && Panels[1].Top < Panels[2].Top);
+            Assert.False(T.Select);
+
+            Form F = App.Form;
+            int W = F.Width, PanelW = Panels[0].Width;
+            try
+            {
+                F.Width = W + 100;
+                App.Pump(100);
+                Assert.Equal(PanelW + 100, Panels[0].Width);
+                Assert.Equal(Panels[0].Width - Panels[0].AxisY_Width, Panels[0].Series.GetCanvasScaleRef().Width);
+            }
+            finally { F.Width = W; App.Pump(100); }
+        }
+
+        [Fact]
+        public void D8_MagnifyPutsTheGraphInAColumnOfItsOwn_SeparatorDragResizesColumns()
+        {
+            Load(Three);
+            GraphBox Box = Panels[1].GraphBox;
+            Box.Zoom = true;
+            App.Call(C, "OnZoom", Box, EventArgs.Empty);
+            Assert.Equal(new List<int> { 2, 1 }, (List<int>)App.Get(C, "gRowLineCount"));
+            Assert.True(Panels[1].Left > Panels[0].Right);
+            Assert.Equal(Panels[0].Left, Panels[2].Left);
+            Assert.True(Panels[1].Height > Panels[0].Height);
+
+            ResizeMovePanel Sep = ((List<ResizeMovePanel>)App.Get(C, "gRowSeparator"))[0];
+            int ZoomW = Panels[1].Width;
+            App.Call(C, "OnRowMouseDown", Sep, Mouse(2, 2));
+            Sep.Left -= 50;
+            App.Call(C, "OnRowMouseMove", Sep, Mouse(-48, 2));
+            App.Call(C, "OnRowMouseUp", Sep, Mouse(-48, 2));
+            Assert.Equal(ZoomW + 50, Panels[1].Width);
+            Assert.True(Panels[1].Left > Panels[0].Right);
+
+            Box.Zoom = false;
+            App.Call(C, "OnZoom", Box, EventArgs.Empty);
+            Assert.Equal(new List<int> { 3 }, (List<int>)App.Get(C, "gRowLineCount"));
+            Assert.Equal(Panels[0].Width, Panels[1].Width);
+        }
+
+        [Fact]
+        public void D7_AxisEdgeDragResizesTheAxisOfEveryGraph()
+        {
+            Load(Three);
+            int W = Panels[0].GraphAxisY.Width;
+            Panels[1].GraphAxisY.Width = W + 30;
+            App.Call(Panels[1], "OnAxisResizeY", Panels[1].GraphAxisY, EventArgs.Empty);
+            App.Call(Panels[1], "OnAxisResizeEndY", Panels[1].GraphAxisY, EventArgs.Empty);
+            Assert.All(Panels, p => Assert.Equal(W + 30, p.GraphAxisY.Width));
+            Assert.All(Panels, p => Assert.Equal(p.Width - W - 30, p.Series.GetCanvasScaleRef().Width));
+            Panels[1].GraphAxisY.Width = W;
+            App.Call(Panels[1], "OnAxisResizeY", Panels[1].GraphAxisY, EventArgs.Empty);
+            App.Call(Panels[1], "OnAxisResizeEndY", Panels[1].GraphAxisY, EventArgs.Empty);
+        }
     }
 }
