@@ -63,5 +63,90 @@ namespace LanreNia.Tests
             Key(Keys.D1);
             Assert.False(Bar.Visible);
         }
+
+        private const string Ramp = "Time,a\r\n0,0\r\n1,10\r\n2,20\r\n3,30\r\n4,40\r\n";
+
+        private static void PlaceBar(GraphPanel P, int Id, double X)
+        {
+            Utility_ToolBar Bar = P.GraphTools.GetTool(Id);
+            Bar.SetPlotPosition(new DblPoint(X, Bar.PlotStart.Y), new DblPoint(X, Bar.PlotEnd.Y));
+        }
+
+        [Theory]
+        [InlineData("Remove", "1L", new double[] { 1.5, 2, 3, 4 }, new double[] { 15, 20, 30, 40 })]
+        [InlineData("Remove", "1R", new double[] { 0, 1, 1.5 }, new double[] { 0, 10, 15 })]
+        [InlineData("Remove", "12", new double[] { 0, 1, 1.5, 1.5, 2, 3 }, new double[] { 0, 10, 15, 25, 30, 40 })]
+        [InlineData("Fill", "1L", new double[] { 0, 1, 1.5, 1.5, 2, 3, 4 }, new double[] { 0, 0, 0, 15, 20, 30, 40 })]
+        [InlineData("Fill", "12", new double[] { 0, 1, 1.5, 1.5, 2, 2.5, 2.5, 3, 4 }, new double[] { 0, 10, 15, 0, 0, 0, 25, 30, 40 })]
+        public void D17_EditRangeOfBars5And6(string Edit, string Range, double[] X, double[] Y)
+        {
+            Load(Ramp);
+            App.Call(C, "Select", false, 0, true);
+            Item(Menu.Edit, Edit == "Remove" ? CanvasMenu.MenuEditRemove : (string)App.Get(C, "gMenuEditFill")).CheckOn = true;
+            App.Call(C, "OnEdit" + Edit + "Click", null, EventArgs.Empty);
+            PlaceBar(Panels[0], 5, 1.5);
+            PlaceBar(Panels[0], 6, 2.5);
+            App.Call(C, "OnEdit" + Edit + Range, null, EventArgs.Empty);
+            App.Call(C, "OnEdit" + Edit + "Click" + Range, null, EventArgs.Empty);
+            GraphData d = Panels[0].Series.GetReferrenceData()[0];
+            Assert.Equal(X, d.PlotDataX_Ref.Select(v => Math.Round(v, 9)));
+            Assert.Equal(Y, d.PlotDataY_Ref.Select(v => Math.Round(v, 9)));
+            Assert.False(Panels[0].Series.AreaSelected);
+            Key(Keys.Escape);
+        }
+
+        [Fact]
+        public void D16_OriginToBar5ForTheSyncGroup_AndToTheMarker()
+        {
+            Load(Ramp);
+            Load("Time,b\r\n0,5\r\n4,9\r\n");
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectSyncOn", null, EventArgs.Empty);
+            App.Call(C, "Select", false, 0, true);
+            Item(Menu.Edit, CanvasMenu.MenuEditOrigin).CheckOn = true;
+            App.Call(C, "OnEditOriginClick", null, EventArgs.Empty);
+            PlaceBar(Panels[0], 5, 1);
+            App.Call(C, "OnEditOriginClick1", null, EventArgs.Empty);
+            Assert.Equal(new double[] { -1, 0, 1, 2, 3 }, Panels[0].Series.GetReferrenceData()[0].PlotDataX_Ref);
+            Assert.Equal(new double[] { 0, 4 }, Panels[1].Series.GetReferrenceData()[0].PlotDataX_Ref);
+            Assert.Equal(0.0, Panels[1].GraphTools.GetTool(5).PlotStart.X);
+            Key(Keys.Escape);
+
+            GraphBox Box = Panels[1].GraphBox;
+            double[] Hint = (double[])App.Get(Box, "gHintXY_Data");
+            Hint[0] = 4; Hint[1] = 9;
+            App.Call(Box, "OnHintMarker_OrigXY", null, EventArgs.Empty);
+            GraphData b = Panels[1].Series.GetReferrenceData()[0];
+            Assert.Equal(new double[] { -4, 0 }, b.PlotDataX_Ref);
+            Assert.Equal(new double[] { -4, 0 }, b.PlotDataY_Ref);
+        }
+
+        [Fact]
+        public void D14_DisplayTogglesReachEveryGraph()
+        {
+            Load(Three);
+            MenuButton Grid = Item(Menu.Disp, CanvasMenu.MenuDispGrid), Marker = Item(Menu.Disp, CanvasMenu.MenuDispMarker);
+            MenuButton CurV = Item(Menu.Disp, CanvasMenu.MenuDispCurBarV);
+            bool OldGrid = Grid.CheckOn, OldMarker = Marker.CheckOn, OldCurV = CurV.CheckOn;
+            try
+            {
+                Grid.CheckOn = !OldGrid;
+                App.Call(C, "OnDispGrid", Grid, EventArgs.Empty);
+                Assert.All(Panels, p => Assert.Equal(!OldGrid, p.GridEnabled));
+                Marker.CheckOn = !OldMarker;
+                App.Call(C, "OnDispMarker", Marker, EventArgs.Empty);
+                Assert.All(Panels, p => Assert.Equal(!OldMarker, p.MarkerEnabled));
+                CurV.CheckOn = !OldCurV;
+                App.Call(C, "OnDispCurBarV", CurV, EventArgs.Empty);
+                Assert.All(Panels, p => Assert.Equal(!OldCurV, p.GraphTools.CurBarV.ShowEnabled));
+                Assert.Equal(!OldCurV, GraphInfo.CursorVEnabled);
+            }
+            finally
+            {
+                Grid.CheckOn = OldGrid; App.Call(C, "OnDispGrid", Grid, EventArgs.Empty);
+                Marker.CheckOn = OldMarker; App.Call(C, "OnDispMarker", Marker, EventArgs.Empty);
+                CurV.CheckOn = OldCurV; App.Call(C, "OnDispCurBarV", CurV, EventArgs.Empty);
+            }
+        }
     }
 }
