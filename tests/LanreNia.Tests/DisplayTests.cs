@@ -33,9 +33,13 @@ namespace LanreNia.Tests
         private static Point ScreenAt(GraphPanel P, double PlotX, int Dx = 0) =>
             P.GraphClientToScreen(new Point(P.Series.GetCanvasScaleRef().GetPlotToCanvasX(PlotX) + Dx, 10));
 
+        private static void Set(string Field, object Value) =>
+            typeof(GraphCanvas).GetField(Field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(C, Value);
+
         public void Dispose()
         {
-            App.Call(C, "OnRemoteRemoveAll", null, EventArgs.Empty);
+            // Graph by graph, as FormClose does: the remove-all path skips image panels.
+            for (int i = ((List<GraphPanel>)App.Get(C, "gGraphPanel")).Count - 1; i >= 0; i--) { App.Call(C, "Remove", i); }
             ((Control)App.Get(C, "gMessage")).Visible = false;
         }
 
@@ -147,6 +151,124 @@ namespace LanreNia.Tests
                 Marker.CheckOn = OldMarker; App.Call(C, "OnDispMarker", Marker, EventArgs.Empty);
                 CurV.CheckOn = OldCurV; App.Call(C, "OnDispCurBarV", CurV, EventArgs.Empty);
             }
+        }
+
+        [Fact]
+        public void D13_ClickSelectsASeries_ContextSetsWidthColourMarker_TitleFollows()
+        {
+            Load(Three);
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectComb", null, EventArgs.Empty);
+            GraphBox Box = Panels[0].GraphBox;
+            AreaScale s = Panels[0].Series.GetCanvasScaleRefAll()[2];
+            App.Call(Box, "OnMouseMove", Box, new MouseEventArgs(MouseButtons.None, 0, s.GetPlotToCanvasX(1), s.GetPlotToCanvasY(200), 0));
+            Assert.True(Box.SetSeriesSelect());
+            Assert.True(Panels[0].Series.GetSeriesSelect(out List<int> Sel));
+            Assert.Equal(new List<int> { 2 }, Sel);
+
+            var e = new GraphContext.EventArgsEx { SeriesIndex = Sel, SeriesWidth = new List<int> { 3 }, SeriesColor = new List<Color> { Color.Red }, SeriesMarker = new List<ShapeMarkerStyle> { ShapeMarkerStyle.enSquare } };
+            App.Call(Box, "OnSeries", null, e);
+            GraphSeries Ser = Panels[0].Series;
+            Assert.Equal((3, Color.Red, ShapeMarkerStyle.enSquare), (Ser.GetLineWidth(2), Ser.GetLineColor(2), Ser.GetMarkerStyle(2)));
+            Assert.NotEqual(3, Ser.GetLineWidth(1));
+            List<TitlePanel> Titles = (List<TitlePanel>)App.Get(C, "gTitlePanel");
+            Assert.Equal(Color.Red, ((List<TextBoxLabel>)App.Get(Titles[0], "gTextBoxItem"))[2].TextColor);
+        }
+
+        [Fact]
+        public void D13_DeleteKeyRemovesEverySelectedSeries_MenuRemovesToo_LastOneClosesTheGraph()
+        {
+            Load("Time,a,b,c,d\r\n0,1,2,3,4\r\n1,2,3,4,5\r\n");
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectComb", null, EventArgs.Empty);
+            Panels[0].Series.SetSeriesSelect(1, true);
+            Panels[0].Series.SetSeriesSelect(2, true);
+            Key(Keys.Delete);
+            Assert.Equal(new[] { "a", "d" }, Panels[0].SubTitle);
+            List<TitlePanel> Titles = (List<TitlePanel>)App.Get(C, "gTitlePanel");
+            Assert.Equal(new[] { "a", "d" }, Titles[0].GetTextItem());
+            Panels[0].Series.SetSeriesSelect(1, true);
+            App.Call(Panels[0].GraphBox, "OnSeries_Remove", null, EventArgs.Empty);
+            Assert.Equal(new[] { "a" }, Panels[0].SubTitle);
+            Panels[0].Series.SetSeriesSelect(0, true);
+            Key(Keys.Delete);
+            Assert.Empty(Panels);
+        }
+
+        [Theory]
+        [InlineData("Time,t\r\n0,5\r\n1,6\r\n", 2)]
+        [InlineData("enGraphXYYY,enGraphLogY\r\nTime,t\r\n0,5\r\n1,6\r\n", 1)]
+        [InlineData("png", 1)]
+        public void D13_SeriesDroppedOnAGraphJoinsIt_RefusedOnOtherAxisTypeOrImage(string Target, int Count)
+        {
+            Load("Time,s\r\n0,1\r\n1,2\r\n");
+            if (Target == "png")
+            {
+                string Png = Path.Combine(App.NewFolder(), "p.png");
+                using (Bitmap b = new Bitmap(8, 8)) { b.Save(Png, System.Drawing.Imaging.ImageFormat.Png); }
+                App.Call(C, "ReadFile", (object)new string[] { Png });
+            }
+            else { Load(Target); }
+            Set("gDragSeriesId", 0);
+            Set("gDragSeries", Panels[0].Series.GetReferrenceData());
+            Set("gDragSeriesCursor", Cursors.Hand);
+            GraphBox Box = Panels[1].GraphBox;
+            Cursor.Position = Box.PointToScreen(new Point(Box.Width / 2, Box.Height / 2));
+            App.Call(C, "OnDragDrop", C, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { "x.ssg" }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Set("gDragSeriesCursor", null);
+            App.Call(C, "CancelSeriesDrag");
+            Assert.Equal(Count, Panels[1].Series.Count);
+        }
+
+        [Fact]
+        public void D18_MessageBarShowsWarningsAndErrors_ErrorsAreLogged_ProgressIsNot()
+        {
+            Load(Three);
+            MessagePanel Bar = (MessagePanel)App.Get(C, "gMessage");
+            int Top = Panels[0].Top, Bottom = Panels[2].Bottom;
+            EventHandler Recieve = (s, e) => App.Call(C, "RecieveMessage", s, e);
+            GraphMessage.SendMessage_Progress(GraphMessageType.Mes_Progress, 10, 5, Recieve);
+            Assert.False(Bar.Visible);
+            GraphMessage.SendMessage_Error(GraphMessageType.Mes_Warning, "W1", null, Recieve);
+            Assert.True(Bar.Visible);
+            Assert.Equal("W1", Bar.Text);
+            Assert.True(Panels[2].Bottom < Bottom);
+            string Log = GraphInfo.GetLogFile();
+            int Before = File.Exists(Log) ? File.ReadAllText(Log).Length : 0;
+            GraphMessage.SendMessage_Error(GraphMessageType.Mes_Error, "Comment:E2 OrgMessage:E3", new Exception("x"), Recieve);
+            Assert.Equal("E2 E3", Bar.Text);
+            Assert.Contains("E2 E3", File.ReadAllText(Log).Substring(Before));
+            Bar.Visible = false;
+            App.Pump();
+            Assert.Equal(Bottom, Panels[2].Bottom);
+        }
+
+        [Theory]
+        [InlineData("OnGridColor")]
+        [InlineData("OnBackColor")]
+        public void D12_ColourPickedInTheDialogReachesTheGraph(string Handler)
+        {
+            Load(Three);
+            GraphBox Box = Panels[1].GraphBox;
+            Timer Pick = new Timer { Interval = 200 };
+            Pick.Tick += (s, e) =>
+            {
+                Pick.Stop();
+                ColorDialog Dlg = (ColorDialog)App.Get(Box, "gColorDialog");
+                CheckButton Red = ((List<List<CheckButton>>)App.Get(Dlg, "gBaseColorObj"))[1][0];
+                typeof(ColorDialog).GetMethod("OnClickColorObj", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Dlg, new object[] { Red, EventArgs.Empty });
+            };
+            Pick.Start();
+            App.Call(Box, Handler, null, EventArgs.Empty);
+            // Mono leaves the forms it disabled for the modal dialog disabled when the dialog
+            // ends by Hide (reported); enabled again here for the tests that follow.
+            App.Form.Enabled = true;
+            Pick.Dispose();
+            Color Want = Color.FromArgb(255, 0, 0);
+            Color Got = Handler == "OnGridColor" ? Panels[1].Series.GridColor : Panels[1].Series.BackColor;
+            Assert.Equal(Want.ToArgb(), Got.ToArgb());
+            Assert.NotEqual(Want.ToArgb(), (Handler == "OnGridColor" ? Panels[0].Series.GridColor : Panels[0].Series.BackColor).ToArgb());
+            Assert.Null(App.Get(Box, "gColorDialog"));
         }
     }
 }

@@ -37,7 +37,8 @@ namespace LanreNia.Tests
 
         public void Dispose()
         {
-            App.Call(C, "OnRemoteRemoveAll", null, EventArgs.Empty);
+            // Graph by graph, as FormClose does: the remove-all path skips image panels.
+            for (int i = ((List<GraphPanel>)App.Get(C, "gGraphPanel")).Count - 1; i >= 0; i--) { App.Call(C, "Remove", i); }
             ((Control)App.Get(C, "gMessage")).Visible = false;
         }
 
