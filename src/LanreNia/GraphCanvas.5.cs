@@ -699,9 +699,10 @@ namespace LanreNia
 
             for (int ii = 0; ii < gGraphPanel.Count; ii++)
             {
-                // Undoes the hidden state set on the non-sender panels during the drag. The axes
-                // of every sync-enabled panel, including the sender, are then fully redrawn.
-                if (ii != Id && gGraphPanel[ii].SyncEnabled)
+                // Undoes the hidden state set on the non-sender panels during the drag: synced
+                // panels (X) and selected panels (Y). The axes of every sync-enabled panel,
+                // including the sender, are then fully redrawn.
+                if (ii != Id && (gGraphPanel[ii].SyncEnabled || gTitlePanel[ii].Select))
                 {
                     gGraphPanel[ii].DeformHide = false;
                     gGraphPanel[ii].PlotSyncEnd();

@@ -254,5 +254,31 @@ namespace LanreNia.Tests
             App.Call(Panels[1], "OnAxisResizeY", Panels[1].GraphAxisY, EventArgs.Empty);
             App.Call(Panels[1], "OnAxisResizeEndY", Panels[1].GraphAxisY, EventArgs.Empty);
         }
+
+        [Fact]
+        public void D10_VerticalPanMovesTheSelectedGraphs_AndShowsThemAgainAfterwards()
+        {
+            Load(Three);
+            App.Call(C, "OnSelectAll", null, EventArgs.Empty);
+            App.Call(C, "OnSelectSyncOff", null, EventArgs.Empty);
+            App.Call(C, "Select", true, 2, false);
+            ShapeDirection Old = GraphInfo.ScrollDir;
+            GraphInfo.ScrollDir = ShapeDirection.enVerticalFree;
+            try
+            {
+                AreaScale s1 = Panels[1].Series.GetCanvasScaleRef(), s2 = Panels[2].Series.GetCanvasScaleRef();
+                double Y1 = s1.PlotMinY, Y2 = s2.PlotMinY;
+                GraphBox Box = Panels[0].GraphBox;
+                App.Call(Box, "OnMouseDown", Box, Mouse(100, 20));
+                App.Call(Box, "OnMouseMove", Box, Mouse(100, 40));
+                App.Call(Box, "OnMouseUp", Box, Mouse(100, 40));
+                App.Pump(1000);
+                Assert.NotEqual(Y1, s1.PlotMinY);
+                Assert.Equal(Y2, s2.PlotMinY);
+                Assert.False(Panels[0].DeformHide);
+                Assert.False(Panels[1].DeformHide);
+            }
+            finally { GraphInfo.ScrollDir = Old; }
+        }
     }
 }
