@@ -270,5 +270,36 @@ namespace LanreNia.Tests
             Assert.NotEqual(Want.ToArgb(), (Handler == "OnGridColor" ? Panels[0].Series.GridColor : Panels[0].Series.BackColor).ToArgb());
             Assert.Null(App.Get(Box, "gColorDialog"));
         }
+
+        [Fact]
+        public void D15_NearestOff_BarsStayWherePut_ArrowReadsTheirDistance_HBarsOnSelectedGraph()
+        {
+            Load(Three);
+            MenuButton Nearest = Item(Menu.Measure, CanvasMenu.MenuMesNearest);
+            Nearest.CheckOn = false;
+            App.Call(C, "OnMesNearest", Nearest, EventArgs.Empty);
+            try
+            {
+                Key(Keys.D1); Key(Keys.D2);
+                Utility_ToolsBar<GraphBox> T = Panels[0].GraphTools;
+                App.Call(C, "OnGraphToolMouseMove", T.MesBarV1, new GraphBox.EventArgsEx { ScreenPos = ScreenAt(Panels[0], 1, 4) });
+                App.Call(C, "OnGraphToolMouseMove", T.MesBarV2, new GraphBox.EventArgsEx { ScreenPos = ScreenAt(Panels[0], 2, 0) });
+                double X1 = T.MesBarV1.PlotStart.X, X2 = T.MesBarV2.PlotStart.X;
+                Assert.InRange(X1, 1.0001, 1.1);
+                Assert.Equal(Math.Abs(X2 - X1).ToString(AppInfo.AppSetting.GetHintDigit()), T.HintMesArrowH.GetText());
+
+                Key(Keys.D3);
+                Assert.False(T.MesBarH1.Visible);
+                App.Call(C, "Select", false, 0, true);
+                Assert.True(T.MesBarH1.Visible);
+                Assert.False(Panels[1].GraphTools.MesBarH1.Visible);
+            }
+            finally
+            {
+                Key(Keys.D1); Key(Keys.D2); Key(Keys.D3);
+                Nearest.CheckOn = true;
+                App.Call(C, "OnMesNearest", Nearest, EventArgs.Empty);
+            }
+        }
     }
 }

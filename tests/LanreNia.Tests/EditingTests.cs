@@ -56,6 +56,16 @@ namespace LanreNia.Tests
             Assert.Equal(new[] { true, false, true }, Titles.Select(t => t.Select));
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
             Assert.True(Titles.All(t => t.Select));
+
+            GraphBox Box = Panels[1].GraphBox;
+            var At = new MouseEventArgs(MouseButtons.Left, 1, 5, Box.Height - 5, 0);
+            for (int i = 0; i < 2; i++)
+            {
+                App.Call(Box, "OnMouseDown", Box, At);
+                App.Call(Box, "OnMouseUp", Box, At);
+                App.Pump(500);
+                Assert.Equal(new[] { false, i == 1, false }, Titles.Select(t => t.Select));
+            }
         }
 
         private static List<BoxStyle> Styles => (List<BoxStyle>)App.Get(C, "gStyle");
