@@ -144,6 +144,13 @@ namespace LanreNia.Tests
                 App.Call(C, "OnDispCurBarV", CurV, EventArgs.Empty);
                 Assert.All(Panels, p => Assert.Equal(!OldCurV, p.GraphTools.CurBarV.ShowEnabled));
                 Assert.Equal(!OldCurV, GraphInfo.CursorVEnabled);
+
+                AreaScale a = Panels[1].Series.GetCanvasScaleRef();
+                double Min = a.PlotMinX, Max = a.PlotMaxX;
+                Panels[1].Series.PlotScale(1, 1, 2, 2);
+                Panels[1].Series.PlotMove(0.5, 3);
+                App.Call(C, "OnDispReDraw", null, EventArgs.Empty);
+                Assert.Equal((Min, Max), (a.PlotMinX, a.PlotMaxX));
             }
             finally
             {
