@@ -365,10 +365,11 @@ namespace LanreNia
 			switch (e.KeyCode)
 			{
 				case Keys.Delete:
-					for (int ii = 0; ii < this.gGraphPanel.Count; ii++)
+					for (int ii = this.gGraphPanel.Count - 1; ii >= 0; ii--)
 					{
-						// Delete is passed to every graph. The arguments 0 and true are passed
-						// through to RemoveSeries unchanged.
+						// Delete is passed to every graph, from the last one down, because a graph
+						// whose series are all removed is closed and the rest are renumbered. The
+						// arguments 0 and true are passed through to RemoveSeries unchanged.
 						this.RemoveSeries(ii, 0, true);
 					}
 					break;

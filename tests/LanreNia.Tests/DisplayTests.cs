@@ -183,7 +183,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D13_DeleteKeyRemovesEverySelectedSeries_MenuRemovesToo_LastOneClosesTheGraph()
+        public void D13_DeleteKeyRemovesEverySelectedSeries_MenuRemovesToo_GraphsLeftEmptyClose()
         {
             Load("Time,a,b,c,d\r\n0,1,2,3,4\r\n1,2,3,4,5\r\n");
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -197,9 +197,12 @@ namespace LanreNia.Tests
             Panels[0].Series.SetSeriesSelect(1, true);
             App.Call(Panels[0].GraphBox, "OnSeries_Remove", null, EventArgs.Empty);
             Assert.Equal(new[] { "a" }, Panels[0].SubTitle);
+            Load(Three);
             Panels[0].Series.SetSeriesSelect(0, true);
+            Panels[1].Series.SetSeriesSelect(0, true);
+            Panels[2].Series.SetSeriesSelect(0, true);
             Key(Keys.Delete);
-            Assert.Empty(Panels);
+            Assert.Equal(new[] { "c" }, Panels.Select(p => p.SubTitle[0]));
         }
 
         [Theory]
