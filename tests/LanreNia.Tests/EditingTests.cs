@@ -105,12 +105,16 @@ namespace LanreNia.Tests
         public void D4_CombineMergesSelectedIntoOnePanel_UnCombineSplitsIt()
         {
             Load(Three);
+            App.Call(C, "Select", false, 2, true);
+            App.Call(C, "OnSelectSyncOff", null, EventArgs.Empty);
             App.Call(C, "Select", false, 0, true);
             App.Call(C, "Select", true, 2, true);
             App.Call(C, "OnSelectComb", null, EventArgs.Empty);
             Assert.Equal(2, Panels.Count);
             Assert.Equal(new[] { "a", "c" }, Panels[1].SubTitle);
             Assert.Equal(new[] { "a", "c" }, Titles[1].GetTextItem());
+            Assert.False(Panels[1].SyncEnabled);
+            Assert.True(Panels[0].SyncEnabled);
             App.Call(C, "Select", false, 1, true);
             App.Call(C, "OnSelectUnComb", null, EventArgs.Empty);
             Assert.Equal(new[] { "b", "a", "c" }, Panels.Select(p => p.SubTitle[0]));
