@@ -66,7 +66,7 @@ namespace LanreNia
                     {
                     case DecibelType.enPowerSpectram:
                         Graph_Type = GraphType.enGraphLogX;
-                        Y[i] = Math.Log10(Y[i] * 20);
+                        Y[i] = Math.Log10(Y[i]) * 20;
                         break;
 
                     case DecibelType.enLinearSpectram:
@@ -311,11 +311,11 @@ namespace LanreNia
 
                 // 一時変数
                 double Coef = 1d / DeltaT / FftLength;
-                for (int i = 0; i < FftLength / 2; i++)
+                for (int i = 1; i < FftLength / 2; i++)
                 {
-                    // X starts at one step, never 0, so the Log10 applied by the public overload
-                    // has a positive argument.
-                    double x = (i + 1) * Coef;
+                    // Bin i lies at i * Coef. The DC bin 0 is left out, so the Log10 applied by the
+                    // public overload has a positive argument.
+                    double x = i * Coef;
                     DstDataX.Add(x);
                     DstDataY.Add((Amp[0, i] / ConvertCount));
                 }
