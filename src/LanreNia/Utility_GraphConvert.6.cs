@@ -23,10 +23,8 @@ namespace LanreNia {
                 }
 
 //Delays init
-                var DelayList = new Delays(A.Length - 1);
-                // Only the first A.Length - 1 coefficients are copied into Coef, to match the
-                // Delays size. The last element of A is not copied.
-                for (int i = 0; i < A.Length - 1; i++) {
+                var DelayList = new Delays(A.Length);
+                for (int i = 0; i < A.Length; i++) {
                     DelayList.Coef[i] = A[i];
                 }
 
