@@ -76,6 +76,23 @@ namespace LanreNia.Tests
             Assert.Equal(FirstFall, g.PlotDataX_Ref[fall], 1e-4);
         }
 
+        [Fact]
+        public void NoiseDetectMarksAndNoiseRemoveDropsGlitch()
+        {
+            // Two pulses with a 50 µs glitch at 10 ms; the noise width is 100 µs.
+            List<GraphPanel> p = Load("enGraphXYYY,enGraphNormal,enGraphNormal\r\n,V,V\r\nTime,a,b\r\n"
+                + "0,0,0\r\n0.01,1,1\r\n0.01005,0,0\r\n0.0101,1,1\r\n0.02,0,0\r\n0.03,1,1\r\n0.04,0,0\r\n");
+
+            Click(p[0], GraphConvertType.enBinaryNoiseDetect);
+            Click(p[1], GraphConvertType.enBinaryNoiseRemove);
+
+            Assert.Equal(DataType.enDataBinaryPulse, Data(p[0]).DataType);
+            Assert.Equal(GraphConvertInfo.NoiseWidth, App.Get(Data(p[0]), "gNoiseWidth"));
+            Assert.Equal(8, Data(p[0]).PlotDataX_Ref.Length);
+            Assert.Equal(new[] { 0, 0.0101, 0.02, 0.03, 0.04 }, Data(p[1]).PlotDataX_Ref);
+            Assert.Equal(new double[] { 0, 1, 0, 1, 0 }, Data(p[1]).PlotDataY_Ref);
+        }
+
         //----------------------------------------------------------------
         // E2 log
         //----------------------------------------------------------------
@@ -273,6 +290,7 @@ namespace LanreNia.Tests
         [InlineData(GraphConvertType.enWavelet_Z, -1, 100, "CheckLength", false)]
         [InlineData(GraphConvertType.enFilterIirLowPass, 500, 100, "SamplingFisTooLow", false)]
         [InlineData(GraphConvertType.enLogXY, -1, 100, "NoConvertData", false)]
+        [InlineData(GraphConvertType.enBinaryDutyHi, -1, 100, "GetBinaryWidth", false)]
         [InlineData(GraphConvertType.enFft_Z, -1, 100, "ConvertLowSamplingDft", true)]
         [InlineData(GraphConvertType.enSoundLaSlow, -1, 100, "ConvertLowFreq", true)]
         public void FailuresKeepTheSeriesAndWarningsConvert(GraphConvertType Type, int Value, int N, string Text, bool Converted)
