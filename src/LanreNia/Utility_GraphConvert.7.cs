@@ -459,6 +459,8 @@ namespace LanreNia
 
                 // 平均のデータ間隔の Interval × 4 倍に相当する時間の長さを SectionDelta とする
                 double SectionDelta = (SrcDataX[SrcDataX.Length - 1] - SrcDataX[0]) / SrcDataX.Length * Interval * 4;
+                // A section that is not wider than zero (one point, equal or falling X) never ends.
+                UtilityError.ThrowException(SectionDelta > 0, GraphError.GetInterval, ExceptSubCode.enSub05);
 
                 double[] SrcArrayX;
                 UtilityError.ThrowException(SrcDataX.GetArray(out SrcArrayX), GraphError.GetArray, ExceptSubCode.enSub01);
