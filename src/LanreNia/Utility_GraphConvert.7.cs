@@ -770,11 +770,11 @@ namespace LanreNia
                                 if (CanvasEnabled)
                                 {
                                     dstXList.Add(canvasX_section_start);
-                                    dstYList.Add(CanvasScale.GetPlotToCanvasY(SrcDataY[index - 1]));
+                                    dstYList.Add(CanvasScale.GetPlotToCanvasY(SrcDataY[index]));
                                 }
 
-                                chaDataXList.Add(SrcDataX[index - 1]);
-                                chaDataYList.Add(SrcDataY[index - 1]);
+                                chaDataXList.Add(SrcDataX[index]);
+                                chaDataYList.Add(SrcDataY[index]);
                             }
 
                             break;
