@@ -250,18 +250,20 @@ namespace LanreNia.Tests
         // E11 decimate
         //----------------------------------------------------------------
         [Fact]
-        public void DecimateByTenKeepsEnvelope()
+        public void DecimateByTenKeepsEnvelopeInOrder()
         {
-            List<GraphPanel> p = Load(Csv(10000, 10000, i => Math.Sin(2 * Math.PI * 7 * i / 10000.0)));
+            // 1000 samples make 25 sections of 40; each gives at most first, min, max and last.
+            List<GraphPanel> p = Load(Csv(1000, 1000, i => Math.Sin(2 * Math.PI * 7 * i / 1000.0)));
 
             Click(p[0], GraphConvertType.enDecimate, 10);
 
-            GraphData g = Data(p[0]);
-            Assert.InRange(g.PlotDataX_Ref.Length, 100, 1000);
-            Assert.Equal(0, g.PlotDataX_Ref[0]);
-            Assert.Equal(0.9999, g.PlotDataX_Ref.Last(), 1e-9);
-            Assert.Equal(1, g.PlotDataY_Ref.Max(), 1e-6);
-            Assert.Equal(-1, g.PlotDataY_Ref.Min(), 1e-6);
+            double[] x = Data(p[0]).PlotDataX_Ref, y = Data(p[0]).PlotDataY_Ref;
+            Assert.InRange(x.Length, 50, 100);
+            Assert.Equal(0, x[0]);
+            Assert.Equal(0.999, x.Last(), 1e-9);
+            Assert.All(x.Zip(x.Skip(1), (a, b) => b - a), d => Assert.True(d > 0));
+            Assert.Equal(1, y.Max(), 1e-3);
+            Assert.Equal(-1, y.Min(), 1e-3);
         }
 
         //----------------------------------------------------------------
@@ -287,6 +289,7 @@ namespace LanreNia.Tests
         //----------------------------------------------------------------
         [Theory]
         [InlineData(GraphConvertType.enFft_Z, -1, 1, "GetInterval", false)]
+        [InlineData(GraphConvertType.enDecimate, 10, 1, "GetInterval", false)]
         [InlineData(GraphConvertType.enWavelet_Z, -1, 100, "CheckLength", false)]
         [InlineData(GraphConvertType.enFilterIirLowPass, 500, 100, "SamplingFisTooLow", false)]
         [InlineData(GraphConvertType.enLogXY, -1, 100, "NoConvertData", false)]
