@@ -16,17 +16,25 @@ namespace LanreNia.Tests
     /// </summary>
     public class ConversionTests : IDisposable
     {
-        private readonly bool gSelected = GraphInfo.ConvertSelected;
-        private readonly DecibelType gDecibel = GraphInfo.FftDecibel;
-        private readonly LogProcess gLogMinus = GraphInfo.LogMinus;
-        private readonly Utility_Fft.Window gWindow = GraphConvertInfo.WindowFunction;
-        private readonly bool gAuto = GraphConvertInfo.AnaThresholdAuto;
-        private readonly double gThreshold = GraphConvertInfo.AnaThresholdValue;
+        private readonly bool gSelected, gAuto;
+        private readonly DecibelType gDecibel;
+        private readonly LogProcess gLogMinus;
+        private readonly Utility_Fft.Window gWindow;
+        private readonly double gThreshold;
+        private readonly double[] gCutOffIir, gCutOffFir;
 
         public ConversionTests()
         {
             Assert.NotNull(App.Form);
             Message = "";
+            gSelected = GraphInfo.ConvertSelected;
+            gDecibel = GraphInfo.FftDecibel;
+            gLogMinus = GraphInfo.LogMinus;
+            gWindow = GraphConvertInfo.WindowFunction;
+            gAuto = GraphConvertInfo.AnaThresholdAuto;
+            gThreshold = GraphConvertInfo.AnaThresholdValue;
+            gCutOffIir = GraphConvertInfo.FiltersIir.Select(f => f.CutOff).ToArray();
+            gCutOffFir = GraphConvertInfo.FiltersFir.Select(f => f.CutOff).ToArray();
         }
 
         public void Dispose()
@@ -38,6 +46,8 @@ namespace LanreNia.Tests
             GraphConvertInfo.WindowFunction = gWindow;
             GraphConvertInfo.AnaThresholdAuto = gAuto;
             GraphConvertInfo.AnaThresholdValue = gThreshold;
+            for (int i = 0; i < gCutOffIir.Length; i++) { GraphConvertInfo.FiltersIir[i].CutOff = gCutOffIir[i]; }
+            for (int i = 0; i < gCutOffFir.Length; i++) { GraphConvertInfo.FiltersFir[i].CutOff = gCutOffFir[i]; }
         }
 
         //----------------------------------------------------------------
