@@ -1007,9 +1007,9 @@ namespace LanreNia
                     }
                 }
 
-                List<double> TrigerShift = new List<double>();
-                for (int i = 0; i < HiokiHeader.Channel.Count; i++)
-                { if (HiokiHeader.TrigerEnabled[i]) { TrigerShift.Add(HiokiHeader.TrigerShift[i]); } }
+                // HiokiHeader.TrigerShift holds one entry per channel whose trigger was found, so it
+                // is not indexed by channel.
+                List<double> TrigerShift = new List<double>(HiokiHeader.TrigerShift);
                 if (TrigerShift.Count != 0)
                 {
                     double MovedTime = 0.0;
@@ -1223,7 +1223,7 @@ namespace LanreNia
                     // The time of point i is i * TimeRange / TimeLength, divided by the unit
                     // factor. For example, TimeRange 5 "ms" with TimeLength 100 puts point 100 at
                     // 100 * 5 / 100 / 1000 = 0.005 s. Every channel gets the same X values.
-                    double val = (i * HiokiHeader.TimeRange / HiokiHeader.TimeLength) / timeRange;
+                    double val = (i * (double)HiokiHeader.TimeRange / HiokiHeader.TimeLength) / timeRange;
                     for (int j = 0; j < HiokiHeader.Channel.Count; j++)
                     { DataX[j].Add(val); }
                 }
@@ -1298,7 +1298,7 @@ namespace LanreNia
                 FileStream.Read(b, 0, b.Length);
 
                 UtilityError.ThrowException(
-                    c: GetInt64(b, 0, 7, out HiokiHeader.Dtcnt),
+                    c: GetInt64(b, 9, 7, out HiokiHeader.Dtcnt),
                     ReferencedMessage: GraphError.GetInt64,
                     subCode: ExceptSubCode.enSub00);
                 UtilityError.ThrowException(
@@ -1350,6 +1350,11 @@ namespace LanreNia
                         // tips.
                         HiokiHeader.Scale.Add(1.0);
                         HiokiHeader.Offset.Add(0.0);
+                        // No trigger fields either: the channel gets the same placeholders as an
+                        // untriggered channel of the record header, so its trigger is off.
+                        HiokiHeader.TrigerLevel.Add(0);
+                        HiokiHeader.TrigerUp.Add(true);
+                        HiokiHeader.TrigerEnabled.Add(false);
                     }
                 }
 
