@@ -1021,6 +1021,10 @@ namespace LanreNia
                 HideHint(); return;
             }
 
+            // The marker's coordinates are kept for 座標ｺﾋﾟｰ even when the hint text is off.
+            gHintXY[0] = PosX.ToString(AppInfo.AppSetting.GetHintDigit());
+            gHintXY[1] = PosY.ToString(AppInfo.AppSetting.GetHintDigit());
+
             // With hints disabled, the marker and gHintDataIndex still work for selection. Only
             // the text box is suppressed.
             if (gHintEnabled == false)
@@ -1029,8 +1033,6 @@ namespace LanreNia
                 return;
             }
 
-            gHintXY[0] = PosX.ToString(AppInfo.AppSetting.GetHintDigit());
-            gHintXY[1] = PosY.ToString(AppInfo.AppSetting.GetHintDigit());
             // If the label cannot take the text, the whole hint is hidden instead of showing a
             // stale value.
             if (!gHint.SetText(gHintXY[0] + ",  " + gHintXY[1])) { HideHint(); return; }
