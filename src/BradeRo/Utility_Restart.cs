@@ -21,7 +21,9 @@ namespace BradeRo
             try
             {
                 var Process_ = System.Diagnostics.Process.GetCurrentProcess();
-                Process.Start(Path_ + "\\" + AppName, "/upDate " + Process_.Id.ToString());
+                // Joined by Path.Combine: with a backslash, Mono starts "dir\LanreNia.exe" and the
+                // new process's application base is wrong (MediaFoundation.dll is not found).
+                Process.Start(Path.Combine(Path_, AppName), "/upDate " + Process_.Id.ToString());
                 // Exit runs only after Start succeeded. If launching throws, the current instance
                 // keeps running and false is returned.
                 Application.Exit();
