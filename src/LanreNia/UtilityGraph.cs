@@ -1297,6 +1297,7 @@ namespace LanreNia
                 byte[] b = new byte[1024];
                 FileStream.Read(b, 0, b.Length);
 
+                // The point count follows the 9-byte "HIOKI8825" id.
                 UtilityError.ThrowException(
                     c: GetInt64(b, 9, 7, out HiokiHeader.Dtcnt),
                     ReferencedMessage: GraphError.GetInt64,
