@@ -97,7 +97,7 @@ namespace LanreNia.Tests
             Click("Ok");
 
             Convert(0, GraphConvertType.enFft_Z);
-            Assert.Equal(32, Y(0).Length);
+            Assert.Equal(64 / 2 - 1, Y(0).Length);  // bins 1 .. N/2-1
             string InfoTxt = GraphInfo.GetInfoFile();
             byte[] Before = File.Exists(InfoTxt) ? File.ReadAllBytes(InfoTxt) : null;
             Assert.True(InfoFile.WriteFile());
