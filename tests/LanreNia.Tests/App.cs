@@ -5,11 +5,19 @@ using System.Reflection;
 using System.Windows.Forms;
 using LanreNia;
 using Xunit;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace LanreNia.Tests
 {
+    /// <summary>Each test starts on the program as it started (App.Reset).</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    internal class ResetProgramAttribute : BeforeAfterTestAttribute
+    {
+        public override void Before(MethodInfo methodUnderTest) => App.Reset();
+    }
+
     /// <summary>
     /// The program as Program.Main starts it (FormGraph, shown), shared by all tests, with
     /// reflection helpers to reach the handlers a user's click or key runs.
@@ -17,6 +25,7 @@ namespace LanreNia.Tests
     internal static class App
     {
         private static FormGraph gForm;
+        private static System.Drawing.Size gFormSize;
 
         public static FormGraph Form
         {
@@ -26,6 +35,7 @@ namespace LanreNia.Tests
                 {
                     gForm = new FormGraph();
                     gForm.Show();
+                    gFormSize = gForm.Size;
                     Pump();
                 }
                 return gForm;
@@ -54,6 +64,20 @@ namespace LanreNia.Tests
             object r = m.Invoke(Target, Args);
             Pump();
             return r;
+        }
+
+        /// <summary>
+        /// Puts the running program back as it started: no mode, no graph (each closed through the
+        /// canvas's own remove path), the window enabled and at its first size.
+        /// </summary>
+        public static void Reset()
+        {
+            if (gForm == null || gForm.IsDisposed) { return; }
+            gForm.Enabled = true;
+            gForm.WindowState = FormWindowState.Normal;
+            gForm.Size = gFormSize;
+            Call(Canvas, "CancelMenu", (object)null);
+            for (int i = Panels.Count - 1; i >= 0; i--) { Call(Canvas, "Remove", i); }
         }
 
         /// <summary>Removes every graph, as App Syncro's RemoveAll command does.</summary>

@@ -9,6 +9,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>The axes of a graph read from a CSV (Utility_Axis through GraphData and Utility_Draw).</summary>
+    [ResetProgram]
     public class AxisTests
     {
         [Fact]

@@ -14,6 +14,7 @@ namespace LanreNia.Tests
     /// opens, the item's Click runs GraphContext → GraphBox → GraphCanvas.OnConvert → GraphPanel →
     /// GraphBox → GraphSeries → Utility_GraphConvert) on graphs read from CSV as File > Open does.
     /// </summary>
+    [ResetProgram]
     public class ConversionTests : IDisposable
     {
         private readonly bool gSelected, gAuto;

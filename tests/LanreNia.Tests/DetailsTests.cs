@@ -11,6 +11,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>The Details dialog (FormGraphInfo) and the canvas handlers its tabs drive.</summary>
+    [ResetProgram]
     public class DetailsTests
     {
         private static FormGraphInfo Info => (FormGraphInfo)App.Get(App.Canvas, "gFormInfo");

@@ -11,6 +11,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>D12-D18: colours, series, display toggles, measuring bars, origin, range edits, messages.</summary>
+    [ResetProgram]
     public class DisplayTests : IDisposable
     {
         private static GraphCanvas C => App.Canvas;

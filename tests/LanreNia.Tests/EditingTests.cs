@@ -11,6 +11,7 @@ using static LanreNia.GraphCanvas;
 namespace LanreNia.Tests
 {
     /// <summary>D1-D6: selecting, minimizing, removing, combining, colouring and syncing graphs.</summary>
+    [ResetProgram]
     public class EditingTests : IDisposable
     {
         private static GraphCanvas C => App.Canvas;

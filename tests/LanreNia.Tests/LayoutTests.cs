@@ -11,6 +11,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>D7-D11: layout, magnify, titles, pan/zoom/scroll and the axis menu.</summary>
+    [ResetProgram]
     public class LayoutTests : IDisposable
     {
         private static GraphCanvas C => App.Canvas;

@@ -13,6 +13,7 @@ namespace LanreNia.Tests
     /// A2-A5: Info.txt, File > 終了, the language switch and the temporary folder, on the built
     /// program started in a folder and on an X display of its own (a restart is a new process).
     /// </summary>
+    [ResetProgram]
     public class LifecycleTests
     {
         private static string gDisplay;

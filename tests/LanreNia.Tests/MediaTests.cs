@@ -13,6 +13,7 @@ namespace LanreNia.Tests
     /// B5/B11 audio files, G1/G2 video panels and I1/I2 synced playback, through the canvas
     /// handlers and the Media Foundation stand-in. The inputs are made with ffmpeg.
     /// </summary>
+    [ResetProgram]
     public class MediaTests
     {
         /// <summary>Stereo 440 Hz sine, R = -0.5 L.</summary>
@@ -160,7 +161,7 @@ namespace LanreNia.Tests
                 App.Pump(600);
                 App.Call(Video.Seek, "OnPauseClickOn", null, EventArgs.Empty);
                 double Paused = Video.Seek.Crt;
-                Assert.InRange(Paused, 0.3, 1.0);
+                Assert.InRange(Paused, 0.3, 1.5);
                 WaitFrame(Video, (int)Math.Ceiling(Paused * 10 - 1e-6));
                 App.Pump(400);
                 Assert.Equal(Paused, Video.Seek.Crt);

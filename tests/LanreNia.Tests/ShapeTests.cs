@@ -14,6 +14,7 @@ namespace LanreNia.Tests
     /// F1-F9: shapes drawn on a graph from the 作図/Draw menu, by the GraphBox mouse and key
     /// handlers as Windows Forms calls them, and the shape context menu.
     /// </summary>
+    [ResetProgram]
     public class ShapeTests
     {
         private const string Csv = "enGraphXYYY,{0}\r\n,Volt\r\nTime,ch1\r\n1,1\r\n10,10\r\n100,1000\r\n";

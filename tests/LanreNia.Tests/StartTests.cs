@@ -7,6 +7,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>A1 start (window, caption, cursors) and the cursor files of CustomCursor.</summary>
+    [ResetProgram]
     public class StartTests
     {
         [Fact]

@@ -15,6 +15,7 @@ namespace LanreNia.Tests
     /// on a video panel with the OpenCv engine, and CV_VideoPlayer reading, seeking and exporting a
     /// video, through the native OpenCvWrapper64.
     /// </summary>
+    [ResetProgram]
     public class VideoConvertTests
     {
         // "HELLO-LANRENIA", made with `qrencode -s 4 -m 4` (116 x 116, 1 bit).
