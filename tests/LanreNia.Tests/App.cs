@@ -1,16 +1,33 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using LanreNia;
 using Xunit;
+using Xunit.Abstractions;
 using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("LanreNia.Tests.ByName", "LanreNia.Tests")]
+[assembly: TestCaseOrderer("LanreNia.Tests.ByName", "LanreNia.Tests")]
 
 namespace LanreNia.Tests
 {
+    /// <summary>
+    /// Test classes and tests run in the order of their names, the same on every machine (they
+    /// share one running program).
+    /// </summary>
+    public class ByName : ITestCollectionOrderer, ITestCaseOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
+            => testCollections.OrderBy(x => x.DisplayName, StringComparer.Ordinal);
+
+        public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+            => testCases.OrderBy(x => x.DisplayName, StringComparer.Ordinal);
+    }
+
     /// <summary>Each test starts on the program as it started (App.Reset).</summary>
     [AttributeUsage(AttributeTargets.Class)]
     internal class ResetProgramAttribute : BeforeAfterTestAttribute
