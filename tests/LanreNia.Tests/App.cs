@@ -17,12 +17,13 @@ namespace LanreNia.Tests
 {
     /// <summary>
     /// Test classes and tests run in the order of their names, the same on every machine (they
-    /// share one running program).
+    /// share one running program); MediaTests last, as the syncro playback state it leaves
+    /// keeps later shape menus from opening.
     /// </summary>
     public class ByName : ITestCollectionOrderer, ITestCaseOrderer
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
-            => testCollections.OrderBy(x => x.DisplayName, StringComparer.Ordinal);
+            => testCollections.OrderBy(x => x.DisplayName.Contains("MediaTests")).ThenBy(x => x.DisplayName, StringComparer.Ordinal);
 
         public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
             => testCases.OrderBy(x => x.DisplayName, StringComparer.Ordinal);
