@@ -104,6 +104,17 @@ namespace LanreNia.Tests
             Call(Canvas, "OnRemoteRemoveAll", null, EventArgs.Empty);
         }
 
+        /// <summary>Graphs from CSV text, through ReadFile as File > Open does.</summary>
+        public static void Load(string Csv)
+        {
+            string File_ = Path.Combine(NewFolder(), "a.csv");
+            File.WriteAllText(File_, Csv, System.Text.Encoding.ASCII);
+            Assert.True((bool)Call(Canvas, "ReadFile", (object)new string[] { File_ }));
+        }
+
+        /// <summary>The title panels on the canvas.</summary>
+        public static System.Collections.Generic.List<BradeRo.TitlePanel> Titles => (System.Collections.Generic.List<BradeRo.TitlePanel>)Get(Canvas, "gTitlePanel");
+
         /// <summary>The graph panels on the canvas.</summary>
         public static System.Collections.Generic.List<GraphPanel> Panels => (System.Collections.Generic.List<GraphPanel>)Get(Canvas, "gGraphPanel");
 

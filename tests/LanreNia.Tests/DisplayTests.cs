@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using BradeRo;
 using Xunit;
 
+using static LanreNia.Tests.App;
+
 namespace LanreNia.Tests
 {
     /// <summary>D12-D18: colours, series, display toggles, measuring bars, origin, range edits, messages.</summary>
@@ -15,16 +17,7 @@ namespace LanreNia.Tests
     public class DisplayTests : IDisposable
     {
         private static GraphCanvas C => App.Canvas;
-        private static List<GraphPanel> Panels => (List<GraphPanel>)App.Get(C, "gGraphPanel");
         private static GraphMenu Menu => (GraphMenu)App.Get(C, "gMenu");
-
-        /// <summary>Graphs from CSV text, through ReadFile as File > Open does.</summary>
-        private static void Load(string Csv)
-        {
-            string File_ = Path.Combine(App.NewFolder(), "a.csv");
-            File.WriteAllText(File_, Csv, Encoding.ASCII);
-            Assert.True((bool)App.Call(C, "ReadFile", (object)new string[] { File_ }));
-        }
 
         private static void Key(Keys K) => App.Call(C, "OnKeyDown", C, new KeyEventArgs(K));
 

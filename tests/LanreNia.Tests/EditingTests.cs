@@ -8,6 +8,8 @@ using BradeRo;
 using Xunit;
 using static LanreNia.GraphCanvas;
 
+using static LanreNia.Tests.App;
+
 namespace LanreNia.Tests
 {
     /// <summary>D1-D6: selecting, minimizing, removing, combining, colouring and syncing graphs.</summary>
@@ -16,16 +18,6 @@ namespace LanreNia.Tests
     {
         private static GraphCanvas C => App.Canvas;
 
-        /// <summary>Graphs from CSV text, through ReadFile as File > Open does.</summary>
-        private static void Load(string Csv)
-        {
-            string File_ = Path.Combine(App.NewFolder(), "a.csv");
-            File.WriteAllText(File_, Csv, Encoding.ASCII);
-            Assert.True((bool)App.Call(C, "ReadFile", (object)new string[] { File_ }));
-        }
-
-        private static List<GraphPanel> Panels => (List<GraphPanel>)App.Get(C, "gGraphPanel");
-        private static List<TitlePanel> Titles => (List<TitlePanel>)App.Get(C, "gTitlePanel");
 
         private static void Click(string Handler, int Id = 0) =>
             App.Call(C, Handler, Titles[Id], new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));

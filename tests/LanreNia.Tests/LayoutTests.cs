@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using BradeRo;
 using Xunit;
 
+using static LanreNia.Tests.App;
+
 namespace LanreNia.Tests
 {
     /// <summary>D7-D11: layout, magnify, titles, pan/zoom/scroll and the axis menu.</summary>
@@ -15,16 +17,6 @@ namespace LanreNia.Tests
     public class LayoutTests : IDisposable
     {
         private static GraphCanvas C => App.Canvas;
-        private static List<GraphPanel> Panels => (List<GraphPanel>)App.Get(C, "gGraphPanel");
-        private static List<TitlePanel> Titles => (List<TitlePanel>)App.Get(C, "gTitlePanel");
-
-        /// <summary>Graphs from CSV text, through ReadFile as File > Open does.</summary>
-        private static void Load(string Csv)
-        {
-            string File_ = Path.Combine(App.NewFolder(), "a.csv");
-            File.WriteAllText(File_, Csv, Encoding.ASCII);
-            Assert.True((bool)App.Call(C, "ReadFile", (object)new string[] { File_ }));
-        }
 
         private static MouseEventArgs Mouse(int X, int Y, MouseButtons B = MouseButtons.Left, int Delta = 0) => new MouseEventArgs(B, 1, X, Y, Delta);
 
