@@ -86,7 +86,8 @@ namespace LanreNia.Tests
 
         /// <summary>
         /// Puts the running program back as it started: no mode, no graph (each closed through the
-        /// canvas's own remove path), the window enabled and at its first size.
+        /// canvas's own remove path, which unlike remove-all takes image panels too), no message,
+        /// the window enabled and at its first size.
         /// </summary>
         public static void Reset()
         {
@@ -96,6 +97,7 @@ namespace LanreNia.Tests
             gForm.Size = gFormSize;
             Call(Canvas, "CancelMenu", (object)null);
             for (int i = Panels.Count - 1; i >= 0; i--) { Call(Canvas, "Remove", i); }
+            ((Control)Get(Canvas, "gMessage")).Visible = false;
         }
 
         /// <summary>Removes every graph, as App Syncro's RemoveAll command does.</summary>

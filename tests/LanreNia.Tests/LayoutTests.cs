@@ -26,12 +26,7 @@ namespace LanreNia.Tests
             return (Math.Round(s.PlotMinX, 9), Math.Round(s.PlotMaxX, 9));
         }
 
-        public void Dispose()
-        {
-            // Graph by graph, as FormClose does: the remove-all path skips image panels.
-            for (int i = ((List<GraphPanel>)App.Get(C, "gGraphPanel")).Count - 1; i >= 0; i--) { App.Call(C, "Remove", i); }
-            ((Control)App.Get(C, "gMessage")).Visible = false;
-        }
+        public void Dispose() => App.Reset();
 
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 
