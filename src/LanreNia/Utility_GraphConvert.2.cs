@@ -154,8 +154,8 @@ namespace LanreNia
 
                     case GraphConvertType.enBinaryFreqBoth:
 
-                        // In Both mode every segment counts as a half period, so Y is 1/width.
-                        // Example: a 0.25-wide segment gives 4.0.
+                        // In Both mode every segment counts as a half period, so Y is 1/(2 x width).
+                        // Example: a 0.25-wide segment gives 2.0.
                         for (int ii = 0; ii < mbWidthX.Length; ii++)
                         {
                             double dWDTime = mbWidthX[ii];
@@ -165,7 +165,7 @@ namespace LanreNia
                                 continue;
 
                             DstDataX.Add(mbData[ii]);
-                            DstDataY.Add(1 / dWDTime);
+                            DstDataY.Add(1 / (2 * dWDTime));
 
                             dDstX = mbData[ii] + dWDTime;
 

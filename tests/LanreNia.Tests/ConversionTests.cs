@@ -57,17 +57,20 @@ namespace LanreNia.Tests
         [Fact]
         public void PulseTrainGivesDutyAndFrequency()
         {
-            // 100 Hz, high for 3 of every 10 ms, sampled at 10 kHz; one panel per column.
-            List<GraphPanel> p = Load(Csv(1000, 10000, i => i % 100 < 30 ? 1 : 0, i => i % 100 < 30 ? 1 : 0));
+            // 100 Hz, high for 3 of every 10 ms (the last column 5 of 10), sampled at 10 kHz; one
+            // panel per column.
+            List<GraphPanel> p = Load(Csv(1000, 10000, i => i % 100 < 30 ? 1 : 0, i => i % 100 < 30 ? 1 : 0, i => i % 100 < 50 ? 1 : 0));
 
             Click(p[0], GraphConvertType.enBinaryDutyHi);
             Click(p[1], GraphConvertType.enBinaryFreqHi);
+            Click(p[2], GraphConvertType.enBinaryFreqBoth);
 
             GraphData duty = Data(p[0]), freq = Data(p[1]);
             Assert.Equal("[%]", duty.UnitY);
             Assert.All(duty.PlotDataY_Ref.Skip(1), y => Assert.Equal(30, y, 1e-6));
             Assert.Equal("[Hz]", freq.UnitY);
             Assert.All(freq.PlotDataY_Ref.Skip(1), y => Assert.Equal(100, y, 1e-6));
+            Assert.All(Data(p[2]).PlotDataY_Ref.Skip(1), y => Assert.Equal(100, y, 1e-6));
         }
 
         [Theory]
