@@ -219,6 +219,7 @@ namespace BradeRo
 			gBlink?.Dispose();
 			gBlink=null;
 			gCount=0;
+			gShow=false;
 		}
 
 		/// <summary>

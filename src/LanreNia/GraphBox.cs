@@ -648,12 +648,13 @@ namespace LanreNia
                 Mode = GraphMouseMode.enNormal;
             }
 
+            Boolean ModeChanged = gMouseMode != Mode;
             gMouseMode = Mode;
             SetStatus(Id, Selected);
             gGraphTools.SetEnabled(ToolEnabled);
-            // Shape selection is cleared after the mode change so no selection from the previous
+            // Shape selection is cleared after a mode change so no selection from the previous
             // mode remains.
-            ClearShapeSelect();
+            if (ModeChanged) { ClearShapeSelect(); }
         }
 
         public void SetStatus(Utility_ToolEnabled ToolEnabled)

@@ -17,13 +17,12 @@ namespace LanreNia.Tests
 {
     /// <summary>
     /// Test classes and tests run in the order of their names, the same on every machine (they
-    /// share one running program); MediaTests last, as the syncro playback state it leaves
-    /// keeps later shape menus from opening.
+    /// share one running program).
     /// </summary>
     public class ByName : ITestCollectionOrderer, ITestCaseOrderer
     {
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
-            => testCollections.OrderBy(x => x.DisplayName.Contains("MediaTests")).ThenBy(x => x.DisplayName, StringComparer.Ordinal);
+            => testCollections.OrderBy(x => x.DisplayName, StringComparer.Ordinal);
 
         public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
             => testCases.OrderBy(x => x.DisplayName, StringComparer.Ordinal);
@@ -86,8 +85,8 @@ namespace LanreNia.Tests
 
         /// <summary>
         /// Puts the running program back as it started: no mode, no graph (each closed through the
-        /// canvas's own remove path, which unlike remove-all takes image panels too), no message,
-        /// the window enabled and at its first size.
+        /// canvas's own remove path, which unlike remove-all takes image panels too), no message (closed
+        /// by its OK), the window enabled and at its first size.
         /// </summary>
         public static void Reset()
         {
@@ -97,7 +96,7 @@ namespace LanreNia.Tests
             gForm.Size = gFormSize;
             Call(Canvas, "CancelMenu", (object)null);
             for (int i = Panels.Count - 1; i >= 0; i--) { Call(Canvas, "Remove", i); }
-            ((Control)Get(Canvas, "gMessage")).Visible = false;
+            Call(Get(Canvas, "gMessage"), "OnOkClick", null, EventArgs.Empty);
         }
 
         /// <summary>Removes every graph, as App Syncro's RemoveAll command does.</summary>

@@ -237,6 +237,11 @@ namespace LanreNia.Tests
             GraphMessage.SendMessage_Error(GraphMessageType.Mes_Error, "Comment:E2 OrgMessage:E3", new Exception("x"), Recieve);
             Assert.Equal("E2 E3", Bar.Text);
             Assert.Contains("E2 E3", File.ReadAllText(Log).Substring(Before));
+            // Once a blink has run to its end, the next message's blink starts with its text shown.
+            while (App.Get(Bar, "gBlink") != null) { App.Call(Bar, "OnBlink", null, EventArgs.Empty); }
+            GraphMessage.SendMessage_Error(GraphMessageType.Mes_Warning, "W4", null, Recieve);
+            App.Call(Bar, "OnBlink", null, EventArgs.Empty);
+            Assert.Equal("W4", Bar.Text);
             Bar.Visible = false;
             App.Pump();
             Assert.Equal(Bottom, Panels[2].Bottom);

@@ -157,11 +157,12 @@ namespace LanreNia.Tests
                 Assert.True((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { File_ } }));
                 GraphPanel Video = App.Panels[0];
 
+                // Times on a busy machine vary: the checks are of order, not of set windows.
                 App.Call(Video.Seek, "OnPlayClickOn", null, EventArgs.Empty);
-                App.Pump(600);
+                for (int i = 0; i < 100 && Video.Seek.Crt < 0.1; i++) { App.Pump(50); }
                 App.Call(Video.Seek, "OnPauseClickOn", null, EventArgs.Empty);
                 double Paused = Video.Seek.Crt;
-                Assert.InRange(Paused, 0.3, 1.5);
+                Assert.InRange(Paused, 0.1, 1.8);
                 WaitFrame(Video, (int)Math.Ceiling(Paused * 10 - 1e-6));
                 App.Pump(400);
                 Assert.Equal(Paused, Video.Seek.Crt);
@@ -174,9 +175,11 @@ namespace LanreNia.Tests
                 WaitFrame(Video, (int)Math.Ceiling((Paused - 0.1) * 10 - 1e-6));
 
                 // Un-pausing resumes from the shown time.
+                double Shown = Video.Seek.Crt;
                 App.Call(Video.Seek, "OnPauseClickOff", null, EventArgs.Empty);
-                App.Pump(300);
-                Assert.InRange(Video.Seek.Crt, Paused, Paused + 0.8);
+                Stopwatch Resumed = Stopwatch.StartNew();
+                for (int i = 0; i < 100 && Video.Seek.Crt == Shown; i++) { App.Pump(50); }
+                Assert.InRange(Video.Seek.Crt, Shown + 1e-6, Shown + Resumed.Elapsed.TotalSeconds + 0.1);
                 App.Call(Video.Seek, "OnPlayClickOff", null, EventArgs.Empty);
             }
             finally

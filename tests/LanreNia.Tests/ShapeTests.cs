@@ -291,6 +291,32 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
+        /// <summary>
+        /// After a synced playback has been played and stopped, opening the shape menu stops the
+        /// (stopped) playback again; the right-clicked shape stays the menu's target.
+        /// </summary>
+        [Fact]
+        public void ShapeMenuAfterSyncroPlaybackChangesTheShape()
+        {
+            GraphBox Box = Load();
+            CheckButton Play = ((GraphMenu)App.Get(App.Canvas, "gMenu")).Syncro.Child.Find(x => x.Text == CanvasMenu.MenuSyncroPlay);
+            try
+            {
+                Play.CheckOn = true;
+                App.Call(App.Canvas, "OnSyncroPlay", Play, EventArgs.Empty);
+                Assert.Equal(BradeRo.MF_AudioPlayer.PlayState.Started, ((Syncro)App.Get(App.Canvas, "gSyncro")).GetState());
+                Play.CheckOn = false;
+                App.Call(App.Canvas, "OnSyncroPlay", Play, EventArgs.Empty);
+                Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
+                Drag(Box, 350, 60, 450, 60);
+
+                ShapeMenu(Box, 400, 60, Menu => ((ToolStripMenuItem)App.Get(App.Get(Menu, "gCap"), "gEnd")).DropDownItems[7]);
+
+                Assert.Equal("enArrowNarrow", Style(Tip(Shapes(Box)[0]), "CapEnd"));
+            }
+            finally { End(); }
+        }
+
         /// <summary>The font name list is built from the font set in use; the standard sets list
         /// Windows fonts, so the installed set is used here.</summary>
         [Fact]
