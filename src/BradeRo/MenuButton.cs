@@ -330,10 +330,11 @@ namespace BradeRo
 				gShadowPanel.SetBounds(Position.X + 2, Position.Y + 2,
 					Child[0].Width + (gPaddingH * 2), 0);
 
-				ParentForm.Controls.Add(ChildBackPanel);
 				ParentForm.Controls.Add(gShadowPanel);
+				ParentForm.Controls.Add(ChildBackPanel);
 
-				// Shadow is brought forward first so the menu panel ends up above it.
+				// Shadow is added and brought forward first so the menu panel ends up above it
+				// (Mono keeps the order of adding when the panels are added again).
 				gShadowPanel.BringToFront();
 				ChildBackPanel.BringToFront();
 				OpenCloseControl.Open(ChildBackPanel, gShadowPanel, (int)ChildButtonSize.Height);

@@ -242,6 +242,23 @@ namespace LanreNia.Tests
             Assert.Equal(Bottom, Panels[2].Bottom);
         }
 
+        [Fact]
+        public void TopMenuShowsItsItemsWhenOpenedAgain()
+        {
+            MenuButton Top = Menu.File;
+            App.Call(Top, "OnMouseEnter", Top, EventArgs.Empty);
+            App.Call(Top, "OnClickOn", Top, EventArgs.Empty);
+            Top.Close();
+            App.Call(Top, "OnClickOn", Top, EventArgs.Empty);
+            App.Pump(100);
+            using (var Shot = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(Shot)) { g.CopyFromScreen(Top.ChildBackPanel.PointToScreen(new Point(10, 10)), Point.Empty, Shot.Size); }
+                Top.Close();
+                Assert.NotEqual(MenuButtonConst.ShadowFillColor.ToArgb(), Shot.GetPixel(0, 0).ToArgb());
+            }
+        }
+
         [Theory]
         [InlineData("OnGridColor")]
         [InlineData("OnBackColor")]
