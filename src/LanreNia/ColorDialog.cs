@@ -395,12 +395,17 @@ namespace LanreNia
         }
 
         /// <summary>
-        /// Unlike Show, this keeps whatever position the form already has.
+        /// Unlike Show, this keeps whatever position the form already has. The windows that were
+        /// enabled are enabled again afterwards: Mono leaves them disabled when the dialog ends by
+        /// Hide.
         /// </summary>
         public new DialogResult ShowDialog()
         {
+            List<Form> EnabledForms = Application.OpenForms.Cast<Form>().Where(x => x.Enabled).ToList();
             this.BringToFront();
-            return base.ShowDialog();
+            DialogResult Result = base.ShowDialog();
+            EnabledForms.ForEach(x => x.Enabled = true);
+            return Result;
         }
 
         /// <summary>

@@ -87,12 +87,11 @@ namespace LanreNia.Tests
         /// <summary>
         /// Puts the running program back as it started: no mode, no graph (each closed through the
         /// canvas's own remove path, which unlike remove-all takes image panels too), no message,
-        /// the window enabled and at its first size.
+        /// the window at its first size.
         /// </summary>
         public static void Reset()
         {
             if (gForm == null || gForm.IsDisposed) { return; }
-            gForm.Enabled = true;
             gForm.WindowState = FormWindowState.Normal;
             gForm.Size = gFormSize;
             Call(Canvas, "CancelMenu", (object)null);

@@ -276,10 +276,8 @@ namespace LanreNia.Tests
             };
             Pick.Start();
             App.Call(Box, Handler, null, EventArgs.Empty);
-            // Mono leaves the forms it disabled for the modal dialog disabled when the dialog
-            // ends by Hide (reported); enabled again here for the tests that follow.
-            App.Form.Enabled = true;
             Pick.Dispose();
+            Assert.True(App.Form.Enabled);
             Color Want = Color.FromArgb(255, 0, 0);
             Color Got = Handler == "OnGridColor" ? Panels[1].Series.GridColor : Panels[1].Series.BackColor;
             Assert.Equal(Want.ToArgb(), Got.ToArgb());
