@@ -247,6 +247,23 @@ namespace LanreNia.Tests
             Assert.Equal(Bottom, Panels[2].Bottom);
         }
 
+        [Fact]
+        public void TopMenuShowsItsItemsWhenOpenedAgain()
+        {
+            MenuButton Top = Menu.File;
+            App.Call(Top, "OnMouseEnter", Top, EventArgs.Empty);
+            App.Call(Top, "OnClickOn", Top, EventArgs.Empty);
+            Top.Close();
+            App.Call(Top, "OnClickOn", Top, EventArgs.Empty);
+            App.Pump(100);
+            using (var Shot = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(Shot)) { g.CopyFromScreen(Top.ChildBackPanel.PointToScreen(new Point(10, 10)), Point.Empty, Shot.Size); }
+                Top.Close();
+                Assert.NotEqual(MenuButtonConst.ShadowFillColor.ToArgb(), Shot.GetPixel(0, 0).ToArgb());
+            }
+        }
+
         [Theory]
         [InlineData("OnGridColor")]
         [InlineData("OnBackColor")]
@@ -264,10 +281,8 @@ namespace LanreNia.Tests
             };
             Pick.Start();
             App.Call(Box, Handler, null, EventArgs.Empty);
-            // Mono leaves the forms it disabled for the modal dialog disabled when the dialog
-            // ends by Hide (reported); enabled again here for the tests that follow.
-            App.Form.Enabled = true;
             Pick.Dispose();
+            Assert.True(App.Form.Enabled);
             Color Want = Color.FromArgb(255, 0, 0);
             Color Got = Handler == "OnGridColor" ? Panels[1].Series.GridColor : Panels[1].Series.BackColor;
             Assert.Equal(Want.ToArgb(), Got.ToArgb());
