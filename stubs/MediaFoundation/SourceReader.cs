@@ -416,7 +416,8 @@ namespace MediaFoundation
             {
                 State.NextIndex = State.NextTime100ns * Rate / 10000000L;
                 string Codec = IsFloat ? "f32le" : (Bits == 8 ? "u8" : "s" + Bits + "le");
-                string Arguments = "-nostdin -v error -ss " + FFmpeg.Seconds((double)State.NextIndex / Rate) + " -i " + FFmpeg.Quote(gInfo.Path) +
+                // No -ss at the start: even -ss 0 makes ffmpeg spoil the first samples of MP3 and AAC.
+                string Arguments = "-nostdin -v error " + (State.NextIndex > 0 ? "-ss " + FFmpeg.Seconds((double)State.NextIndex / Rate) + " " : "") + "-i " + FFmpeg.Quote(gInfo.Path) +
                     " -map 0:" + State.Info.Index + " -vn -sn -dn -f " + Codec + " -acodec pcm_" + Codec +
                     " -ar " + Rate + " -ac " + Channels + " -";
                 HResult hr = StartDecoder(State, Arguments);

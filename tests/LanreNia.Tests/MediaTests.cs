@@ -22,12 +22,14 @@ namespace LanreNia.Tests
         private const string Frames = "-f lavfi -i \"nullsrc=s=64x48:r=10:d=2,geq=lum='N*10+16':cb=128:cr=128\" ";
 
         [Theory]
-        [InlineData("a.wav")]
-        [InlineData("a.mp3")]
-        public void OpenAudioMakesLeftRightGraphsWithTheFileSamples(string Name)
+        [InlineData("a.wav", 44100)]
+        [InlineData("a.mp3", 44100)]
+        [InlineData("a.mp3", 16000)]
+        [InlineData("a.m4a", 16000)]
+        public void OpenAudioMakesLeftRightGraphsWithTheFileSamples(string Name, int Rate)
         {
             string File_ = Path.Combine(App.NewFolder(), Name);
-            Ffmpeg(string.Format(Stereo, 0.5) + File_);
+            Ffmpeg(string.Format(Stereo, 0.5) + "-ar " + Rate + " " + File_);
             float[] Expected = Decode(File_);
             try
             {
@@ -39,9 +41,9 @@ namespace LanreNia.Tests
                     GraphData Data = App.Panels[ch].Series.GetReferrenceData()[0];
                     Assert.Equal(ch == 0 ? "L" : "R", Data.SubTitle);
                     Assert.Equal(Name, Data.MainTitle);
-                    Assert.Equal(44100, Data.SamplingF);
+                    Assert.Equal(Rate, Data.SamplingF);
                     Assert.Equal(Expected.Length / 2, Data.PlotDataY_Ref.Length);
-                    Assert.Equal(1000 / 44100.0, Data.PlotDataX_Ref[1000], 9);
+                    Assert.Equal(1000.0 / Rate, Data.PlotDataX_Ref[1000], 9);
                     for (int i = 0; i < Data.PlotDataY_Ref.Length; i++)
                     {
                         Assert.Equal(Expected[2 * i + ch], Data.PlotDataY_Ref[i], 6);
