@@ -421,8 +421,9 @@ namespace BradeRo
             Seek(TargetTime);
             // The loop steps forward one Gap at a time from the last frame read. If it reaches the
             // reported duration, that duration holds and the reader rewinds to the start. If the
-            // stream runs dry first, the duration is cut by three Gaps so that later seeks land on
-            // readable frames.
+            // stream runs dry first, the duration ends one Gap before the target that found no
+            // frame (at the last frame read, once one was) so that later seeks land on readable
+            // frames.
             while (true)
             {
                 switch (SeekTo(TargetTime))
@@ -436,8 +437,7 @@ namespace BradeRo
                         }
                         break;
                     case MF_ReadStatus.enNoData:
-                        // Three frame intervals of margin; at 25 fps this trims 1,200,000 ticks.
-                        gDurationTime100ns -= Gap * 3;
+                        gDurationTime100ns = TargetTime - Gap;
                         Seek(0);
                         gCrtTime100ns = 0;
                         return true;

@@ -142,6 +142,12 @@ namespace LanreNia.Tests
                     Slide(Video, Time);
                     WaitFrame(Video, (int)Math.Ceiling(Video.Seek.Crt * 10 - 1e-6));
                 }
+
+                // G1: the end is the last frame's time and shows that frame.
+                Assert.Equal(1.9, (double)App.Get(Video.Seek, "gEnd"), 6);
+                Slide(Video, 2.0);
+                for (int i = 0; i < 3; i++) { App.Call(Video.Seek, "OnStepFwdClick", null, EventArgs.Empty); }
+                WaitFrame(Video, 19);
             }
             finally
             {
