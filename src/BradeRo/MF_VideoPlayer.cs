@@ -270,9 +270,9 @@ namespace BradeRo
                 {
                     this.gOrgOffset100ns = OrgOffset100ns;
                     // When the offset changes, the requested time is ignored. Current time is
-                    // rebased from the reader's raw position, so the displayed frame is kept and
-                    // only its reported time shifts.
-                    this.gCrtTime100ns = this.gReader.CrtTime100ns - this.gOrgOffset100ns;
+                    // rebuilt from the reader's position as GetCrtTime100ns maps it, so the
+                    // displayed frame is kept and only its reported time shifts.
+                    this.gCrtTime100ns = this.GetCrtTime100ns();
                     this.gOrgChanged = true;
                 }
                 else

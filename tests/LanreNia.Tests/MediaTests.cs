@@ -195,7 +195,7 @@ namespace LanreNia.Tests
 
         /// <summary>
         /// G2: the recording rate scales the time line by play/record (10/20 here), for the seek bar
-        /// and for the player alike; the playback rate likewise.
+        /// and for the player alike; the playback rate likewise; a new origin keeps the frame shown.
         /// </summary>
         [Fact]
         public void VideoFpsEntriesRescaleTheTimeLine()
@@ -221,6 +221,13 @@ namespace LanreNia.Tests
                 Assert.Equal(Last / 4, (double)App.Get(Video.Seek, "gEnd"), 6);
                 Slide(Video, 0.2);
                 WaitFrame(Video, (int)Math.Ceiling(Video.Seek.Crt * 40 - 1e-6));
+
+                // Dragging the origin keeps the frame shown.
+                int Frame = ShownFrame(Video);
+                ((Control)App.Get(Video.Seek, "gOrgBtn")).Left += 50;
+                App.Call(Video.Seek, "OnOrgBtnMove", null, EventArgs.Empty);
+                App.Pump(500);
+                Assert.Equal(Frame, ShownFrame(Video));
             }
             finally
             {
