@@ -358,14 +358,15 @@ static BOOL SetFrameRate(void* self, double fps)
 }
 
 //---- slots 14-23: filters
+// ReverseH is the menu's Up and Down, ReverseV its Left and Right.
 static BOOL ReverseH(void* self, MatData* d)
 {
-    return Filter(self, d, [](cv::Mat& s, cv::Mat& r) { cv::flip(s, r, 1); });
+    return Filter(self, d, [](cv::Mat& s, cv::Mat& r) { cv::flip(s, r, 0); });
 }
 
 static BOOL ReverseV(void* self, MatData* d)
 {
-    return Filter(self, d, [](cv::Mat& s, cv::Mat& r) { cv::flip(s, r, 0); });
+    return Filter(self, d, [](cv::Mat& s, cv::Mat& r) { cv::flip(s, r, 1); });
 }
 
 static BOOL Invert(void* self, MatData* d)

@@ -97,8 +97,8 @@ namespace LanreNia.Tests
         }
 
         [Theory]
-        [InlineData(VideoConvertType.enReverseH, 34, 5, 200, 30, 30)]
-        [InlineData(VideoConvertType.enReverseV, 5, 25, 200, 30, 30)]
+        [InlineData(VideoConvertType.enReverseH, 15, 20, 200, 30, 30)]
+        [InlineData(VideoConvertType.enReverseV, 25, 5, 200, 30, 30)]
         [InlineData(VideoConvertType.enBinary, 5, 5, 255, 255, 255)]
         [InlineData(VideoConvertType.enBinaryLabeling, 25, 20, 0, 0, 0)]
         [InlineData(VideoConvertType.enDilation, 25, 5, 200, 30, 30)]
