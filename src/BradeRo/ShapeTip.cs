@@ -517,7 +517,8 @@ namespace BradeRo
             gTextBoxData.TextBoxControl = gTextBoxControl;
             gTextBoxData.Multiline = true;
             gTextBoxData.Padding = new DblPoint(Elements[0].PenData.Width, Elements[0].PenData.Width);
-            gTextBoxData.Region = gRegBody;
+            // The box gets a copy: gRegBody is disposed whenever the tip's region changes.
+            gTextBoxData.Region = gRegBody.Clone();
             gTextBoxData.Bounds = new Rectangle(
                 (int)(gRegClientRect.X - RegionOffsetX + OffsetX),
                 (int)(gRegClientRect.Y - RegionOffsetY + OffsetY),
@@ -539,7 +540,7 @@ namespace BradeRo
                 return false;
             }
 
-            gTextBoxData.Region = gRegBody;
+            gTextBoxData.Region = gRegBody.Clone();
             gTextBoxData.Bounds = new Rectangle(
                 (int)(gRegClientRect.X - RegionOffsetX + OffsetX),
                 (int)(gRegClientRect.Y - RegionOffsetY + OffsetY),

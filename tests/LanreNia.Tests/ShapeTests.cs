@@ -62,6 +62,19 @@ namespace LanreNia.Tests
             Mouse(Box, "OnMouseUp", MouseButtons.Left, X1, Y1);
         }
 
+        /// <summary>Double-clicks the memo at (X, Y), types the text into its box and clicks away.</summary>
+        private static void MemoText(GraphBox Box, int X, int Y, string Text_)
+        {
+            Mouse(Box, "OnMouseDown", MouseButtons.Left, X, Y);
+            Mouse(Box, "OnMouseUp", MouseButtons.Left, X, Y);
+            Mouse(Box, "OnMouseDown", MouseButtons.Left, X, Y, 2);
+            Mouse(Box, "OnMouseDoubleClick", MouseButtons.Left, X, Y, 2);
+            Mouse(Box, "OnMouseUp", MouseButtons.Left, X, Y);
+            Box.Controls.OfType<TextBoxEx>().Single(x => x.Visible).Text = Text_;
+            Mouse(Box, "OnMouseDown", MouseButtons.Left, 400, 220);
+            Mouse(Box, "OnMouseUp", MouseButtons.Left, 400, 220);
+        }
+
         private static void Key(GraphBox Box, Keys Key_) => App.Call(Box, "OnKeyDown", Box, new KeyEventArgs(Key_));
 
         private static List<ShapeObject> Shapes(GraphBox Box) => (List<ShapeObject>)App.Get(Box, "gShapeObjects");
@@ -176,14 +189,7 @@ namespace LanreNia.Tests
             {
                 Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
                 Drag(Box, 200, 100, 300, 150);
-                Mouse(Box, "OnMouseDown", MouseButtons.Left, 250, 125);
-                Mouse(Box, "OnMouseUp", MouseButtons.Left, 250, 125);
-                Mouse(Box, "OnMouseDown", MouseButtons.Left, 250, 125, 2);
-                Mouse(Box, "OnMouseDoubleClick", MouseButtons.Left, 250, 125, 2);
-                Mouse(Box, "OnMouseUp", MouseButtons.Left, 250, 125);
-                Box.Controls.OfType<TextBoxEx>().Single(x => x.Visible).Text = "memo\r\ntext";
-                Mouse(Box, "OnMouseDown", MouseButtons.Left, 400, 220);
-                Mouse(Box, "OnMouseUp", MouseButtons.Left, 400, 220);
+                MemoText(Box, 250, 125, "memo\r\ntext");
 
                 Assert.Equal("memo\r\ntext", Tip(Shapes(Box).Single()).Text);
                 Assert.DoesNotContain(Box.Controls.OfType<TextBoxEx>(), x => x.Visible);
@@ -390,8 +396,7 @@ namespace LanreNia.Tests
             {
                 Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
                 Drag(Box, 200, 100, 300, 150);
-                // No memo text: under Mono, removing a graph opened from .ssg with memo text makes the
-                // text box paint with its tip's disposed region (GDI+ InvalidParameter).
+                MemoText(Box, 250, 125, "memo");
                 ShapeMenu(Box, 250, 125, Menu => ((ToolStripMenuItem)App.Get(App.Get(Menu, "gPen"), "gWidth")).DropDownItems[2]);
                 Mode(() => CanvasMenu.MenuShapeRectMemo, "OnShapeRectMemo");
                 Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
@@ -406,6 +411,13 @@ namespace LanreNia.Tests
                 Assert.True((bool)App.Call(App.Canvas, "ReadFile", (object)new[] { File_ }));
 
                 Assert.Equal(Before, Describe(Panels().Single().GraphBox));
+                // closed by its title's close button; an exception in a window message would end the program
+                Exception Thrown = null;
+                System.Threading.ThreadExceptionEventHandler Caught = (s, e) => Thrown = e.Exception;
+                Application.ThreadException += Caught;
+                App.Call(App.Canvas, "OnTitleClose", App.Titles[0], EventArgs.Empty);
+                Application.ThreadException -= Caught;
+                Assert.Null(Thrown);
             }
             finally { End(); }
         }
