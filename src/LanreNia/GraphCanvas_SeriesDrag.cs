@@ -87,6 +87,10 @@ namespace LanreNia
 			Cursor.Current = gDragSeriesCursor;
 
 			// --- ドラッグ開始
+			// A press on a point usually lands on the hint marker, which the pointer-away timer
+			// hides during the drag; the box takes the mouse capture so that the button release
+			// still ends the drag.
+			trgGBox.Capture = true;
 			DoDragDrop(drag, DragDropEffects.All);
 			// DoDragDrop returns only when the drag ends, so the temporary file and cursor are
 			// released after the drop target has had the file.
