@@ -791,7 +791,7 @@ namespace BradeRo
                     {
                         int Capacity = this.gHeaderSize + (this.gCmdBufSize * Length);
                         this.gMmf = IsWindows ? MemoryMappedFile.CreateNew(this.gFileName, Capacity)
-                            : MemoryMappedFile.CreateFromFile(ShmFilePath, FileMode.Create, this.gFileName, Capacity);
+                            : MemoryMappedFile.CreateFromFile(ShmFilePath, FileMode.OpenOrCreate, this.gFileName, Capacity);
                         this.gMmf_Accessor = gMmf.CreateViewAccessor();
                         // The area is filled with zeros so both indexes start at 0, which means an
                         // empty buffer.
@@ -869,7 +869,7 @@ namespace BradeRo
         }
 
         // Windows 以外 (Mono) では名前付き共有メモリが他のプロセスから見えないため、
-        // 共有メモリの名前のファイル (/dev/shm) で裏打ちする
+        // 共有メモリの名前のファイル (/dev/shm) で裏打ちする (強制終了したプロセスが残したファイルはそのまま使う)
         private static bool IsWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
         private string ShmFilePath => Path.Combine("/dev/shm", gFileName);
 

@@ -19,6 +19,8 @@ namespace LanreNia.Tests
             File.WriteAllText(B, "Time,b\r\n0,3\r\n1,4\r\n");
             GraphMenu Menu = (GraphMenu)App.Get(App.Canvas, "gMenu");
             CheckButton Item = Menu.Syncro.Child.Find(x => x.Text == CanvasMenu.MenuSyncroApp);
+            // The map a killed program left behind (header + 10 slots of 10020 bytes) is taken over.
+            File.WriteAllBytes("/dev/shm/" + AppInfo.AppSetting.DeviceCmdName, new byte[6 + 10 * 10020]);
             Item.CheckOn = true;
             App.Call(App.Canvas, "OnSyncroApp", Item, EventArgs.Empty);
             try

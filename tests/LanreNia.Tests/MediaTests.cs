@@ -182,10 +182,10 @@ namespace LanreNia.Tests
                 App.Call(Video.Seek, "OnStepBackClick", null, EventArgs.Empty);
                 WaitFrame(Video, (int)Math.Ceiling((Paused - 0.1) * 10 - 1e-6));
 
-                // Un-pausing resumes from the shown time.
+                // Un-pausing resumes from the shown frame, within one frame of the time shown.
                 double Shown = Video.Seek.Crt;
-                App.Call(Video.Seek, "OnPauseClickOff", null, EventArgs.Empty);
                 Stopwatch Resumed = Stopwatch.StartNew();
+                App.Call(Video.Seek, "OnPauseClickOff", null, EventArgs.Empty);
                 for (int i = 0; i < 100 && Video.Seek.Crt == Shown; i++) { App.Pump(50); }
                 Assert.InRange(Video.Seek.Crt, Shown + 1e-6, Shown + Resumed.Elapsed.TotalSeconds + 0.1);
                 App.Call(Video.Seek, "OnPlayClickOff", null, EventArgs.Empty);
