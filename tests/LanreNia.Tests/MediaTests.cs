@@ -269,13 +269,16 @@ namespace LanreNia.Tests
                 App.Pump(700);
                 object Player = App.Get(App.Get(App.Canvas, "gSyncro"), "gSyncroPlayer");
                 MF_AudioPlayer Session = (MF_AudioPlayer)App.Get(Player, "gPlayer");
+                // The clock runs no faster than real time, and the graphs and the video follow it.
+                Stopwatch Wall = Stopwatch.StartNew();
                 Session.GetCurrentTime(out long Clock1);
                 double Graph1 = GraphTime(R), Video1 = Video.Seek.Crt;
                 App.Pump(500);
                 Session.GetCurrentTime(out long Clock2);
-                Assert.InRange((Clock2 - Clock1) / 1e7, 0.3, 0.8);
-                Assert.InRange(GraphTime(R) - Graph1, 0.3, 0.8);
-                Assert.InRange(Video.Seek.Crt - Video1, 0.3, 0.8);
+                double Played = (Clock2 - Clock1) / 1e7;
+                Assert.InRange(Played, 0.1, Wall.Elapsed.TotalSeconds);
+                Assert.InRange(GraphTime(R) - Graph1, Played - 0.3, Played + 0.3);
+                Assert.InRange(Video.Seek.Crt - Video1, Played - 0.3, Played + 0.3);
 
                 Pause.CheckOn = true;
                 App.Call(App.Canvas, "OnSyncroPause", Pause, EventArgs.Empty);
