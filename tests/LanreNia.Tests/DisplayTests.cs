@@ -14,7 +14,7 @@ namespace LanreNia.Tests
 {
     /// <summary>D12-D18: colours, series, display toggles, measuring bars, origin, range edits, messages.</summary>
     [ResetProgram]
-    public class DisplayTests : IDisposable
+    public class DisplayTests
     {
         private static GraphCanvas C => App.Canvas;
         private static GraphMenu Menu => (GraphMenu)App.Get(C, "gMenu");
@@ -29,8 +29,6 @@ namespace LanreNia.Tests
 
         private static void Set(string Field, object Value) =>
             typeof(GraphCanvas).GetField(Field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(C, Value);
-
-        public void Dispose() => App.Reset();
 
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 

@@ -14,7 +14,7 @@ namespace LanreNia.Tests
 {
     /// <summary>D1-D6: selecting, minimizing, removing, combining, colouring and syncing graphs.</summary>
     [ResetProgram]
-    public class EditingTests : IDisposable
+    public class EditingTests
     {
         private static GraphCanvas C => App.Canvas;
 
@@ -27,8 +27,6 @@ namespace LanreNia.Tests
             Click("OnTitleMouseDown", Id);
             Click("OnTitleMouseUp", Id);
         }
-
-        public void Dispose() => App.Reset();
 
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 

@@ -14,7 +14,7 @@ namespace LanreNia.Tests
 {
     /// <summary>D7-D11: layout, magnify, titles, pan/zoom/scroll and the axis menu.</summary>
     [ResetProgram]
-    public class LayoutTests : IDisposable
+    public class LayoutTests
     {
         private static GraphCanvas C => App.Canvas;
 
@@ -25,8 +25,6 @@ namespace LanreNia.Tests
             AreaScale s = Panels[I].Series.GetCanvasScaleRef();
             return (Math.Round(s.PlotMinX, 9), Math.Round(s.PlotMaxX, 9));
         }
-
-        public void Dispose() => App.Reset();
 
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 
