@@ -371,6 +371,8 @@ namespace BradeRo
 
             set
             {
+                // Multi-line before the text goes in: Mono keeps a single-line box's sideways scroll.
+                gTextBoxData.Multiline = true;
                 gTextBoxData.Text = value;
             }
         }

@@ -428,8 +428,13 @@ namespace LanreNia.Tests
                 Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
                 Drag(Box, 50, 60, 150, 90);
                 Mode(() => CanvasMenu.MenuShapeLine, "OnShapeLine");
-                Func<GraphBox, string[]> Describe = B => Shapes(B).Select(x => Tip(x).Elements[0].Type + " "
-                    + string.Join(";", Points(x).Take(3).Select(p => p.X + "," + p.Y)) + " " + Tip(x).Text + " " + Tip(x).ElementsPen.Width).ToArray();
+                Mode(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit");
+                Drag(Box, 50, 200, 250, 40);
+                Mode(() => CanvasMenu.MenuShapeLineFit, "OnShapeLineFit");
+                // the first character's place: a reopened box must not scroll its text sideways
+                Func<GraphBox, string[]> Describe = B => { B.Refresh(); return Shapes(B).Select(x => Tip(x).Elements[0].Type + " "
+                    + string.Join(";", Points(x).Take(3).Select(p => p.X + "," + p.Y)) + " " + Tip(x).Text + " " + Tip(x).ElementsPen.Width + " "
+                    + ((TextBox)App.Get(App.Get(Tip(x), "gTextBoxData"), "gTextBox")).GetPositionFromCharIndex(0)).ToArray(); };
                 string[] Before = Describe(Box);
                 string File_ = Path.Combine(App.NewFolder(), "s.ssg");
                 Assert.True((bool)App.Call(App.Canvas, "WriteFile", File_, new List<int> { 0 }, false));
