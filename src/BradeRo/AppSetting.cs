@@ -257,9 +257,9 @@ namespace BradeRo
             Aspect = false;
             MF_ReaderCodec = MF_Codec.enYUY2;
 
-            // InstalledFont was just set to false, so this reloads only if FontFamilies is null.
-            // Otherwise the previous font set is kept.
-            SetFont(false);
+            // InstalledFont was just set to false, so this always reloads the standard font set
+            // for the current language.
+            CreateFontFamilies();
         }
 
         //大容量メモリ　メッセージ
