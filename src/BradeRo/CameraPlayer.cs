@@ -8,8 +8,8 @@ namespace BradeRo
 {
     /// <summary>
     /// Wraps a MediaFoundation camera backend and an OpenCV camera backend. Type records which one
-    /// is open, and the operations route by Type, while the convert and source getters route by the
-    /// app settings.
+    /// is open, and the operations route by Type, while the convert and source getters route by Type
+    /// and fall back to the app settings when no camera is open.
     /// </summary>
     public class CameraPlayer
     {
@@ -127,13 +127,13 @@ namespace BradeRo
                 }
 
 
-                // The MediaFoundation backend wins if either the web camera setting or the IP
-                // camera setting selects it, whichever kind of camera is open.
-                if (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enMediaFoundation || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enMediaFoundation)
+                // The open camera's backend is used; with no camera open, the MediaFoundation
+                // backend wins if either the web camera setting or the IP camera setting selects it.
+                if (Type == PlayType.enWeb_MF || Type == PlayType.enIp_MF || (Type == PlayType.enNon && (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enMediaFoundation || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enMediaFoundation)))
                 {
                     return gMF_Camera.SrcBitmap;
                 }
-                else if (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enOpenCv || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enOpenCv)
+                else if (Type == PlayType.enWeb_CV || Type == PlayType.enIp_CV || AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enOpenCv || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enOpenCv)
                 {
                     return gCV_Camera.SrcBitmap;
                 }
@@ -159,11 +159,11 @@ namespace BradeRo
             }
 
 
-            if (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enMediaFoundation || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enMediaFoundation)
+            if (Type == PlayType.enWeb_MF || Type == PlayType.enIp_MF || (Type == PlayType.enNon && (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enMediaFoundation || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enMediaFoundation)))
             {
                 return gMF_Camera.GetConvertType();
             }
-            else if (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enOpenCv || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enOpenCv)
+            else if (Type == PlayType.enWeb_CV || Type == PlayType.enIp_CV || AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enOpenCv || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enOpenCv)
             {
                 return gCV_Camera.GetConvertType();
             }
@@ -185,11 +185,11 @@ namespace BradeRo
             }
 
 
-            if (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enMediaFoundation || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enMediaFoundation)
+            if (Type == PlayType.enWeb_MF || Type == PlayType.enIp_MF || (Type == PlayType.enNon && (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enMediaFoundation || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enMediaFoundation)))
             {
                 gMF_Camera.SetConvertType(ConvertType);
             }
-            else if (AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enOpenCv || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enOpenCv)
+            else if (Type == PlayType.enWeb_CV || Type == PlayType.enIp_CV || AppInfo.AppSetting.WebCamEncorder == VideoEncorder.enOpenCv || AppInfo.AppSetting.IpCamEncorder == VideoEncorder.enOpenCv)
             {
                 gCV_Camera.SetConvertType(ConvertType);
             }
