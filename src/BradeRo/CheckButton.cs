@@ -492,6 +492,7 @@ namespace BradeRo
 			// is undone and no event fires.
 			if (!Rect.Contains(PointToClient(Cursor.Position)))
 			{
+				PressTimerStop();
 				Draw();         //andMouseDownでDrawされた部分を戻す処理
 				return;
 			}

@@ -182,6 +182,16 @@ namespace LanreNia.Tests
                 App.Call(Video.Seek, "OnStepBackClick", null, EventArgs.Empty);
                 WaitFrame(Video, (int)Math.Ceiling((Paused - 0.1) * 10 - 1e-6));
 
+                // A step button pressed and released outside it stops stepping.
+                var Fwd = (CheckButton)App.Get(Video.Seek, "gStepFwd");
+                var Press = new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0);
+                App.Call(Fwd, "OnMouseDown", Fwd, Press);
+                Cursor.Position = Fwd.PointToScreen(new System.Drawing.Point(Fwd.Width + 50, Fwd.Height + 50));
+                App.Call(Fwd, "OnMouseUp", Fwd, Press);
+                double Released = Video.Seek.Crt;
+                App.Pump(600);
+                Assert.Equal(Released, Video.Seek.Crt);
+
                 // Un-pausing resumes from the shown frame, within one frame of the time shown.
                 double Shown = Video.Seek.Crt;
                 Stopwatch Resumed = Stopwatch.StartNew();
