@@ -40,6 +40,7 @@ namespace BradeRo
                 // silently and raises no event.
                 if (value < Items.Count)
                 {
+                    gSelectedIndex = value;
                     SelectedIndex = value;
                     IndexChanged?.Invoke(this, new EventArgs());
                 }
@@ -63,7 +64,7 @@ namespace BradeRo
             // 아이템 텍스트 갖고 오기
             var itemText = (e.Index > -1) ? cb.Items[e.Index].ToString() : cb.Text;
             // 아이템 텍스트 폰트 크기 갖고 오기
-            var font = new Font(itemText, cb.Font.Size);
+            var font = new Font(cb.Font.FontFamily, cb.Font.Size);
 
             // 활성조건 체크
             Brush brush;
