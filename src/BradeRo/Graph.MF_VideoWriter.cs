@@ -135,8 +135,9 @@ namespace BradeRo
             catch
             {
                 WriterStreamIndex = 0;
-                // A writer created before a later step failed is dropped without being released;
-                // the caller only sees null.
+                // A writer created before a later step failed is released here; the caller only
+                // sees null.
+                SafeRelease(Writer);
                 Writer = null;
                 return unchecked((HResult)0x80004005);
             }
