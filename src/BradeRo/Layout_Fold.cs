@@ -699,6 +699,11 @@ namespace BradeRo
                 }
             }
 
+            if (Y <= 0)
+            {
+                return;
+            }
+
             // X, Yのサイズ
             int iX = (Area.Width - PaddingW.Sum()) / X;
             if (iX == 0)
