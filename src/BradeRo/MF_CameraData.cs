@@ -43,6 +43,9 @@ namespace BradeRo
         //破棄フラグ
         private bool gDisposed = false;
 
+        //MFStartup の呼び出し回数
+        private int gMFStartCount = 0;
+
         //============================================================================================
         //公開用関数
         //============================================================================================
@@ -132,8 +135,12 @@ namespace BradeRo
 
             CloseWriter();
 
-            // Every Close calls MFShutdown, to match the MFStartup in GetReader.
-            MFExtern.MFShutdown();
+            // Close calls MFShutdown once for each MFStartup made in GetReader.
+            while (gMFStartCount > 0)
+            {
+                MFExtern.MFShutdown();
+                gMFStartCount--;
+            }
 
         }
 
@@ -390,7 +397,11 @@ namespace BradeRo
                 CloseReader();
 
                 // Undoes the MFStartup that GetReader may already have called.
-                MFExtern.MFShutdown();
+                if (gMFStartCount > 0)
+                {
+                    MFExtern.MFShutdown();
+                    gMFStartCount--;
+                }
 
                 return false;
 
@@ -435,6 +446,8 @@ namespace BradeRo
 
             DeviceReader = null;
 
+            bool started = false;
+
             try
             {
 
@@ -451,6 +464,10 @@ namespace BradeRo
 
                 // Each successful open starts a session that Close ends with MFShutdown.
                 MFError.ThrowExceptionForHR(MFExtern.MFStartup(0x10070, MFStartup.Full));
+
+                started = true;
+
+                gMFStartCount++;
 
                 MFError.ThrowExceptionForHR(Activate.ActivateObject(typeof(IMFMediaSource).GUID, out obj)); source = (IMFMediaSource)obj;
 
@@ -489,7 +506,11 @@ namespace BradeRo
 
                 CloseReader();
 
-                MFExtern.MFShutdown();
+                if (started)
+                {
+                    MFExtern.MFShutdown();
+                    gMFStartCount--;
+                }
 
                 return HResult.E_FAIL;
 
@@ -541,6 +562,8 @@ namespace BradeRo
             {
 
                 CloseWriter();
+
+                return false;
 
             }
 
@@ -623,9 +646,14 @@ namespace BradeRo
 
             IMFSample sample;
 
-            MF_VideoWriter.GetSample(Bitmap32, TimeStamp100ns, Duration100ns, out sample);
+            if (!MF_VideoWriter.GetSample(Bitmap32, TimeStamp100ns, Duration100ns, out sample))
+            {
+                return false;
+            }
 
             hr = gWriter.WriteSample(gWriterStreamIndex, sample);
+
+            COMBase.SafeRelease(sample);
 
             if (hr != HResult.S_OK)
             {
@@ -693,7 +721,7 @@ namespace BradeRo
 
                 //指定ビデオ形式へのトランスフォームを取得 ReadSampleと併せて使用される
 
-                MF_VideoReader.SetMft(DeviceMediaType, MediaType, out gTransform);
+                hr2 = MF_VideoReader.SetMft(DeviceMediaType, MediaType, out gTransform);
 
                 MFError.ThrowExceptionForHR(hr2);
 
