@@ -551,10 +551,9 @@ namespace BradeRo
 
             Signal();
 
-            // gStateRequest is read again here, but the thread sets it back to enNon once it
-            // applies the request, so this call waits for whatever value is current at that
-            // moment.
-            if (!WaiteState(gStateRequest))
+            // The requested state is passed directly, because the thread sets gStateRequest back
+            // to enNon once it applies the request.
+            if (!WaiteState(PlayState.enPlay))
             {
 
                 return false;
@@ -584,7 +583,7 @@ namespace BradeRo
 
             Signal();
 
-            if (!WaiteState(gStateRequest))
+            if (!WaiteState(PlayState.enPause))
             {
 
                 return false;
@@ -615,7 +614,7 @@ namespace BradeRo
 
             Signal();
 
-            if (!WaiteState(gStateRequest))
+            if (!WaiteState(PlayState.enStop))
             {
 
                 return false;
@@ -675,19 +674,19 @@ namespace BradeRo
                 case PlayState.enStandby:
                 case PlayState.enStop:
 
-                    gCondition.Signal();
+                    if (!gCondition.IsSet) gCondition.Signal();
 
                     break;
 
                 case PlayState.enPause:
 
-                    gCondition.Signal();
+                    if (!gCondition.IsSet) gCondition.Signal();
 
                     break;
 
                 case PlayState.enNon:
 
-                    gCondition.Signal();
+                    if (!gCondition.IsSet) gCondition.Signal();
 
                     break;
 
@@ -851,7 +850,7 @@ namespace BradeRo
 
                             gState = PlayState.enNon;
 
-                            break;
+                            return;
 
                         case PlayState.enStandby:
                         case PlayState.enStop:
@@ -1235,6 +1234,11 @@ namespace BradeRo
             };
 
             ErrorCameraPlayer?.Invoke(this, e);
+
+            // The device is released on this thread first, so Close inside Clear has nothing to wait for.
+            gData?.Dispose();
+
+            gData = null;
 
             // Clear runs after the listeners are told, so they still see the old state; it also
             // closes the device and resets all settings.
