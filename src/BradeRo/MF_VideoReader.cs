@@ -510,7 +510,7 @@ namespace BradeRo
 
                 if (gTransformEnabled)
                 {
-                    SetMft(NativeMediaType, MediaType, out Transform);
+                    Ret = SetMft(NativeMediaType, MediaType, out Transform);
                     MFError.ThrowExceptionForHR(Ret);
                 }
                 else
@@ -705,7 +705,7 @@ namespace BradeRo
                 {
                     MFError.ThrowExceptionForHR(Transform.GetOutputAvailableType(0, 0, out Type));
 
-                    MFError.ThrowExceptionForHR(Type.SetGUID(MFAttributesClsid.MF_MT_SUBTYPE, MFMediaType.IYUV));
+                    MFError.ThrowExceptionForHR(Type.SetGUID(MFAttributesClsid.MF_MT_SUBTYPE, MFMediaType.RGB32));
                     MFError.ThrowExceptionForHR(Transform.SetOutputType(0, Type, 0));
                     MFError.ThrowExceptionForHR(Transform.ProcessMessage(MFTMessageType.CommandFlush, IntPtr.Zero));
                 }
