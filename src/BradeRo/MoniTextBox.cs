@@ -125,6 +125,7 @@ namespace BradeRo
                 return;
             }
 
+            Select(TextLength, 0);
             foreach (MoniData Data in ShowData)
             {
                 SelectionColor = Data.TextColor;
