@@ -15,41 +15,41 @@ namespace BradeRo
         public enum ImageType
         {
             /// <summary>
-            /// Each value packs the depth code in the upper bits and channel count minus one in the
-            /// low three bits, e.g. CV_8UC3 = (0 &lt;&lt; 3) + 2 = 2 and CV_32FC1 = (5 &lt;&lt; 3)
-            /// + 0 = 40.
+            /// Each value packs channel count minus one in the upper bits and the depth code in the
+            /// low three bits, e.g. CV_8UC3 = (2 &lt;&lt; 3) + 0 = 16 and CV_32FC1 = (0 &lt;&lt; 3)
+            /// + 5 = 5.
             /// </summary>
             CV_8UC1 = (0 << 3) + 0,
-            CV_8UC2 = (0 << 3) + 1,
-            CV_8UC3 = (0 << 3) + 2,
-            CV_8UC4 = (0 << 3) + 3,
-            CV_8SC1 = (1 << 3) + 0,
+            CV_8UC2 = (1 << 3) + 0,
+            CV_8UC3 = (2 << 3) + 0,
+            CV_8UC4 = (3 << 3) + 0,
+            CV_8SC1 = (0 << 3) + 1,
             CV_8SC2 = (1 << 3) + 1,
-            CV_8SC3 = (1 << 3) + 2,
-            CV_8SC4 = (1 << 3) + 3,
-            CV_16UC1 = (2 << 3) + 0,
-            CV_16UC2 = (2 << 3) + 1,
+            CV_8SC3 = (2 << 3) + 1,
+            CV_8SC4 = (3 << 3) + 1,
+            CV_16UC1 = (0 << 3) + 2,
+            CV_16UC2 = (1 << 3) + 2,
             CV_16UC3 = (2 << 3) + 2,
-            CV_16UC4 = (2 << 3) + 3,
-            CV_16SC1 = (3 << 3) + 0,
-            CV_16SC2 = (3 << 3) + 1,
-            CV_16SC3 = (3 << 3) + 2,
+            CV_16UC4 = (3 << 3) + 2,
+            CV_16SC1 = (0 << 3) + 3,
+            CV_16SC2 = (1 << 3) + 3,
+            CV_16SC3 = (2 << 3) + 3,
             CV_16SC4 = (3 << 3) + 3,
-            CV_32SC1 = (4 << 3) + 0,
-            CV_32SC2 = (4 << 3) + 1,
-            CV_32SC3 = (4 << 3) + 2,
-            CV_32SC4 = (4 << 3) + 3,
-            CV_32FC1 = (5 << 3) + 0,
-            CV_32FC2 = (5 << 3) + 1,
-            CV_32FC3 = (5 << 3) + 2,
-            CV_32FC4 = (5 << 3) + 3,
-            CV_64FC1 = (6 << 3) + 0,
-            CV_64FC2 = (6 << 3) + 1,
-            CV_64FC3 = (6 << 3) + 2,
-            CV_64FC4 = (6 << 3) + 3,
+            CV_32SC1 = (0 << 3) + 4,
+            CV_32SC2 = (1 << 3) + 4,
+            CV_32SC3 = (2 << 3) + 4,
+            CV_32SC4 = (3 << 3) + 4,
+            CV_32FC1 = (0 << 3) + 5,
+            CV_32FC2 = (1 << 3) + 5,
+            CV_32FC3 = (2 << 3) + 5,
+            CV_32FC4 = (3 << 3) + 5,
+            CV_64FC1 = (0 << 3) + 6,
+            CV_64FC2 = (1 << 3) + 6,
+            CV_64FC3 = (2 << 3) + 6,
+            CV_64FC4 = (3 << 3) + 6,
         }
         /// <summary>
-        /// Depth codes only; these equal the high bits of the ImageType values above.
+        /// Depth codes only; these equal the low three bits of the ImageType values above.
         /// </summary>
         public const int CV_8U = 0;
         public const int CV_8S = 1;
@@ -63,6 +63,7 @@ namespace BradeRo
         static extern int CreateInstance(IntPtr[] buffer, int bufferSize);
 
         private IntPtr _self;
+        private IntPtr _matBuffer;
         private FnAction0 _fnDestroy;
         private readonly FnAction1 _fnOpenReader;
         private readonly FnAction2 _fnOpenWebReader;
@@ -131,6 +132,9 @@ namespace BradeRo
         }
         public void Dispose()
         {
+            if (_self == IntPtr.Zero) {
+                return;
+            }
             // Reader and writer are closed before the instance is destroyed, since both calls
             // still need the live handle.
             _fnCloseReader(_self);
@@ -140,6 +144,10 @@ namespace BradeRo
             _fnDestroy?.Invoke(_self);
             _fnDestroy = null;
             _self = IntPtr.Zero;
+            if (_matBuffer != IntPtr.Zero) {
+                Marshal.FreeHGlobal(_matBuffer);
+                _matBuffer = IntPtr.Zero;
+            }
             RdEnabled = false;
             WrEnabled = false;
         }
@@ -344,14 +352,14 @@ namespace BradeRo
 
         public bool OpenWriter(string _WrFileName, byte[] _WrFourCC, double _WrFrameRate, int _WrWidth, int _WrHeight)
         {
-            // The four FourCC bytes are reversed before packing into an int, since BitConverter
-            // reads them in machine byte order.
+            // The four FourCC bytes are packed into an int in reading order, first character in
+            // the lowest byte.
             var FourCC = BitConverter.ToInt32(
                 new byte[] {
-                    _WrFourCC[3],
-                    _WrFourCC[2],
+                    _WrFourCC[0],
                     _WrFourCC[1],
-                    _WrFourCC[0], }, 0);
+                    _WrFourCC[2],
+                    _WrFourCC[3], }, 0);
 
             // A zero rate, as reported for some sources, falls back to 30 fps so the writer can
             // still be opened.
@@ -395,7 +403,7 @@ namespace BradeRo
             if (Btimap32ToMatData(Bitmap32, out MatData m) == false) {
                 return false;
             }
-            // The MatData passed here points into a managed array that was pinned only inside
+            // The MatData passed here points into an unmanaged copy kept by
             // Btimap32ToMatData.
             _fnWriteMat32(_self, ref m);
             return true;
@@ -669,9 +677,16 @@ namespace BradeRo
 
             Bitmap32.UnlockBits(bd);
 
-            // BitmapData points into a managed array that is pinned only within this block.
+            if (_matBuffer != IntPtr.Zero) {
+                Marshal.FreeHGlobal(_matBuffer);
+            }
+            _matBuffer = Marshal.AllocHGlobal(len);
+            Marshal.Copy(bm, 0, _matBuffer, len);
+
+            // BitmapData points into an unmanaged copy that stays valid until the next conversion
+            // or Dispose.
             fixed (byte* p = bm) {
-                IntPtr ptrValue = (IntPtr)p;
+                IntPtr ptrValue = _matBuffer;
                 Data = new MatData
                 {
                     Type = 24, //Rgb

@@ -8,7 +8,7 @@
 // only returns the slot count (25); otherwise slot 0 = instance, slots 1-24 = the
 // functions below in table order. Every function takes the instance first.
 // BOOL is a 4-byte int, strings are UTF-8 char*.
-// MatData.Type is written in the C# encoding (depth << 3) + (channels - 1);
+// MatData.Type is OpenCV's own type code (cv::Mat::type(), e.g. CV_8UC3 = 16);
 // input Mats are built from Depth and Channel (the C# side sends Type 24).
 // Output BitmapData is packed native memory valid until the next call on the
 // instance; input BitmapData is copied at once.
@@ -99,7 +99,7 @@ static void FromMat(cv::Mat& m, MatData* d)
     }
     d->Depth = m.depth();
     d->Channel = m.channels();
-    d->Type = (m.depth() << 3) + (m.channels() - 1);
+    d->Type = m.type();
     d->Width = m.cols;
     d->Height = m.rows;
     d->Cont = 1;
@@ -240,9 +240,7 @@ static BOOL OpenWriter(void* self, const char* file, int fourcc, double fps, int
     try {
         Instance* p = static_cast<Instance*>(self);
         p->Writer.release();
-        // The C# side packs the code bytes reversed: swap back to OpenCV's order.
         uint32_t u = (uint32_t)fourcc;
-        u = (u >> 24) | ((u >> 8) & 0xFF00) | ((u << 8) & 0xFF0000) | (u << 24);
         // FFmpeg has no WMV3 encoder; WMV2 is the nearest it can write.
         if (u == (uint32_t)cv::VideoWriter::fourcc('W', 'M', 'V', '3')) {
             u = (uint32_t)cv::VideoWriter::fourcc('W', 'M', 'V', '2');
