@@ -361,8 +361,8 @@ namespace BradeRo
                 Pos = gStart;
             if (Pos > gEnd)
                 Pos = gEnd;
-            // Scaling uses Pos divided by the range length with no subtraction of gStart.
-            int W = (int)(((double)gSeekBar.Width - (double)SeekBarConst.ShadowWidth * 2 - (double)gSeekBtn.Width) * Pos / (gEnd - gStart));
+            // Scaling uses the offset of Pos from gStart divided by the range length.
+            int W = (int)(((double)gSeekBar.Width - (double)SeekBarConst.ShadowWidth * 2 - (double)gSeekBtn.Width) * (Pos - gStart) / (gEnd - gStart));
 
             gSeekBtn.Left = W + gSeekBar.Left + SeekBarConst.ShadowWidth;
 
@@ -375,7 +375,7 @@ namespace BradeRo
                 Pos = gStart;
             if (Pos > gEnd)
                 Pos = gEnd;
-            int W = (int)(((double)gSeekBar.Width - (double)SeekBarConst.ShadowWidth * 2 - (double)gSeekBtn.Width) * Pos / (gEnd - gStart));
+            int W = (int)(((double)gSeekBar.Width - (double)SeekBarConst.ShadowWidth * 2 - (double)gSeekBtn.Width) * (Pos - gStart) / (gEnd - gStart));
 
             gOrgBtn.Left = W + gSeekBar.Left + SeekBarConst.ShadowWidth;
             gOrg = Pos;
@@ -471,14 +471,14 @@ namespace BradeRo
             Busy = false;
         }
         /// <summary>
-        /// Pixel to value: bar position times range length over usable width. Example: 93 pixels of
+        /// Pixel to value: range start plus bar position times range length over usable width. Example: 93 pixels of
         /// 187 over a 0 to 100 range gives about 49.7, since pixel rounding loses part.
         /// </summary>
         private double GetSeek()
         {
             int P = gSeekBar.GetBarPos(gSeekBtn.Left);
             double W = (double)gSeekBar.Width - (double)SeekBarConst.ShadowWidth * 2 - (double)gSeekBtn.Width;
-            return P * (gEnd - gStart) / W;
+            return gStart + P * (gEnd - gStart) / W;
         }
         private void OnOrgBtnMoveStart(object sender, EventArgs e)
         {
@@ -517,7 +517,7 @@ namespace BradeRo
         {
             int P = gSeekBar.GetBarPos(gOrgBtn.Left);
             double W = (double)gSeekBar.Width - (double)SeekBarConst.ShadowWidth * 2 - (double)gSeekBtn.Width;
-            return P * (gEnd - gStart) / W;
+            return gStart + P * (gEnd - gStart) / W;
         }
         private void OnPlayClickOn(object sender, EventArgs e)
         {
