@@ -182,6 +182,10 @@ namespace BradeRo
 				MouseEventArgs tMouseEventArgs = new MouseEventArgs(e.Button, e.Clicks, tPoint.X, tPoint.Y, e.Delta);
 				MouseUpEx?.Invoke(this, tMouseEventArgs);
 			}
+			else if (State == MouseState.enMoveStart)
+			{
+				State = MouseState.enStandby;
+			}
 
 			// Still enMoveStart at release means the pointer never passed the drag threshold, so
 			// the press counts as a single click.
@@ -407,15 +411,25 @@ namespace BradeRo
 					break;
 			}
 
-			// Clamping keeps the width and height at least the minimum, but X and Y have already
-			// moved, so the opposite edge can shift when the size is clamped.
+			// Clamping keeps the width and height at least the minimum; when a left or top edge was
+			// dragged, X and Y are pulled back so the opposite edge stays put.
 			if (tRect.Width < MinWidth)
 			{
+				if (tRect.X != Bounds.X && tRect.Right == Bounds.Right)
+				{
+					Position.X += tRect.X - (Bounds.Right - MinWidth);
+					tRect.X = Bounds.Right - MinWidth;
+				}
 				tRect.Width = MinWidth;
 			}
 
 			if (tRect.Height < MinHeight)
 			{
+				if (tRect.Y != Bounds.Y && tRect.Bottom == Bounds.Bottom)
+				{
+					Position.Y += tRect.Y - (Bounds.Bottom - MinHeight);
+					tRect.Y = Bounds.Bottom - MinHeight;
+				}
 				tRect.Height = MinHeight;
 			}
 
