@@ -245,7 +245,7 @@ namespace BradeRo
         {
             if (gWrapper == null) { return false; }            
             gStateRequest = PlayState.enPlay; Signal();
-            if (!WaiteState(gStateRequest)) { return false; }            
+            if (!WaiteState(PlayState.enPlay)) { return false; }            
             return true;
         }
 
@@ -253,7 +253,7 @@ namespace BradeRo
         {
             if (gWrapper == null) { return false; }            
             gStateRequest = PlayState.enPause; Signal();
-            if (!WaiteState(gStateRequest)) { return false; }            
+            if (!WaiteState(PlayState.enPause)) { return false; }            
             return true;
         }
 
@@ -261,7 +261,7 @@ namespace BradeRo
         {
             if (gWrapper == null) { return false; }            
             gStateRequest = PlayState.enStop; Signal();
-            if (!WaiteState(gStateRequest)) { return false; }           
+            if (!WaiteState(PlayState.enStop)) { return false; }           
             return true;
         }
   
@@ -282,8 +282,8 @@ namespace BradeRo
             if (gWrapper == null) { return; }
             switch (gState)
             {
-                case PlayState.enStandby: case PlayState.enStop: if (!gIpCamera) { gCondition.Signal(); } break;
-                case PlayState.enPause: if(!gIpCamera) { gCondition.Signal(); } break;
+                case PlayState.enStandby: case PlayState.enStop: if (!gIpCamera && !gCondition.IsSet) { gCondition.Signal(); } break;
+                case PlayState.enPause: if(!gIpCamera && !gCondition.IsSet) { gCondition.Signal(); } break;
                 case PlayState.enNon: gCondition.Signal(); break;
                 default: break;
             }
@@ -340,7 +340,7 @@ namespace BradeRo
                             gState = PlayState.enStandby; continue;
                         case PlayState.enClose:
                             gWrapper?.Dispose(); gWrapper = null;
-                            gState = PlayState.enNon; continue;
+                            gState = PlayState.enNon; return;
                         case PlayState.enStandby:
                         case PlayState.enStop:
                             FileWrite(WriterState.enClose, null);
@@ -426,7 +426,7 @@ namespace BradeRo
                             return;
                         case PlayState.enNon:
                             if (!gThreadEnabled) { return; }
-                            // Parking here after close means Signal must always release enNon,
+                            // Parking here means Signal must always release enNon,
                             // whatever the camera type.
                             gCondition.Wait(); gCondition.Reset();
                             if (gStateRequest != PlayState.enNon && gStateRequest != gState)
@@ -499,7 +499,7 @@ namespace BradeRo
             CV_VideoPlayer.EventArgsEx E = new CV_VideoPlayer.EventArgsEx(); E.Error = Messsage;
             // Clear runs before the state is set, so waiting callers see enError rather than the
             // enNon that Clear writes.
-            ErrorCameraPlayer?.Invoke(this, E); Clear();
+            ErrorCameraPlayer?.Invoke(this, E); gWrapper?.Dispose(); gWrapper = null; Clear();
             gState = PlayState.enError;
         }
 
