@@ -112,7 +112,10 @@ namespace BradeRo
             Graphics graphics = Graphics.FromImage(gCanvasBitmap);
             // bar
             var BarRect = new Rectangle(gShadowWidth, gShadowWidth, gBarPos, Height - (gShadowWidth * 2));
-            graphics.FillRectangle(new SolidBrush(gBarColor), BarRect);
+            using (var barBrush = new SolidBrush(gBarColor))
+            {
+                graphics.FillRectangle(barBrush, BarRect);
+            }
             graphics.Dispose();
 
             Image = gCanvasBitmap;
