@@ -214,7 +214,7 @@ namespace BradeRo
                     this.gStringLines = Regex.Split(Data, "\r\n|\r|\n");
                     this.gLength = this.gStringLines.Length;
                     // Under 100 units the step is 0, so every Position read moves the progress
-                    // forward.
+                    // forward until it reaches Length.
                     this.gProgressDelta = this.gLength / 100;
                     this.gProgressNext = this.gProgressDelta;
                 }
@@ -361,7 +361,7 @@ namespace BradeRo
             {
                 // Until a threshold is passed, the value reported is one step ahead of the steps
                 // counted so far.
-                if (this.gProgressNext <= this.gPosition)
+                if (this.gProgressNext <= this.gPosition && this.gProgressCrt < this.Length)
                 {
                     this.gProgressCrt++;
                     this.gProgressNext += this.gProgressDelta;
@@ -369,7 +369,7 @@ namespace BradeRo
                 }
                 else
                 {
-                    return (int)this.gProgressCrt + 1;
+                    return (int)Math.Min(this.gProgressCrt + 1, this.Length);
                 }
             }
         }
