@@ -104,6 +104,7 @@ namespace BradeRo
         private FrameLength[] gSndLengthTable;
         private int gRcvCount;
         private readonly SemaphoreSlim gSemaphoreLock = new SemaphoreSlim(1, 1);
+        private int gRcvThreadId;  //Thread currently running the receive handler, 0 when none
         private readonly object WriteLock = new object();
         #endregion
 
@@ -421,9 +422,14 @@ namespace BradeRo
         /// <returns>結果 True:送信完了、False:送信エラー</returns>
         public bool SendFrame(List<byte> Data)
         {
+            // A call made from a MessageEvent handler raised by the receive handler already holds the lock.
+            bool Reentered = gRcvThreadId == Thread.CurrentThread.ManagedThreadId;
             try
             {
-                gSemaphoreLock.Wait();
+                if (!Reentered)
+                {
+                    gSemaphoreLock.Wait();
+                }
 
                 if (Data == null || Data.Count == 0 || !IsOpen)
                 {
@@ -475,7 +481,10 @@ namespace BradeRo
             }
             finally
             {
-                gSemaphoreLock.Release();
+                if (!Reentered)
+                {
+                    gSemaphoreLock.Release();
+                }
             }
         }
 
@@ -813,6 +822,7 @@ namespace BradeRo
             try
             {
                 gSemaphoreLock.Wait();
+                gRcvThreadId = Thread.CurrentThread.ManagedThreadId;
                 // The buffer is sized from BytesToRead before the zero check, so a zero-byte event
                 // allocates an empty array and then returns without reading.
                 byte[] RcvData = new byte[BytesToRead];
@@ -842,6 +852,7 @@ namespace BradeRo
                             if (gRcvFramePos >= gRcvFrame.Length)
                             {
                                 SendMessage(SerialComMessage.MES_RCV_MONITOR, gRcvFrame, gRcvFrame.Length);
+                                gRcvFramePos = 0;
                                 ErrorClose(SerialComMessage.MES_ERR_RCV_BUFFER_OVER);
                                 return;
                             }
@@ -895,6 +906,7 @@ namespace BradeRo
                                         // 2 receives 7 bytes and reports 5.
                                         if (gRcvLengthTable != null && !CheckSum(gRcvFrame, ref gRcvFramePos, gRcvLengthTable))
                                         {
+                                            gRcvFramePos = 0;
                                             ErrorClose(SerialComMessage.MES_ERR_RCV_TABLE);
                                             return;
                                         }
@@ -945,6 +957,7 @@ namespace BradeRo
             }
             finally
             {
+                gRcvThreadId = 0;
                 gSemaphoreLock.Release();
             }
         }
@@ -955,6 +968,11 @@ namespace BradeRo
         /// <param name="Data">受信データ</param>
         private SerialComPort.ResByteRcv RecieveByte(byte Data)
         {
+            if (gMonBufferPos >= gMonBuffer.Length)
+            {
+                SendMessage(SerialComMessage.MES_RCV_MONITOR, gMonBuffer, gMonBufferPos);
+                gMonBufferPos = 0;
+            }
             gMonBuffer[gMonBufferPos++] = Data;
             // Both STX and ETX must be configured for either framed mode. Otherwise every byte is
             // rejected as unsupported.
