@@ -341,7 +341,10 @@ namespace BradeRo
                 return false;
 
             if (MaskType == ShapeMaskType.enUnVisibled && !gVisibled)
-                return true;
+            {
+                DetectInfo.Index.Data = -1;
+                return false;
+            }
 
             return ShapeElement_Rectangle.Detect(OffsetX, OffsetY, gFrame.Data, gPenData, X, Y, out DetectInfo.Index.Data);
         }
