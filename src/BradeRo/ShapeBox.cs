@@ -1438,8 +1438,8 @@ namespace BradeRo
                 return;
             }
 
-            // An interval of 1 would cover every pixel, so no grid is drawn.
-            if (gGridInterval == 1)
+            // An interval of 1 would cover every pixel, and 0 or less never advances, so no grid is drawn.
+            if (gGridInterval <= 1)
             {
                 return;
             }
