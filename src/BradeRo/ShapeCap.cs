@@ -304,7 +304,7 @@ namespace BradeRo
             }
             // The first pass reduces the line to its two corners, which are then merged with the
             // cap points.
-            ShapeElement_Utility.GetMaxMin(OffsetX, OffsetY, list, out MaxX, out MinX, out MaxY, out MinY);
+            ShapeElement_Utility.GetMaxMin(0, 0, list, out MaxX, out MinX, out MaxY, out MinY);
             list = new List<DblPoint>
             {
                 new DblPoint(MinX, MinY),
