@@ -384,6 +384,7 @@ namespace BradeRo
             if (MyWidth == 0 && MyHeight == 0) { return false; }
 
             bool Enabled = true;
+            if (gTarget[Index])
             switch (gInfo.Position)
             {
                 case ShapePosition.enFrameMark_LeftMid: if (MyWidth == 0) { Enabled = false; }; break;
@@ -462,9 +463,10 @@ namespace BradeRo
                             switch (MyTip.DeformDir)
                             {
                                 case ShapeDirection.enNon:
-                                    // A tip that cannot be deformed stops the whole loop at once.
-                                    // Tips after it are not processed on this event.
-                                    return DeformResponse.enChanged;//移動なしだが何かしらの変更を行った
+                                    // A tip that cannot be deformed is skipped. Tips after it are
+                                    // still processed on this event.
+                                    MyResponse = DeformResponse.enChanged;//移動なしだが何かしらの変更を行った
+                                    continue;
                                 case ShapeDirection.enVerticalFree:
                                     DiffX[i] = 0;
                                     break;
