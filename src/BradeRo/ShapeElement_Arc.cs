@@ -214,8 +214,8 @@ public static class ShapeElement_Arc
 		{
 			if ((Element.PenData.FillColor != System.Drawing.Color.Transparent) && (!Element.PenData.FillMask))
             {
-                GraphicObj.FillPie(new System.Drawing.SolidBrush(Element.PenData.FillColor),
-                    Rect, (float)Angle1, (float)Delta);
+                using (System.Drawing.SolidBrush Brush = new System.Drawing.SolidBrush(Element.PenData.FillColor))
+                    GraphicObj.FillPie(Brush, Rect, (float)Angle1, (float)Delta);
             }
             if ((Pen.Width != 0) && (Pen.Color != System.Drawing.Color.Transparent))
             {
@@ -288,8 +288,8 @@ public static class ShapeElement_Arc
 			if ((PenData.FillColor != System.Drawing.Color.Transparent) && (!PenData.FillMask))
             {
                 // A full 0 to 360 pie fills the whole ellipse.
-                GraphicObj.FillPie(new System.Drawing.SolidBrush(PenData.FillColor),
-                    Rect, 0, 360);
+                using (System.Drawing.SolidBrush Brush = new System.Drawing.SolidBrush(PenData.FillColor))
+                    GraphicObj.FillPie(Brush, Rect, 0, 360);
             }
             if ((Pen.Width != 0) && (Pen.Color != System.Drawing.Color.Transparent))
             {
