@@ -89,7 +89,7 @@ namespace BradeRo
             }
             if (GraphicObj != null)
             {
-                // Uses corners 0 and 2 as opposite corners and clips the box to the visible area.
+                // Uses corners 0 and 2 as opposite corners and clips the box to just beyond the visible area.
                 // This keeps huge off-screen coordinates out of GDI+, but it assumes the points
                 // are still axis-aligned.
                 Point P2 = array[0];
@@ -98,6 +98,8 @@ namespace BradeRo
                 Point p2 = new Point((int)GraphicObj.VisibleClipBounds.Right, (int)GraphicObj.VisibleClipBounds.Bottom);
                 Rectangle rectangle = Utility.GetRectangle(P2, P3);
                 Rectangle rectangle2 = Utility.GetRectangle(p, p2);
+                int tMargin = (int)Math.Ceiling(tPen.Width) + 1;
+                rectangle2.Inflate(tMargin, tMargin);
                 rectangle.Intersect(rectangle2);
                 // Nothing is drawn when the box lies fully off-screen, and the method returns
                 // false.
