@@ -583,6 +583,8 @@ namespace BradeRo
             }
 
             Delta = new DblPoint();
+            Cross.X -= OffsetX;
+            Cross.Y -= OffsetY;
             // Index picks which arc end point (0 = start, 1 = end) is dragged onto the ellipse. If
             // the new position lands within DetectSize of the other end point in both axes, the
             // delta also snaps it exactly onto that point.
