@@ -167,7 +167,9 @@ namespace BradeRo
                 // サイズ変更発生
                 if (Bounds.Width != gDetectArea.Width || Bounds.Height != gDetectArea.Height)
                 {
+                    Image OldImage = Image;
                     Image = null;
+                    OldImage?.Dispose();
                 }
                 Bounds = gDetectArea;
             }
@@ -418,7 +420,10 @@ namespace BradeRo
                                     {
                                         gShape.ClearSelect();
                                         gSelectMode = ShapeSelectMode.enNon;
-                                        SetFrameSelect(_TipIndex, _GroupSelect);
+                                        if (_Id == Id)
+                                        {
+                                            SetFrameSelect(_TipIndex, _GroupSelect);
+                                        }
                                         break;
                                     }
                             }
@@ -831,12 +836,16 @@ namespace BradeRo
             }
             // The region follows the drawn pixels, so clicks on transparent areas fall through to
             // controls beneath; the +1 makes the right and bottom bounds inclusive.
+            Region OldRegion = Region;
             Region = Utility.CreateRegionFromBitmap(Img,
                 ClientRc.X - Left + ClientRc.Width + 1, ClientRc.X - Left,
                 ClientRc.Y - Top + ClientRc.Height + 1, ClientRc.Y - Top);
+            OldRegion?.Dispose();
 
-            // The previous Image is replaced without being disposed here.
+            // The previous Image is disposed once it has been replaced.
+            Image OldImage = Image;
             Image = Img;
+            OldImage?.Dispose();
 
             GraphicObj.Dispose();
         }
