@@ -128,8 +128,8 @@ namespace BradeRo
                     break;
                 case ShapeElementType.enArc:
                     // The arc is given as the two drawn points plus (0, 360), which previews a
-                    // full circle. This assumes Data holds at least two points, as enStart
-                    // ensures.
+                    // full circle. With fewer than two points, no arc can be previewed.
+                    if (Data.Count < 2) { return false; }
                     List<DblPoint> ArcData = new() { Data[0], Data[1], new(0, 360) };
                     if (!ShapeElement_Arc.GetData(PenData, false, ArcData, out MyElementData)) { return false; }
                     ElementGroup.Add(MyElementData);
