@@ -227,16 +227,27 @@ namespace BradeRo
                     {
                         return Response.enStreamErr;
                     }
-                    Points.Add(new DblPoint(MinX, MinY));
-                    Points.Add(new DblPoint(MaxX, MaxY));
+                    if (!item.GetTips(out List<ShapeTip> Tips))
+                    {
+                        return Response.enStreamErr;
+                    }
+                    foreach (ShapeTip tip in Tips)
+                    {
+                        if (!tip.GetMaxMin(false, ShapeTipComponent.enTip, 0, 0, out MaxX, out MinX, out MaxY, out MinY))
+                        {
+                            return Response.enStreamErr;
+                        }
+                        Points.Add(new DblPoint(MinX, MinY));
+                        Points.Add(new DblPoint(MaxX, MaxY));
+                    }
                 }
                 if (!Utility.GetMaxMin(Points, out MaxX, out MinX, out MaxY, out MinY))
                 {
                     return Response.enStreamErr;
                 }
                 double Margin = 2;
-                MinX = MinX - Margin;
-                MinY = MinY - Margin;
+                MinX = Math.Max(MinX - Margin, 0);
+                MinY = Math.Max(MinY - Margin, 0);
                 MaxX = MaxX + Margin;
                 MaxY = MaxY + Margin;
 
@@ -614,7 +625,7 @@ Data : 10 20 30 40 90 180 45 135
                                         {
                                             Data.Add(result);
                                         }
-                                        if (Data.Count % 2 == 0)
+                                        else
                                         {
                                             State = FileState.enNon;
                                         }
