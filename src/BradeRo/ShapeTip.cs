@@ -862,7 +862,8 @@ namespace BradeRo
                             // 非表示状態でもクライアント領域を保持するためにここでFillする
                             if (gRegGraphicObj is not null)
                             {
-                                GraphicObj.FillRegion(new SolidBrush(gElements[0].PenData.FillColor), gRegGraphicObj);
+                                using (SolidBrush Brush = new SolidBrush(gElements[0].PenData.FillColor))
+                                    GraphicObj.FillRegion(Brush, gRegGraphicObj);
                             }
 
                             // 背景の図を描画する
@@ -1024,12 +1025,14 @@ namespace BradeRo
                     // are not kept.
                     if (Status == ShapeDrawStatus.enNormal || Status == ShapeDrawStatus.enDeformEnd)
                     {
+                        gBackImageOld?.Dispose();
                         gBackImageOld = ImgTemp;
                     }
                 }
             }
             else
             {
+                gBackImageOld?.Dispose();
                 gBackImageOld = null;
             }
 
@@ -1045,6 +1048,26 @@ namespace BradeRo
 
             G2.Dispose();
             BGPic.Dispose();
+
+            if (Img != gBackImageOld && Img != gBackImage)
+            {
+                Img.Dispose();
+            }
+        }
+
+        private int GetElementIndexOfMark(int MarkIndex)
+        {
+            for (int I = 0, Count = 0; I < gElements.Count; I++)
+            {
+                if (gElements[I].GetTipMarkData(out var MarkType, out var Data))
+                {
+                    if (Count == MarkIndex)
+                        return I;
+                    Count++;
+                }
+            }
+
+            return -1;
         }
 
         private void DrawText(double OffsetX, double OffsetY, double RegionOffsetX, double RegionOffsetY, Graphics GraphicObj)
@@ -1193,7 +1216,7 @@ namespace BradeRo
                         {
                             if (gElementsMark[I].Detect(OffsetX, OffsetY, X, Y, MaskType, DetectInfo))
                             {
-                                DetectInfo.Index.Element = I;
+                                DetectInfo.Index.Element = GetElementIndexOfMark(I);
                                 DetectInfo.Position = ShapePosition.enTipMark;
                                 // Mark hits report the element's data point chosen by Index.Mark,
                                 // shifted into screen coordinates by the offset.
