@@ -78,8 +78,29 @@ namespace BradeRo
         /// </summary>
         public new TextBoxData Clone()
         {
-            var NewObj = Utility_Object.DeepClone(this);
+            var LeaveCopy = gLeaveHander.ToArray();
+            var KeyDownCopy = gKeyDownHander.ToArray();
+            gLeaveHander.Clear();
+            gKeyDownHander.Clear();
+            TextBoxData NewObj;
+            try
+            {
+                NewObj = Utility_Object.DeepClone(this);
+            }
+            finally
+            {
+                gLeaveHander.AddRange(LeaveCopy);
+                gKeyDownHander.AddRange(KeyDownCopy);
+            }
             NewObj.gTextBox = new TextBoxEx();
+            foreach (var E in LeaveCopy)
+            {
+                NewObj.Leave += E;
+            }
+            foreach (var E in KeyDownCopy)
+            {
+                NewObj.KeyDown += E;
+            }
             // Called on this instance, so the new control gets this object's settings; the fields
             // match because the copy was just made.
             SetTextBoxProperty(NewObj.gTextBox);
@@ -301,16 +322,18 @@ namespace BradeRo
                 Alignment = StringAlignment.Near
             };
             Brush TextBrush = new SolidBrush(gTextColor);
+            var TextFont = Font;
             for (var i = 0; i < gCharactorStr.Length; i++)
             {
                 var X = OffsetX + gCharPos[i].X;
                 var Y = OffsetY + gCharPos[i].Y;
                 GraphicObj.DrawString(gCharactorStr[i]
-                                        , Font
+                                        , TextFont
                                         , TextBrush
                                         , new Point(X, Y)
                                         , TextFormat);
             }
+            TextFont.Dispose();
         }
     }
 }
