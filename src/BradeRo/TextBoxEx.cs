@@ -110,8 +110,8 @@ namespace BradeRo
         }
         public void ShowTop()
         {
-            var P = new Point();
-            SendMessage(Handle, 0x04de, IntPtr.Zero, ref P);
+            SendMessage(Handle, 0x0115, (IntPtr)6, IntPtr.Zero); // WM_VSCROLL, SB_TOP
+            SendMessage(Handle, 0x0114, (IntPtr)6, IntPtr.Zero); // WM_HSCROLL, SB_LEFT
         }
         #endregion
 
@@ -120,6 +120,8 @@ namespace BradeRo
         static extern int SendMessage(IntPtr hwnd, int msg, IntPtr wParam, ref Rect lParam);
         [DllImport("user32.dll", EntryPoint = "SendMessage", SetLastError = true, CharSet = CharSet.Auto)]
         static extern int SendMessage(IntPtr hwnd, int msg, IntPtr wparam, ref Point pt);
+        [DllImport("user32.dll", EntryPoint = "SendMessage", SetLastError = true, CharSet = CharSet.Auto)]
+        static extern int SendMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
         struct Rect
         {
             public int Left;
