@@ -371,6 +371,13 @@ namespace BradeRo
 				}
 			}
 
+			if (MaxX < MinX)
+			{
+				// 背景以外の画素なし
+				Utility.ClearMaxMin(out MaxX, out MinX, out MaxY, out MinY);
+				return false;
+			}
+
 			return true;
 		}
 
@@ -714,8 +721,8 @@ namespace BradeRo
 			,int Corner			// 角丸補正値
 			)
 		{
-			// Area is checked against Height for every direction, including left and right.
-			if ((Bmp == null) || (Area <= 0) || (Area > Bmp.Height))
+			// Area is checked against Height for top and bottom, and against Width for left and right.
+			if ((Bmp == null) || (Area <= 0) || (Area > (((Pos == Position.enLeft) || (Pos == Position.enRight)) ? Bmp.Width : Bmp.Height)))
 			{
 				return;
 			}
@@ -1065,11 +1072,14 @@ namespace BradeRo
 			int BgrOffset = 0;
 			int Size = pixelSize;
 			if((RegionBitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppArgb)
-				|| (RegionBitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppRgb)
 				)
 			{
 				Size = 1;			// 透過は無視して1バイト
 				BgrOffset = 3;		// オフセット(3バイト分ずらす)
+			}
+			else if (RegionBitmap.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppRgb)
+			{
+				Size = 3;			// 未使用バイトは比較しない
 			}
 
 			// 元のビットマップをロックし、専用バイト配列に格納
@@ -1083,7 +1093,7 @@ namespace BradeRo
 			byte[] ComData = new byte[Size];
 			if (Size == 1)
 			{
-				// In 32-bit formats only byte 3 is tested against 0, so a pixel belongs to the
+				// In 32-bit ARGB only byte 3 is tested against 0, so a pixel belongs to the
 				// region when that byte is non-zero.
 				ComData[0] = 0;		// 単色ビットマップは同色1として判定
 			}
@@ -1461,6 +1471,13 @@ namespace BradeRo
 				// above.
 				ImageBin.Write((Byte)IdxNo);
 				index++;
+				if ((index % W) == 0)
+				{
+					for (int pad = 0; pad < ((4 - (W % 4)) % 4); pad++)
+					{
+						ImageBin.Write((Byte)0);
+					}
+				}
             }
 
 			// ビットマップ情報ヘッダーストリーム作成
@@ -1474,7 +1491,7 @@ namespace BradeRo
 			InfoBin.Write((Int16)1);			// プレーン数
 			InfoBin.Write((Int16)8);			// 色ビット数
 			InfoBin.Write(0);					// データ圧縮フォーマット
-			InfoBin.Write((int)(W * H));		// 画像データの大きさ
+			InfoBin.Write((int)ImageMem.Length);		// 画像データの大きさ
 			InfoBin.Write(0);					// 幅の解像度
 			InfoBin.Write(0);					// 高さの解像度
 			InfoBin.Write(256);					// 実際に使われている色数(0:最大数)
@@ -1488,8 +1505,8 @@ namespace BradeRo
 			// ビットマップファイルヘッダー情報登録
 			FileHeaderBin.Write((byte)(0x42));	// シグネチャ 'B'
 			FileHeaderBin.Write((byte)(0x4D));	// シグネチャ 'M'
-			// 0x36 = 54, the 14-byte file header plus the 40-byte info header. Example: a 10 x 10
-			// image gives 54 + 1024 + 100 = 1178 bytes.
+			// 0x36 = 54, the 14-byte file header plus the 40-byte info header. Example: a 12 x 10
+			// image gives 54 + 1024 + 120 = 1198 bytes.
 			FileHeaderBin.Write((int)(0x36 + PaletteMem.Length + ImageMem.Length));	// ファイルの大きさ
 			FileHeaderBin.Write((Int16)0);		// reserved1
 			FileHeaderBin.Write((Int16)0);		// reserved2
@@ -2306,7 +2323,7 @@ namespace BradeRo
 			}
 
 			// 右下が外れている
-			if (!Rect.Contains((int)(Target.X + Target.Width), (int)(Target.Y + Target.Height)))
+			if (!Rect.Contains(Target))
 			{
 				return false;
 			}
@@ -2917,7 +2934,7 @@ namespace BradeRo
 			{
 				return 0;
 			}
-			return Dpi / Pixel * 1440;
+			return Pixel * Dpi / 1440;
 		}
 
 		// 指定座標上のグリッド座標を返す
