@@ -27,9 +27,9 @@ namespace BradeRo
 			int ArrEx_Right = (((int)GraphicObj.VisibleClipBounds.X + (int)GraphicObj.VisibleClipBounds.Width) - 1);
 			int ArrEx_Top1 = ((int)GraphicObj.VisibleClipBounds.Y);
 			int ArrEx_Right1 = (((int)GraphicObj.VisibleClipBounds.X + (int)GraphicObj.VisibleClipBounds.Width) - 1);
-			int ArrEx_Bottom = (((int)GraphicObj.VisibleClipBounds.Y + (int)GraphicObj.VisibleClipBounds.Bottom) - 1);
+			int ArrEx_Bottom = (((int)GraphicObj.VisibleClipBounds.Bottom) - 1);
 			int ArrEx_Left1 = ((int)GraphicObj.VisibleClipBounds.X);
-			int ArrEx_Bottom1 = (((int)GraphicObj.VisibleClipBounds.Y + (int)GraphicObj.VisibleClipBounds.Bottom) - 1);
+			int ArrEx_Bottom1 = (((int)GraphicObj.VisibleClipBounds.Bottom) - 1);
 			// 左枠描画
 			if (FramePen.LeftEnabled)
 			{
