@@ -866,7 +866,9 @@ namespace BradeRo
 					}
 				}
 				//MatData→32bitのBitmap変換
+				Bitmap Bmp32 = DstData32;
 				Success = wOpenCv.MatDataToBitmap32(MatDat, out DstData32);
+				if (Bmp32 != null && !ReferenceEquals(Bmp32, SrcData)) { Bmp32.Dispose(); }
 				UtilityError.ThrowException(Success, VideoError.MatDataToBitmap32, ExceptSubCode.enSub20);
 				return true;
 			}
