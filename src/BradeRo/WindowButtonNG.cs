@@ -84,7 +84,7 @@ namespace BradeRo
 		{
 			// The icon shows the opposite action: the minimized layout draws maximize, and the
 			// maximized layout draws minimize.
-			if (MaxMin.Enabled)
+			if (MaxMin != null && MaxMin.Enabled)
 			{
 				switch (Layout)
 				{
