@@ -1289,8 +1289,8 @@ namespace LanreNia
                                 var Height = Tip.RegClientRect.Height;
                                 var Strech = Tip.BackImageStretch;
 
-                                // Points outside the tip rectangle are not read, so GetPixel only
-                                // gets in-range coordinates when there is no stretch.
+                                // Points outside the tip rectangle or the image are not read, so
+                                // GetPixel only gets in-range coordinates.
                                 if (0 <= X && X < Width && 0 <= Y && Y < Height)
                                 {
                                     if (Strech)
@@ -1298,8 +1298,11 @@ namespace LanreNia
                                         X = (Int32)((X * Base.Width) / Width);
                                         Y = (Int32)((Y * Base.Height) / Height);
                                     }
-                                    gShapeRgb = Base.GetPixel(X, Y);
-                                    gShapeRgbEnabled = true;
+                                    if (X < Base.Width && Y < Base.Height)
+                                    {
+                                        gShapeRgb = Base.GetPixel(X, Y);
+                                        gShapeRgbEnabled = true;
+                                    }
                                 }
                             }
                         }
