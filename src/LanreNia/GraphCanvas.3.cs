@@ -334,7 +334,7 @@ namespace LanreNia
             // Widths and separators are rebuilt only on first use or when the column count
             // switches between one column (no zoom) and two columns (zoom). Otherwise the user's
             // dragged widths are kept and only rescaled.
-            if(gRowLineCount == null)
+            if(gRowLineCount == null || gRowTotalWidth == 0)
             {
                 changed = true;
             }
@@ -355,7 +355,7 @@ namespace LanreNia
             if (gRowZoom)
             {
                 //---- Zoom中 ---- 
-                if(MaximizePanel.Count == 0 && gRowLineCount.Sum() != 0)
+                if(MaximizePanel.Count == 0 && gRowLineCount?.Sum() != 0)
                 {
                     gRowLineCount = new List<int>() { 0 };
                     changed = true;
@@ -364,7 +364,7 @@ namespace LanreNia
                 {
                     gRowLineCount = new List<int>() { 0 };
                 }
-                else if (MaximizePanel.Count == 1 && gRowLineCount.Sum() != 1)
+                else if (MaximizePanel.Count == 1 && gRowLineCount?.Sum() != 1)
                 {
                     gRowLineCount = new List<int>() { 1 };
                     changed = true;
