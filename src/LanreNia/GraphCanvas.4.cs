@@ -507,8 +507,14 @@ namespace LanreNia
 
             switch (this.gMouseRowState)
             {
-                // No move happened, so only the state is reset and the layout is not rebuilt.
+                // No resize step happened, so panel resizing is re-enabled and the state is reset,
+                // but the layout is not rebuilt.
                 case GraphMouseState.enMoveStart:
+                    //reset resize panel
+                    foreach (GraphPanel Panel in this.gGraphPanel)
+                    {
+                        Panel.ResizeHide = false;
+                    }
                     this.gMouseRowState = GraphMouseState.enStandby;
                     break;
 

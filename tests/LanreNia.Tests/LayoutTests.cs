@@ -212,6 +212,9 @@ namespace LanreNia.Tests
             Assert.True(Panels[1].Height > Panels[0].Height);
 
             ResizeMovePanel Sep = ((List<ResizeMovePanel>)App.Get(C, "gRowSeparator"))[0];
+            App.Call(C, "OnRowMouseDown", Sep, Mouse(2, 2));
+            App.Call(C, "OnRowMouseUp", Sep, Mouse(2, 2));
+            Assert.All(Panels, p => Assert.False(p.Series.ResizeHide));
             int ZoomW = Panels[1].Width;
             App.Call(C, "OnRowMouseDown", Sep, Mouse(2, 2));
             Sep.Left -= 50;
