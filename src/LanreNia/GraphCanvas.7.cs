@@ -815,19 +815,19 @@ namespace LanreNia
 					//----------
 					if (GraphBoxFile.ReadFile(i, out List<List<ShapeConnectInfo>> sc, out List<List<ShapeObjectProperty>> sp, out List<List<List<ShapeTip>>> st, out List<List<GraphData>> read) && read != null && read.Count != 0)
 					{
-						// Empty series inside an SSG file are skipped, but the shape lists from
-						// that file are added in full. The lists line up only when the file has no
-						// empty series.
-						foreach (List<GraphData> er in read)
+						// Empty series inside an SSG file are skipped together with their shape
+						// lists, so the lists stay aligned with the series.
+						for (int k = 0; k < read.Count; k++)
 						{
+							List<GraphData> er = read[k];
 							if (er != null && er.Count != 0)
 							{
 								ReadData.Add(new GraphSeries(er));
+								ConnectInfo.Add(sc[k]);
+								ShapeObjProperties.Add(sp[k]);
+								ShapeObjs.Add(st[k]);
 							}
 						}
-						ConnectInfo.AddRange(sc);
-						ShapeObjProperties.AddRange(sp);
-						ShapeObjs.AddRange(st);
 					}
 				}
 				else if (ext == Utility.FileExtension.enBmp ||
