@@ -121,6 +121,9 @@ namespace LanreNia
 
 					// gSyncro is set to null, so handlers that use ?. do nothing after disposal.
 					// OnProcessStart calls it without ?. in its default case.
+					BradeRo.AppInfo.AppSetting.ProcessStart -= new EventHandler(OnProcessStart);
+					BradeRo.AppInfo.AppSetting.ProcessEnd -= new EventHandler(OnProcessEnd);
+
 					gSyncro?.Dispose();
 					gSyncro = null;
 
