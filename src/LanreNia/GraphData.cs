@@ -2362,9 +2362,9 @@ namespace LanreNia
             // The buckets are laid out from the first sample's X, not from the visible start.
             double EndX = gPlotDataX[0] + PlotMeshWidth;
 
-            // The loop stops before the last sample. That sample is added after the loop if it is
-            // not already in the output.
-            for (int i = 0; i < gPlotDataX.Length - 1; i++)
+            // The loop also visits the last sample, so the final bucket is stored. That sample is
+            // added after the loop if it is not already in the output.
+            for (int i = 0; i < gPlotDataX.Length; i++)
             {
                 if (gPlotDataX[i] < EndX)
                 {
