@@ -775,7 +775,7 @@ namespace LanreNia
         /// </summary>
         public bool GetImageData<T>(double PlotDataX, double PlotDataY, out bool Enabled, out T DataZ)
         {
-            foreach (GraphData Data in gData)
+            foreach (GraphData Data in gData ?? new List<GraphData>())
             {
                 if (Data.GetImageData(PlotDataX, PlotDataY, out Enabled, out DataZ)) return true;
             }
@@ -786,7 +786,7 @@ namespace LanreNia
 
         public bool GetFrameRate(out double FrameRate)
         {
-            foreach (GraphData Data in gData)
+            foreach (GraphData Data in gData ?? new List<GraphData>())
             {
                 if (Data.GetFrameRate(out FrameRate)) return true;
             }
@@ -796,12 +796,12 @@ namespace LanreNia
 
         public void SetRecordFrameRate(double RecordFrameRate)
         {
-            foreach (GraphData Data in gData) Data.SetRecordFrameRate(RecordFrameRate);
+            foreach (GraphData Data in gData ?? new List<GraphData>()) Data.SetRecordFrameRate(RecordFrameRate);
         }
 
         public void SetPlayFrameRate(double PlayFrameRate)
         {
-            foreach (GraphData Data in gData) Data.SetPlayFrameRate(PlayFrameRate);
+            foreach (GraphData Data in gData ?? new List<GraphData>()) Data.SetPlayFrameRate(PlayFrameRate);
         }
 
         /// <summary>
@@ -809,7 +809,7 @@ namespace LanreNia
         /// </summary>
         public List<VideoConvertType> GetConvertType()
         {
-            foreach (GraphData Data in gData) return Data.GetConvertType();
+            foreach (GraphData Data in gData ?? new List<GraphData>()) return Data.GetConvertType();
             return null;
         }
 
@@ -818,7 +818,7 @@ namespace LanreNia
         {
             try
             {
-                foreach (GraphData Data in gData) Data.SetConvertType(ConvertType);
+                foreach (GraphData Data in gData ?? new List<GraphData>()) Data.SetConvertType(ConvertType);
             }
             catch (Exception e)
             {
@@ -830,7 +830,7 @@ namespace LanreNia
         }
         public Bitmap GetCrtBitmap32()
         {
-            foreach (GraphData Data in gData) return Data.GetCrtBitmap32();
+            foreach (GraphData Data in gData ?? new List<GraphData>()) return Data.GetCrtBitmap32();
             return null;
         }
         /// <summary>
