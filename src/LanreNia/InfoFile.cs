@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 using BradeRo;
 
@@ -446,7 +447,7 @@ namespace LanreNia
 
                 for (int i = 0; i < strNums.Length; i++)
                 {
-                    if (double.TryParse(strNums[i], out double wValue) == false)
+                    if (double.TryParse(strNums[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double wValue) == false)
                     {
                         Result = default;
                         EndOfFile = false;
@@ -493,7 +494,7 @@ namespace LanreNia
                 double[] DataNums = (double[])(object)Data;
                 for (int i = 0; i < DataNums.Length; i++)
                 {
-                    buf += DataNums[i].ToString();
+                    buf += DataNums[i].ToString(CultureInfo.InvariantCulture);
                     if (i != DataNums.Length - 1) buf += ",";
                 }
             }
