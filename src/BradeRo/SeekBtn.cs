@@ -229,14 +229,24 @@ namespace BradeRo
                 default:
                     return;
             }
-            // Only the size is clamped; X and Y keep their shifted values. A left-edge drag past
-            // the minimum therefore still moves the origin.
+            // The size is clamped; when a left or top edge was dragged, X and Y are pulled back so
+            // the opposite edge stays put.
             if (rect.Width < MinWidth)
             {
+                if (rect.X != Bounds.X && rect.Right == Bounds.Right)
+                {
+                    Position.X += rect.X - (Bounds.Right - MinWidth);
+                    rect.X = Bounds.Right - MinWidth;
+                }
                 rect.Width = MinWidth;
             }
             if (rect.Height < MinHeight)
             {
+                if (rect.Y != Bounds.Y && rect.Bottom == Bounds.Bottom)
+                {
+                    Position.Y += rect.Y - (Bounds.Bottom - MinHeight);
+                    rect.Y = Bounds.Bottom - MinHeight;
+                }
                 rect.Height = MinHeight;
             }
 
