@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -2075,7 +2076,7 @@ namespace LanreNia
 
                     case 1:
                         UtilityError.ThrowException(
-                            c: double.TryParse(Words[0], out SamplingF),
+                            c: double.TryParse(Words[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out SamplingF),
                             ReferencedMessage: GraphError.GetFilterData,
                             subCode: ExceptSubCode.enSub01);
                         Config++;
@@ -2100,7 +2101,7 @@ namespace LanreNia
                         for (int i = 0; i < Words.Length; i++)
                         {
                             UtilityError.ThrowException(
-                                c: double.TryParse(Words[i], out A[i]),
+                                c: double.TryParse(Words[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out A[i]),
                                 ReferencedMessage: GraphError.GetFilterData,
                                 subCode: ExceptSubCode.enSub03);
                         }
@@ -2113,7 +2114,7 @@ namespace LanreNia
                         for (int i = 0; i < Words.Length; i++)
                         {
                             UtilityError.ThrowException(
-                                c: double.TryParse(Words[i], out B[i]),
+                                c: double.TryParse(Words[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out B[i]),
                                 ReferencedMessage: GraphError.GetFilterData,
                                 subCode: ExceptSubCode.enSub04);
                         }
@@ -2789,7 +2790,7 @@ namespace LanreNia
                         c: Utility_GraphConvert.GetSamplingF(iir.SamplingType, iir.CutOff, ref SamplingF),
                         ReferencedMessage: GraphError.GetSamplingF,
                         subCode: ExceptSubCode.enSub00);
-                    DstData.Add(SamplingF.ToString());
+                    DstData.Add(SamplingF.ToString(CultureInfo.InvariantCulture));
                     DstData.Add("\r\n");
                     DstData.Add("IIR");
                     DstData.Add("\r\n");
@@ -2812,7 +2813,7 @@ namespace LanreNia
                         c: Utility_GraphConvert.GetSamplingF(fir.SamplingType, fir.CutOff, ref SamplingF),
                         ReferencedMessage: GraphError.GetSamplingF,
                         subCode: ExceptSubCode.enSub03);
-                    DstData.Add(SamplingF.ToString());
+                    DstData.Add(SamplingF.ToString(CultureInfo.InvariantCulture));
                     DstData.Add("\r\n");
                     DstData.Add("FIR");
                     DstData.Add("\r\n");
@@ -2830,7 +2831,7 @@ namespace LanreNia
                 }
                 else if (extra != null)
                 {
-                    DstData.Add(extra.SamplingF.ToString());
+                    DstData.Add(extra.SamplingF.ToString(CultureInfo.InvariantCulture));
                     DstData.Add("\r\n");
                     // For stored coefficients, the type is IIR when both A and B are present and
                     // FIR when only A is present. Having neither is an error.
@@ -2857,7 +2858,7 @@ namespace LanreNia
 
                 for (int n = 0; n < A.Length; n++)
                 {
-                    DstData.Add(A[n].ToString());
+                    DstData.Add(A[n].ToString(CultureInfo.InvariantCulture));
                     if (n == A.Length - 1) { DstData.Add("\r\n"); } else { DstData.Add(Delimiter); }
                 }
 
@@ -2865,7 +2866,7 @@ namespace LanreNia
 
                 for (int n = 0; n < B.Length; n++)
                 {
-                    DstData.Add(B[n].ToString());
+                    DstData.Add(B[n].ToString(CultureInfo.InvariantCulture));
                     if (n == B.Length - 1) { DstData.Add("\r\n"); } else { DstData.Add(Delimiter); }
                 }
 
