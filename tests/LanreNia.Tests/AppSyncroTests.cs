@@ -6,7 +6,7 @@ using Xunit;
 
 namespace LanreNia.Tests
 {
-    /// <summary>K1 App Syncro: another program's commands through the shared memory open and remove graphs.</summary>
+    /// <summary>App Syncro: another program's commands through the shared memory open and remove graphs.</summary>
     [ResetProgram]
     public class AppSyncroTests
     {

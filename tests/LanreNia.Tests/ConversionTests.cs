@@ -10,7 +10,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>
-    /// E1-E11, E13: conversions of a graph's context menu, clicked as a user clicks them (the menu
+    /// Conversions of a graph's context menu, clicked as a user clicks them (the menu
     /// opens, the item's Click runs GraphContext → GraphBox → GraphCanvas.OnConvert → GraphPanel →
     /// GraphBox → GraphSeries → Utility_GraphConvert) on graphs read from CSV as File > Open does.
     /// </summary>
@@ -52,7 +52,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E1 pulse/binary
+        // Pulse/binary
         //----------------------------------------------------------------
         [Fact]
         public void PulseTrainGivesDutyAndFrequency()
@@ -108,7 +108,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E2 log
+        // Log
         //----------------------------------------------------------------
         [Theory]
         [InlineData(LogProcess.enDataThrough, new[] { 1.0, 3, -1 }, "ConvertLogMinusThrough")]
@@ -136,7 +136,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E3 FFT
+        // FFT
         //----------------------------------------------------------------
         [Fact]
         public void FftPeakAtSineFrequencyInDecibels()
@@ -158,7 +158,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E4 sound level
+        // Sound level
         //----------------------------------------------------------------
         [Fact]
         public void SoundLevelOfToneWithAndWithoutAWeighting()
@@ -176,7 +176,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E5 wavelet
+        // Wavelet
         //----------------------------------------------------------------
         [Fact]
         public void WaveletPeaksAtToneFrequency()
@@ -197,7 +197,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E6, E7 IIR and FIR filters
+        // IIR and FIR filters
         //----------------------------------------------------------------
         [Theory]
         [InlineData(GraphConvertType.enFilterIirLowPass, 50, 1000)]
@@ -216,7 +216,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E8 user filter
+        // User filter
         //----------------------------------------------------------------
         [Theory]
         [InlineData("FIR", "0.2,0.2,0.2,0.2,0.2", null, 0.2)]           // 5-tap moving average
@@ -244,7 +244,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E9 calculus
+        // Calculus
         //----------------------------------------------------------------
         [Theory]
         [InlineData(GraphConvertType.enMath_TimeIntegral, 2 * 0.99)]   // ∫ 2 dt from 0 to 0.99 s
@@ -261,7 +261,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E11 decimate
+        // Decimate
         //----------------------------------------------------------------
         [Fact]
         public void DecimateByTenKeepsEnvelopeInOrder()
@@ -281,7 +281,7 @@ namespace LanreNia.Tests
         }
 
         //----------------------------------------------------------------
-        // E13 batch conversion
+        // Batch conversion
         //----------------------------------------------------------------
         [Theory]
         [InlineData(true, 200)]

@@ -12,7 +12,7 @@ using static LanreNia.Tests.App;
 
 namespace LanreNia.Tests
 {
-    /// <summary>D12-D18: colours, series, display toggles, measuring bars, origin, range edits, messages.</summary>
+    /// <summary>Colours, series, display toggles, measuring bars, origin, range edits, messages.</summary>
     [ResetProgram]
     public class DisplayTests
     {
@@ -33,7 +33,7 @@ namespace LanreNia.Tests
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 
         [Fact]
-        public void D15_Key1ShowsBar1_DragSnapsToNearestAcrossSyncGroup_ArrowNudgesIt()
+        public void Key1ShowsBar1_DragSnapsToNearestAcrossSyncGroup_ArrowNudgesIt()
         {
             Load(Three);
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -69,7 +69,7 @@ namespace LanreNia.Tests
         [InlineData("Remove", "12", new double[] { 0, 1, 1.5, 1.5, 2, 3 }, new double[] { 0, 10, 15, 25, 30, 40 })]
         [InlineData("Fill", "1L", new double[] { 0, 1, 1.5, 1.5, 2, 3, 4 }, new double[] { 0, 0, 0, 15, 20, 30, 40 })]
         [InlineData("Fill", "12", new double[] { 0, 1, 1.5, 1.5, 2, 2.5, 2.5, 3, 4 }, new double[] { 0, 10, 15, 0, 0, 0, 25, 30, 40 })]
-        public void D17_EditRangeOfBars5And6(string Edit, string Range, double[] X, double[] Y)
+        public void EditRangeOfBars5And6(string Edit, string Range, double[] X, double[] Y)
         {
             Load(Ramp);
             App.Call(C, "Select", false, 0, true);
@@ -87,7 +87,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D16_OriginToBar5ForTheSyncGroup_AndToTheMarker()
+        public void OriginToBar5ForTheSyncGroup_AndToTheMarker()
         {
             Load(Ramp);
             Load("Time,b\r\n0,5\r\n4,9\r\n");
@@ -113,7 +113,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D14_DisplayTogglesReachEveryGraph()
+        public void DisplayTogglesReachEveryGraph()
         {
             Load(Three);
             MenuButton Grid = Item(Menu.Disp, CanvasMenu.MenuDispGrid), Marker = Item(Menu.Disp, CanvasMenu.MenuDispMarker);
@@ -148,7 +148,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D13_ClickSelectsASeries_ContextSetsWidthColourMarker_TitleFollows()
+        public void ClickSelectsASeries_ContextSetsWidthColourMarker_TitleFollows()
         {
             Load(Three);
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -170,7 +170,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D13_DeleteKeyRemovesEverySelectedSeries_MenuRemovesToo_GraphsLeftEmptyClose()
+        public void DeleteKeyRemovesEverySelectedSeries_MenuRemovesToo_GraphsLeftEmptyClose()
         {
             Load("Time,a,b,c,d\r\n0,1,2,3,4\r\n1,2,3,4,5\r\n");
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -196,7 +196,7 @@ namespace LanreNia.Tests
         [InlineData("Time,t\r\n0,5\r\n1,6\r\n", 2)]
         [InlineData("enGraphXYYY,enGraphLogY\r\nTime,t\r\n0,5\r\n1,6\r\n", 1)]
         [InlineData("png", 1)]
-        public void D13_SeriesDroppedOnAGraphJoinsIt_RefusedOnOtherAxisTypeOrImage(string Target, int Count)
+        public void SeriesDroppedOnAGraphJoinsIt_RefusedOnOtherAxisTypeOrImage(string Target, int Count)
         {
             Load("Time,s\r\n0,1\r\n1,2\r\n");
             if (Target == "png")
@@ -218,7 +218,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D18_MessageBarShowsWarningsAndErrors_ErrorsAreLogged_ProgressIsNot()
+        public void MessageBarShowsWarningsAndErrors_ErrorsAreLogged_ProgressIsNot()
         {
             Load(Three);
             MessagePanel Bar = (MessagePanel)App.Get(C, "gMessage");
@@ -265,7 +265,7 @@ namespace LanreNia.Tests
         [Theory]
         [InlineData("OnGridColor")]
         [InlineData("OnBackColor")]
-        public void D12_ColourPickedInTheDialogReachesTheGraph(string Handler)
+        public void ColourPickedInTheDialogReachesTheGraph(string Handler)
         {
             Load(Three);
             GraphBox Box = Panels[1].GraphBox;
@@ -289,7 +289,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D15_NearestOff_BarsStayWherePut_ArrowReadsTheirDistance_HBarsOnSelectedGraph()
+        public void NearestOff_BarsStayWherePut_ArrowReadsTheirDistance_HBarsOnSelectedGraph()
         {
             Load(Three);
             MenuButton Nearest = Item(Menu.Measure, CanvasMenu.MenuMesNearest);

@@ -12,7 +12,7 @@ using static LanreNia.Tests.App;
 
 namespace LanreNia.Tests
 {
-    /// <summary>D1-D6: selecting, minimizing, removing, combining, colouring and syncing graphs.</summary>
+    /// <summary>Selecting, minimizing, removing, combining, colouring and syncing graphs.</summary>
     [ResetProgram]
     public class EditingTests
     {
@@ -31,7 +31,7 @@ namespace LanreNia.Tests
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 
         [Fact]
-        public void D1_TitleClickSelectsAlone_ShiftAdds_SelectAllTakesEvery()
+        public void TitleClickSelectsAlone_ShiftAdds_SelectAllTakesEvery()
         {
             Load(Three);
             ClickTitle(1);
@@ -57,7 +57,7 @@ namespace LanreNia.Tests
         private static List<BoxStyle> Styles => (List<BoxStyle>)App.Get(C, "gStyle");
 
         [Fact]
-        public void D2_MinimizeSelectedThenRestoreByTitleButton()
+        public void MinimizeSelectedThenRestoreByTitleButton()
         {
             Load(Three);
             App.Call(C, "Select", false, 1, true);
@@ -71,7 +71,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D3_DeleteSelectedByMenu_TitleCloseRemovesOnlyItsUnselectedGraph()
+        public void DeleteSelectedByMenu_TitleCloseRemovesOnlyItsUnselectedGraph()
         {
             Load(Three);
             App.Call(C, "Select", false, 0, true);
@@ -88,7 +88,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D4_CombineMergesSelectedIntoOnePanel_UnCombineSplitsIt()
+        public void CombineMergesSelectedIntoOnePanel_UnCombineSplitsIt()
         {
             Load(Three);
             App.Call(C, "Select", false, 2, true);
@@ -107,7 +107,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D5_AutoColorGivesEachSeriesThePaletteInTurn()
+        public void AutoColorGivesEachSeriesThePaletteInTurn()
         {
             Load(Three);
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -119,7 +119,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D6_SyncGivesTheGroupOneXRange_UnsyncKeepsIt()
+        public void SyncGivesTheGroupOneXRange_UnsyncKeepsIt()
         {
             Load(Three);
             Load("Time,d\r\n5,1\r\n9,2\r\n");
@@ -135,7 +135,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D4_CombineRefusesMixedAxisTypes_AndOneGraph_WithAMessage()
+        public void CombineRefusesMixedAxisTypes_AndOneGraph_WithAMessage()
         {
             Load("enGraphXYYY,enGraphNormal,enGraphLogY\r\nTime,a,b\r\n1,1,10\r\n2,2,20\r\n");
             App.Call(C, "Select", false, 0, true);

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace LanreNia.Tests
 {
-    /// <summary>B1/B2: files read into graphs through UtilityGraph.ReadFile, as File > Open does.</summary>
+    /// <summary>Files read into graphs through UtilityGraph.ReadFile, as File > Open does.</summary>
     [ResetProgram]
     public class FileReadTests
     {

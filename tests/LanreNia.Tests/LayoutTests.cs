@@ -12,7 +12,7 @@ using static LanreNia.Tests.App;
 
 namespace LanreNia.Tests
 {
-    /// <summary>D7-D11: layout, magnify, titles, pan/zoom/scroll and the axis menu.</summary>
+    /// <summary>Layout, magnify, titles, pan/zoom/scroll and the axis menu.</summary>
     [ResetProgram]
     public class LayoutTests
     {
@@ -29,7 +29,7 @@ namespace LanreNia.Tests
         private const string Three = "Time,a,b,c\r\n0,1,10,100\r\n1,2,20,200\r\n2,3,30,300\r\n";
 
         [Fact]
-        public void D10_DragPansTheSyncGroup_WheelZooms_VerticalScrollZoomsYOnly()
+        public void DragPansTheSyncGroup_WheelZooms_VerticalScrollZoomsYOnly()
         {
             Load(Three);
             Load("Time,d\r\n0,1\r\n2,2\r\n");
@@ -74,7 +74,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D10_BarDraggedPastTheEdgeScrollsTheSyncGroup_MinimizedMemberKeepsTheGroupRange()
+        public void BarDraggedPastTheEdgeScrollsTheSyncGroup_MinimizedMemberKeepsTheGroupRange()
         {
             Load(Three);
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -95,7 +95,7 @@ namespace LanreNia.Tests
         [Theory]
         [InlineData("OnAxisMinValueX")]
         [InlineData("OnAxisMaxValueX")]
-        public void D11_AxisXMinMaxReachTheWholeSyncGroup_CombinedPanelIncluded(string Handler)
+        public void AxisXMinMaxReachTheWholeSyncGroup_CombinedPanelIncluded(string Handler)
         {
             Load("Time,a,b\r\n0,1,10\r\n1,2,20\r\n2,3,30\r\n");
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -114,7 +114,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D11_AxisUnitXReachesTheSyncGroup_UnitYOnlyItsGraph_MinYBeyondMaxSlides()
+        public void AxisUnitXReachesTheSyncGroup_UnitYOnlyItsGraph_MinYBeyondMaxSlides()
         {
             Load(Three);
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);
@@ -133,7 +133,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D11_AxisBackColourAndFont()
+        public void AxisBackColourAndFont()
         {
             Load(Three);
             Color OldBack = AppInfo.AppSetting.AxisInfoX.BackColor;
@@ -158,7 +158,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D9_EditedTitleAndSubtitleReachTheGraphData()
+        public void EditedTitleAndSubtitleReachTheGraphData()
         {
             Load(Three);
             TextBoxLabel Main = (TextBoxLabel)App.Get(Titles[1], "gTextBox");
@@ -173,7 +173,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D7_TitleDraggedOntoAnotherGraphTakesItsPlace_WindowResizeRelaysOut()
+        public void TitleDraggedOntoAnotherGraphTakesItsPlace_WindowResizeRelaysOut()
         {
             Load(Three);
             TitlePanel T = Titles[0];
@@ -200,7 +200,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D8_MagnifyPutsTheGraphInAColumnOfItsOwn_SeparatorDragResizesColumns()
+        public void MagnifyPutsTheGraphInAColumnOfItsOwn_SeparatorDragResizesColumns()
         {
             Load(Three);
             GraphBox Box = Panels[1].GraphBox;
@@ -230,7 +230,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D7_AxisEdgeDragResizesTheAxisOfEveryGraph()
+        public void AxisEdgeDragResizesTheAxisOfEveryGraph()
         {
             Load(Three);
             int W = Panels[0].GraphAxisY.Width;
@@ -245,7 +245,7 @@ namespace LanreNia.Tests
         }
 
         [Fact]
-        public void D10_VerticalPanMovesTheSelectedGraphs_AndShowsThemAgainAfterwards()
+        public void VerticalPanMovesTheSelectedGraphs_AndShowsThemAgainAfterwards()
         {
             Load(Three);
             App.Call(C, "OnSelectAll", null, EventArgs.Empty);

@@ -10,7 +10,7 @@ using static LanreNia.Tests.FilesTests;
 namespace LanreNia.Tests
 {
     /// <summary>
-    /// A2-A5: Info.txt, File > 終了, the language switch and the temporary folder, on the built
+    /// Info.txt, File > 終了, the language switch and the temporary folder, on the built
     /// program started in a folder and on an X display of its own (a restart is a new process).
     /// </summary>
     [ResetProgram]
@@ -103,7 +103,7 @@ namespace LanreNia.Tests
             Assert.True(Exited(P));
         }
 
-        //---- A2: read at start, written at exit; a bad file gives defaults
+        //---- read at start, written at exit; a bad file gives defaults
         private const string InfoText = "File Version   :\t{0}\r\nMarker         :\tFalse\r\nCurBarV        :\tFalse\r\nCurBarH        :\tFalse\r\nGrid           :\tTrue\r\nHintDigit      :\t{1}\r\nAreaFillValue  :\t0\r\nFileFormat     :\tenGraphXYYY\r\nFileFormatWord :\tTime\r\nIgnoreHeader   :\tFalse\r\nInterpolation  :\tTrue\r\nDecimateDisp   :\tTrue\r\nDecimateFile   :\tFalse\r\nClipboardWrite :\tenTsv\r\nDragOutFile    :\tssg\r\nInstalledFont  :\tFalse\r\nFontType       :\tenStandardJp\r\nTextEncode     :\tshift_jis\r\nAspect         :\tFalse\r\nCodec          :\tYUY2\r\nConvertSelected:\tFalse\r\nLogMinus       :\tenDataThrough\r\nFftLength      :\t2048\r\nWaveletLength  :\t256\r\nWindowFunction :\tenHamming\r\nFftDecibel     :\tenPowerSpectram\r\nMediaDataPCM   :\tFalse\r\nAudioSamplingF :\t64000\r\nThresholdAuto  :\tTrue\r\nThresholdValue :\t0\r\nNoiseWidth     :\t0.0001\r\nLanuage        :\tenJapanese\r\nFilterExtraCnt :\t0\r\n";
 
         [Theory]
@@ -123,7 +123,7 @@ namespace LanreNia.Tests
                 });
         }
 
-        //---- A3, A4: Language > English saves and restarts in English; File > Quit saves
+        //---- Language > English saves and restarts in English; File > Quit saves
         [Fact]
         public void LanguageSwitchRestartsAndQuitSaves()
         {
@@ -148,7 +148,6 @@ namespace LanreNia.Tests
             });
         }
 
-        //---- A5
         [Fact]
         public void TempFilesRemoved()
         {

@@ -10,7 +10,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>
-    /// B5/B11 audio files, G1/G2 video panels and I1/I2 synced playback, through the canvas
+    /// Audio files, video panels and synced playback, through the canvas
     /// handlers and the Media Foundation stand-in. The inputs are made with ffmpeg.
     /// </summary>
     [ResetProgram]
@@ -143,7 +143,7 @@ namespace LanreNia.Tests
                     WaitFrame(Video, (int)Math.Ceiling(Video.Seek.Crt * 10 - 1e-6));
                 }
 
-                // G1: the end is the last frame's time and shows that frame.
+                // The end is the last frame's time and shows that frame.
                 Assert.Equal(1.9, (double)App.Get(Video.Seek, "gEnd"), 6);
                 Slide(Video, 2.0);
                 for (int i = 0; i < 3; i++) { App.Call(Video.Seek, "OnStepFwdClick", null, EventArgs.Empty); }
@@ -207,7 +207,7 @@ namespace LanreNia.Tests
         }
 
         /// <summary>
-        /// G2: the recording rate scales the time line by play/record (10/20 here), for the seek bar
+        /// The recording rate scales the time line by play/record (10/20 here), for the seek bar
         /// and for the player alike; the playback rate likewise; a new origin keeps the frame shown.
         /// </summary>
         [Fact]
@@ -249,7 +249,7 @@ namespace LanreNia.Tests
         }
 
         /// <summary>
-        /// I1 turns R's sound off, I2 plays: temp.wav holds L only, the player's clock runs, the
+        /// R's sound turned off, then played: temp.wav holds L only, the player's clock runs, the
         /// graphs and the video follow it, and Pause stops them.
         /// </summary>
         [Fact]

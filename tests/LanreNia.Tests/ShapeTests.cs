@@ -11,7 +11,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>
-    /// F1-F9: shapes drawn on a graph from the 作図/Draw menu, by the GraphBox mouse and key
+    /// Shapes drawn on a graph from the 作図/Draw menu, by the GraphBox mouse and key
     /// handlers as Windows Forms calls them, and the shape context menu.
     /// </summary>
     [ResetProgram]
@@ -109,7 +109,6 @@ namespace LanreNia.Tests
             return Text_;
         }
 
-        //---- F1 ----
         [Theory]
         [InlineData("enGraphNormal", 250, 40)]
         [InlineData("enGraphLogX", 250, 40)]
@@ -132,7 +131,6 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
-        //---- F2 ----
         [Fact]
         public void ExpFitBoxShowsATimeConstantOfOneFifthOfTheDraggedSpan()
         {
@@ -153,7 +151,6 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
-        //---- F3, F4, F5 ----
         [Theory]
         [InlineData("MenuShapeRectMemo", "OnShapeRectMemo", ShapeElementType.enRectangle, "TipRectMemo")]
         [InlineData("MenuShapeLine", "OnShapeLine", ShapeElementType.enLine, "TipLine")]
@@ -197,7 +194,6 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
-        //---- F6 ----
         [Theory]
         [InlineData("MenuShapeAreaSelect", "OnShapeAreaSelect")]
         [InlineData("MenuShapeAreaRemove", "OnShapeAreaRemove")]
@@ -227,7 +223,6 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
-        //---- F7 ----
         /// <summary>Selects the shape at (X, Y) by a click, right-clicks it and clicks a menu entry.</summary>
         private static void ShapeMenu(GraphBox Box, int X, int Y, Func<Utility_ShapeMenu, ToolStripItem> Item)
         {
@@ -369,7 +364,6 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
-        //---- F8 ----
         [Fact]
         public void MemoMovesResizesAndNudgesWithMouseAndKeysAndDeleteRemovesIt()
         {
@@ -413,7 +407,6 @@ namespace LanreNia.Tests
             finally { End(); }
         }
 
-        //---- F9 ----
         [Fact]
         public void ShapesAreKeptThroughSsgSaveAndOpen()
         {

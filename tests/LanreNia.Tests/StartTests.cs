@@ -6,7 +6,7 @@ using Xunit;
 
 namespace LanreNia.Tests
 {
-    /// <summary>A1 start (window, caption, cursors) and the cursor files of CustomCursor.</summary>
+    /// <summary>Start (window, caption, cursors) and the cursor files of CustomCursor.</summary>
     [ResetProgram]
     public class StartTests
     {

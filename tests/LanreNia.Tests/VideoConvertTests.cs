@@ -11,7 +11,7 @@ using Xunit;
 namespace LanreNia.Tests
 {
     /// <summary>
-    /// G3/G4/G5: the video context menu's conversions on an image panel (File > Open of a .png) and
+    /// The video context menu's conversions on an image panel (File > Open of a .png) and
     /// on a video panel with the OpenCv engine, and CV_VideoPlayer reading, seeking and exporting a
     /// video, through the native OpenCvWrapper64.
     /// </summary>
