@@ -1,7 +1,7 @@
 // Stand-in for the native OpenCvWrapper64.dll (not available here), built as
 // libOpenCvWrapper64.so for Mono on Linux. Written from the C# caller's contract
 // (src/BradeRo/OpenCvWrapper.cs, VideoContols.cs Utility_VideoConvert.Convert,
-// CV_VideoPlayer.cs; see ../../../shared/gaps.md part D), handing the work on to
+// CV_VideoPlayer.cs), handing the work on to
 // OpenCV 4.6 and to zbar for QR decoding.
 //
 // One export, CreateInstance(void** buffer, int size): with a too small buffer it
