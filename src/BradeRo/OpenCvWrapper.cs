@@ -656,7 +656,7 @@ namespace BradeRo
         /// Accepts only 32 bpp RGB or ARGB bitmaps, so each pixel is 4 bytes and the stride has no
         /// padding.
         /// </summary>
-        public unsafe bool Btimap32ToMatData(Bitmap Bitmap32, out MatData Data)
+        public bool Btimap32ToMatData(Bitmap Bitmap32, out MatData Data)
         {
             if (Bitmap32 == null) {
                 Data = new MatData();
@@ -685,19 +685,16 @@ namespace BradeRo
 
             // BitmapData points into an unmanaged copy that stays valid until the next conversion
             // or Dispose.
-            fixed (byte* p = bm) {
-                IntPtr ptrValue = _matBuffer;
-                Data = new MatData
-                {
-                    Type = 24, //Rgb
-                    Depth = 0, // CV_8U
-                    Channel = 4,
-                    Width = Bitmap32.Width,
-                    Height = Bitmap32.Height,
-                    Cont = true,
-                    BitmapData = ptrValue,
-                };
-            }
+            Data = new MatData
+            {
+                Type = (int)ImageType.CV_8UC4, //Rgb
+                Depth = CV_8U,
+                Channel = 4,
+                Width = Bitmap32.Width,
+                Height = Bitmap32.Height,
+                Cont = true,
+                BitmapData = _matBuffer,
+            };
             return true;
         }
 
