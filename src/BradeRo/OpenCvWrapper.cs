@@ -656,7 +656,7 @@ namespace BradeRo
         /// Accepts only 32 bpp RGB or ARGB bitmaps, so each pixel is 4 bytes and the stride has no
         /// padding.
         /// </summary>
-        public bool Btimap32ToMatData(Bitmap Bitmap32, out MatData Data)
+        public unsafe bool Btimap32ToMatData(Bitmap Bitmap32, out MatData Data)
         {
             if (Bitmap32 == null) {
                 Data = new MatData();
@@ -672,16 +672,14 @@ namespace BradeRo
             var bd = Bitmap32.LockBits(rect, ImageLockMode.ReadOnly, Bitmap32.PixelFormat);
 
             int len = bd.Height * bd.Stride;
-            var bm = new byte[len];
-            Marshal.Copy(bd.Scan0, bm, 0, len);
-
-            Bitmap32.UnlockBits(bd);
 
             if (_matBuffer != IntPtr.Zero) {
                 Marshal.FreeHGlobal(_matBuffer);
             }
             _matBuffer = Marshal.AllocHGlobal(len);
-            Marshal.Copy(bm, 0, _matBuffer, len);
+            Buffer.MemoryCopy((void*)bd.Scan0, (void*)_matBuffer, len, len);
+
+            Bitmap32.UnlockBits(bd);
 
             // BitmapData points into an unmanaged copy that stays valid until the next conversion
             // or Dispose.
