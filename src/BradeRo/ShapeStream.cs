@@ -227,19 +227,12 @@ namespace BradeRo
                     {
                         return Response.enStreamErr;
                     }
-                    if (!item.GetTips(out List<ShapeTip> Tips))
+                    if (!WriteShapeTips.GetMaxMin(ShapeTipComponent.enTip, 0, 0, out MaxX, out MinX, out MaxY, out MinY))
                     {
                         return Response.enStreamErr;
                     }
-                    foreach (ShapeTip tip in Tips)
-                    {
-                        if (!tip.GetMaxMin(false, ShapeTipComponent.enTip, 0, 0, out MaxX, out MinX, out MaxY, out MinY))
-                        {
-                            return Response.enStreamErr;
-                        }
-                        Points.Add(new DblPoint(MinX, MinY));
-                        Points.Add(new DblPoint(MaxX, MaxY));
-                    }
+                    Points.Add(new DblPoint(MinX, MinY));
+                    Points.Add(new DblPoint(MaxX, MaxY));
                 }
                 if (!Utility.GetMaxMin(Points, out MaxX, out MinX, out MaxY, out MinY))
                 {
