@@ -495,8 +495,6 @@ namespace LanreNia
             FileStream DstFileStream = null;
             try
             {
-                // FileMode.Create replaces any existing file of that name.
-                DstFileStream = new FileStream(FileName, FileMode.Create, FileAccess.Write);
                 MemoryStream DstMemoryStream = new MemoryStream();
                 BinaryFormatter BinaryFormatter1 = new BinaryFormatter();
 
@@ -504,6 +502,9 @@ namespace LanreNia
                 BinaryFormatter1.Serialize(DstMemoryStream, CrtGraphs);
 
                 // ファイルに書きだし
+                // FileMode.Create replaces any existing file of that name, so it is opened only
+                // once the data has been serialized.
+                DstFileStream = new FileStream(FileName, FileMode.Create, FileAccess.Write);
                 DstMemoryStream.WriteTo(DstFileStream);
 
                 return true;
