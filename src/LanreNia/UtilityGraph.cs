@@ -1210,7 +1210,7 @@ namespace LanreNia
                 if (HiokiHeader.TimeRangeStr.Contains("ms")) { timeRange = 1000.0; }
                 else if (HiokiHeader.TimeRangeStr.Contains("us")) { timeRange = 1000000.0; }
                 else if (HiokiHeader.TimeRangeStr.Contains("s")) { timeRange = 1.0; }
-                else if (HiokiHeader.TimeRangeStr.Contains("mi")) { timeRange = 0; }
+                else if (HiokiHeader.TimeRangeStr.Contains("mi")) { timeRange = 1.0 / 60.0; }
                 else
                 {
                     UtilityError.ThrowException(
