@@ -30,6 +30,7 @@ namespace BradeRo
         private bool gTimerBusy = false;
         private bool gDisposed = false;
         private readonly object gLockObj = new object();
+        private readonly object gTimerLockObj = new object();
         /// <summary>
         /// ビデオプレーヤーからのイベント
         /// </summary>
@@ -158,6 +159,8 @@ namespace BradeRo
             // enStandby.
             if (WaiteState(TimerState.enStandby) == false)
             {
+                // A file that never appears leaves the timer polling; it stops here.
+                TimerStop();
                 return false;
             }
             return true;
@@ -395,11 +398,13 @@ namespace BradeRo
         /// <param name="stateInfo"></param>
         private void OnTimer(object stateInfo)
         {
+            bool Entered = false;
             try
             {
                 // Timer callbacks can overlap on pool threads; while one is working, later ticks
                 // return at once instead of touching the reader concurrently.
-                if (gTimerBusy == true)
+                Monitor.TryEnter(gTimerLockObj, ref Entered);
+                if (Entered == false || gTimerBusy == true)
                 {
                     return;
                 }
@@ -532,6 +537,13 @@ namespace BradeRo
                         break;
                 }
             }
+            finally
+            {
+                if (Entered)
+                {
+                    Monitor.Exit(gTimerLockObj);
+                }
+            }
         }
         /// <summary>
         /// fps比率を取得します
@@ -557,7 +569,15 @@ namespace BradeRo
             EventArgsEx Args = new EventArgsEx { Error = Messsage };
             ErrorVideoPlayer?.Invoke(this, Args);
             // Listeners are notified first, then all state is reset; enError is set last because
-            // Clear resets gTimerState to enNon.
+            // Clear resets gTimerState to enNon. This runs on the timer thread, so the state is
+            // set to enRelease first and Clear does not wait for a tick that can't come; a Clear
+            // already waiting for that state does the reset itself.
+            bool ClearWaiting = gStateRequest == TimerState.enRelease;
+            gTimerState = TimerState.enRelease;
+            if (ClearWaiting)
+            {
+                return;
+            }
             Clear();
             gTimerState = TimerState.enError;
         }
@@ -614,6 +634,8 @@ namespace BradeRo
                     }
                     UtilityError.ThrowException(Utility_VideoConvert.Convert(gConvertType, SrcBmp, out Bitmap Bmp, null), VideoError.Convert, ExceptSubCode.enSub04, null);
                     UtilityError.ThrowException(gWrapper.Write(Bmp), VideoError.Write, ExceptSubCode.enSub05, null);
+                    SrcBmp.Dispose();
+                    Bmp.Dispose();
                     // Progress reports index i against FrameCount, so the last report is
                     // FrameCount - 1, and Mes_ProgressEnd follows.
                     VideoMessage.SendMessage_Progress(VideoMessageType.Mes_Progress, (int)gWrapper.FrameCount, i, MessageEvent);
@@ -625,8 +647,9 @@ namespace BradeRo
             }
             catch (Exception e)
             {
-                // The timer stopped above runs again, so the player still follows SetTime after a
-                // failed export.
+                // The writer is closed and the timer stopped above runs again, so the output file is
+                // let go and the player still follows SetTime after a failed export.
+                gWrapper?.CloseWriter();
                 TimerStart();
                 // Errors already raised as UtilityException keep their specific code; any other
                 // exception is wrapped as a FileWrite error.

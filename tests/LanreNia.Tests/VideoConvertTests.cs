@@ -257,6 +257,22 @@ namespace LanreNia.Tests
             }
         }
 
+        [Fact]
+        public void VideoPlayerOpenFailsAtOnceOnAFileThatIsNoVideo()
+        {
+            string Bad = Path.Combine(App.NewFolder(), "bad.avi");
+            File.WriteAllText(Bad, "not a video");
+            using (CV_VideoPlayer Player = new CV_VideoPlayer())
+            {
+                string Error = null;
+                Player.ErrorVideoPlayer += (s, e) => Error = ((CV_VideoPlayer.EventArgsEx)e).Error;
+                Stopwatch Watch = Stopwatch.StartNew();
+                Assert.False(Player.Open(Bad));
+                Assert.InRange(Watch.ElapsedMilliseconds, 0, 5000);
+                Assert.Equal("File open failed in video class", Error);
+            }
+        }
+
         [Theory]
         [InlineData("avi")]
         [InlineData("mp4")]
