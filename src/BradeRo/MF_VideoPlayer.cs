@@ -61,6 +61,7 @@ namespace BradeRo
         private bool gTimerBusy;
 
         private readonly object gLockObj = new object();
+        private readonly object gTimerLockObj = new object();
 
         private bool gDisposed = false;
 
@@ -132,6 +133,8 @@ namespace BradeRo
             this.TimerStart();
             if (!this.WaiteState(TimerState.enStandby))
             {
+                // A file that never appears leaves the timer polling; it stops here.
+                this.TimerStop();
                 return false;
             }
             return true;
@@ -321,12 +324,14 @@ namespace BradeRo
         }
         private void OnTimer(object stateInfo)
         {
+            bool entered = false;
             try
             {
-                // The timer fires every gTimerStandByInt ms on pool threads. This flag drops ticks
-                // that arrive while a previous tick is still opening or decoding. It is cleared
-                // only on success paths.
-                if (this.gTimerBusy)
+                // The timer fires every gTimerStandByInt ms on pool threads. The lock drops ticks
+                // that arrive while a previous tick is still opening or decoding; the flag is
+                // cleared only on success paths.
+                Monitor.TryEnter(this.gTimerLockObj, ref entered);
+                if (!entered || this.gTimerBusy)
                 {
                     return;
                 }
@@ -496,6 +501,13 @@ namespace BradeRo
                 }
                 
             }
+            finally
+            {
+                if (entered)
+                {
+                    Monitor.Exit(this.gTimerLockObj);
+                }
+            }
         }
 
         private double GetFpsScale()
@@ -520,7 +532,16 @@ namespace BradeRo
             };
             // Listeners are notified before the player is cleared. The state is set to enError
             // last, because Clear resets it to enNon. Error then stays true until the next Open.
+            // This runs on the timer thread, so the state is set to enRelease first and Clear does
+            // not wait for a tick that can't come; a Clear already waiting for that state does the
+            // reset itself.
             this.ErrorVideoPlayer?.Invoke(this, arg);
+            bool clearWaiting = this.gStateRequest == TimerState.enRelease;
+            this.gTimerState = TimerState.enRelease;
+            if (clearWaiting)
+            {
+                return;
+            }
             this.Clear();
             this.gTimerState = TimerState.enError;
         }

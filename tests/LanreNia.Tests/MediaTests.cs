@@ -311,6 +311,29 @@ namespace LanreNia.Tests
             }
         }
 
+        /// <summary>A file that is no video fails at once; a path that doesn't exist fails after the wait and leaves no timer polling.</summary>
+        [Fact]
+        public void OpenVideoFailsAtOnceOnAFileThatIsNoVideo()
+        {
+            string Bad = Path.Combine(App.NewFolder(), "bad.avi");
+            File.WriteAllText(Bad, "not a video");
+            Stopwatch Watch = Stopwatch.StartNew();
+            try
+            {
+                Assert.False((bool)App.Call(App.Canvas, "ReadFile", new object[] { new[] { Bad } }));
+                Assert.InRange(Watch.ElapsedMilliseconds, 0, 5000);
+            }
+            finally
+            {
+                Clear();
+            }
+            using (MF_VideoPlayer Player = new MF_VideoPlayer())
+            {
+                Assert.False(Player.Open(Bad + ".gone", MF_Codec.enYUY2));
+                Assert.Null(App.Get(Player, "gTimer"));
+            }
+        }
+
         //----------------------------------------------------------------------------
         /// <summary>Removes every graph: Remove All leaves video panels (never selected), their title's close button removes them.</summary>
         private static void Clear()
