@@ -554,15 +554,13 @@ namespace BradeRo
                         break;
                     }
 
-                    // Out-of-range rates are clamped and reported, but the break means the player
-                    // rate and volume are not applied on that path.
+                    // Out-of-range rates are clamped and reported, then applied below like any other.
                     if (gTimeRate < gSlowestTimeRate)
                     {
                         gTimeRate = gSlowestTimeRate;
 
                         var ArgsEx1 = new EventArgsEx() { TimeRate = gTimeRate };
                         NotifyTimeRate?.Invoke(this, ArgsEx1);
-                        break;
                     }
                     if (gTimeRate > gFastestTimeRate)
                     {
@@ -570,7 +568,6 @@ namespace BradeRo
 
                         var ArgsEx2 = new EventArgsEx() { TimeRate = gTimeRate };
                         NotifyTimeRate?.Invoke(this, ArgsEx2);
-                        break;
                     }
 
                     // Volume is applied again here because the player is new for each Play, so any

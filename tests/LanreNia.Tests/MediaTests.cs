@@ -311,6 +311,30 @@ namespace LanreNia.Tests
             }
         }
 
+        /// <summary>A rate beyond the player's range is clamped, reported, and given to the player.</summary>
+        [Fact]
+        public void AudioPlayerGivesAClampedRateToThePlayer()
+        {
+            string Audio = Path.Combine(App.NewFolder(), "a.wav");
+            Ffmpeg(string.Format(Stereo, 1) + Audio);
+            double Notified = 0;
+            using (AudioPlayer Player = new AudioPlayer(App.Canvas.Handle))
+            {
+                Player.NotifyTimeRate += (s, e) => Notified = ((AudioPlayer.EventArgsEx)e).TimeRate;
+                Assert.True(Player.Play(Audio, 100000));
+                Stopwatch Watch = Stopwatch.StartNew();
+                MF_AudioPlayer Session = null;
+                while ((Session == null || Session.GetState() != MF_AudioPlayer.PlayState.Started) && Watch.ElapsedMilliseconds < 3000)
+                {
+                    App.Pump(20);
+                    Session = (MF_AudioPlayer)App.Get(Player, "gPlayer");
+                }
+                Session.GetFastestRate(out float Fastest);
+                Assert.Equal(Fastest, Notified);
+                Assert.Equal(Fastest, Session.TimeRate);
+            }
+        }
+
         /// <summary>A file that is no video fails at once; a path that doesn't exist fails after the wait and leaves no timer polling.</summary>
         [Fact]
         public void OpenVideoFailsAtOnceOnAFileThatIsNoVideo()
