@@ -72,6 +72,11 @@ namespace BradeRo
         /// </summary>
         private PlayState gState = PlayState.Ready;
         /// <summary>
+        /// Held while gState is checked and set, so a session event arriving on the callback
+        /// thread can't be overwritten between the two.
+        /// </summary>
+        private readonly object gStateLock = new object();
+        /// <summary>
         /// Start position in 100-nanosecond units, used on every start or restart. For example, 5 s
         /// is 50,000,000. A negative value is clamped to 0 in StartPlayback.
         /// </summary>
@@ -107,7 +112,8 @@ namespace BradeRo
         /// </summary>
         protected void SendNotifyError(HResult hr)
         {
-            gState = PlayState.Ready;       // in Ready-Status setzen
+            lock (gStateLock)
+                gState = PlayState.Ready;   // in Ready-Status setzen
 
             // Error Message senden
             EventArgsEx E = new EventArgsEx();
@@ -140,6 +146,9 @@ namespace BradeRo
                     return HResult.E_FAIL;
 
                 // Topologie setzen
+                // OpenPending is set first: the start on topology ready may follow at once on the
+                // callback thread.
+                gState = PlayState.OpenPending;
                 HResult hr = gSession.SetTopology(MFSessionSetTopologyFlags.None, Topology);
                 // The topology is resolved in the background. Readiness arrives later as
                 // MESessionTopologyStatus through Invoke.
@@ -151,7 +160,6 @@ namespace BradeRo
 
                 // Presentation - Clock in Playback setzen
                 gPresentationClock = (IMFPresentationClock)pClock;
-                gState = PlayState.OpenPending;
                 SendNotifyState();                      // an alle melden
                 // Released here once SetTopology has been called.
                 SafeRelease(Topology);
@@ -185,8 +193,13 @@ namespace BradeRo
                 // Starte Playback
                 StartPlayback();
                 // StartPlayback has already reported Starting, so listeners see Starting and then
-                // StartPending. The change to Started comes only from MESessionStarted.
-                gState = PlayState.StartPending;
+                // StartPending. The change to Started comes only from MESessionStarted, which may
+                // already have arrived on the callback thread; it is not overwritten.
+                lock (gStateLock)
+                {
+                    if (gState == PlayState.Starting)
+                        gState = PlayState.StartPending;
+                }
                 SendNotifyState();                      // an alle melden
 
                 return hr;
@@ -217,7 +230,12 @@ namespace BradeRo
                 // Pause
                 hr = gSession.Pause();
                 MFError.ThrowExceptionForHR(hr);
-                gState = PlayState.PausePending;
+                // MESessionPaused may already have arrived on the callback thread.
+                lock (gStateLock)
+                {
+                    if (gState == PlayState.Started)
+                        gState = PlayState.PausePending;
+                }
                 SendNotifyState();                      // an alle melden
 
                 return hr;
@@ -246,7 +264,12 @@ namespace BradeRo
                 // Stop
                 hr = gSession.Stop();
                 MFError.ThrowExceptionForHR(hr);
-                gState = PlayState.Stopping;
+                // MESessionStopped may already have arrived on the callback thread.
+                lock (gStateLock)
+                {
+                    if ((gState == PlayState.Started) || (gState == PlayState.Paused))
+                        gState = PlayState.Stopping;
+                }
                 SendNotifyState();                      // an alle melden
 
                 return hr;
@@ -589,19 +612,22 @@ namespace BradeRo
 
         protected void OnSessionStarted()
         {
-            gState = PlayState.Started;
+            lock (gStateLock)
+                gState = PlayState.Started;
             SendNotifyState();                  // an alle melden
         }
 
         protected void OnSessionPaused()
         {
-            gState = PlayState.Paused;
+            lock (gStateLock)
+                gState = PlayState.Paused;
             SendNotifyState();                  // an alle melden
         }
 
         protected void OnSessionStopped()
         {
-            gState = PlayState.Stopped;
+            lock (gStateLock)
+                gState = PlayState.Stopped;
             SendNotifyState();                  // an alle melden
         }
 
@@ -616,7 +642,8 @@ namespace BradeRo
         /// </summary>
         protected void OnPresentationEnded()
         {
-            gState = PlayState.Ready;
+            lock (gStateLock)
+                gState = PlayState.Ready;
             SendNotifyState();                  // an alle melden
         }
 
