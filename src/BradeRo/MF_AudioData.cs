@@ -336,9 +336,8 @@ namespace BradeRo
                         );
                     IntPtr p;
                     int l, maxLength;
-                    // The buffer is locked but never unlocked. Each new pBuffer overwrites the
-                    // previous reference without a release, and only the last one is released in
-                    // finally.
+                    // The buffer is unlocked, and it and its sample released, once its bytes are
+                    // copied; finally releases what an early end leaves.
                     pBuffer.Lock(
                         out p,
                         out maxLength,
@@ -348,12 +347,18 @@ namespace BradeRo
                     if (l == 0)
                     {
                         // データを全て読み込んだ
+                        pBuffer.Unlock();
                         break;
                     }
                     float f = 0.0f;
                     byte[] WAV;
                     WAV = new byte[l];
                     Marshal.Copy(p, WAV, 0, WAV.Length);
+                    pBuffer.Unlock();
+                    SafeRelease(pBuffer);
+                    SafeRelease(pSample);
+                    pBuffer = null;
+                    pSample = null;
                     if (Type == MF_AudioData.MediaDataType.enPCM)
                     {
                         // PCM
