@@ -50,8 +50,9 @@ namespace BradeRo
             var filePath = Assembly.GetExecutingAssembly().Location;
             var AppName = Path.GetFileName(filePath);
             var AppNameTmp = Path.GetFileNameWithoutExtension(AppName) + ".tmp";
-            var Path_ = Directory.GetCurrentDirectory();
+            var Path_ = Path.GetDirectoryName(filePath);
             System.Diagnostics.Debug.WriteLine("UpDateProgram  Path=" + Path_ + "\\" + AppName);
+            var Renamed = false;
             try
             {
                 // File.Delete does not throw when the .tmp file is absent.
@@ -59,6 +60,7 @@ namespace BradeRo
                 // The running executable is renamed first because Windows allows renaming a file
                 // in use but not overwriting it.
                 File.Move(Path_ + "\\" + AppName, Path_ + "\\" + AppNameTmp);
+                Renamed = true;
                 File.Copy(UpDatePath + "\\" + AppName, Path_ + "\\" + AppName, true);
                 var Process_ = System.Diagnostics.Process.GetCurrentProcess();
                 Process.Start(Path_ + "\\" + AppName, "/upDate " + Process_.Id.ToString());
@@ -66,8 +68,13 @@ namespace BradeRo
             }
             catch
             {
-                // Restores the original name when the copy or launch fails.
-                File.Move(Path_ + "\\" + AppNameTmp, Path_ + "\\" + AppName);
+                // Restores the original name when the copy or launch fails, once it was renamed; a
+                // new copy already in its place is removed first.
+                if (Renamed)
+                {
+                    File.Delete(Path_ + "\\" + AppName);
+                    File.Move(Path_ + "\\" + AppNameTmp, Path_ + "\\" + AppName);
+                }
             }
         }
         public static void UpDateWait()
