@@ -1720,14 +1720,14 @@ namespace LanreNia
                 DblData = 0; StrData = "";
                 return false;
             }
-            // The decimal point is kept with the digits here. For example, "1.5V" gives 1.5 and
-            // "V".
-            if (!Utility.StringToDbl(Regex.Replace(DblStr, @"[^0-9.]", ""), out DblData))
+            // The sign and decimal point are kept with the digits here. For example, "-1.5V" gives
+            // -1.5 and "V".
+            if (!Utility.StringToDbl(Regex.Replace(DblStr, @"[^0-9.\-]", ""), out DblData))
             {
                 DblData = 0; StrData = "";
                 return false;
             }
-            StrData = Regex.Replace(DblStr, @"[0-9.]", "");
+            StrData = Regex.Replace(DblStr, @"[0-9.\-]", "");
             return true;
         }
         private static bool GetRecord(byte[] SrcData, int RecordIndex, int RecordLength, out double DblData)
