@@ -1014,13 +1014,14 @@ namespace LanreNia
                 if (TrigerShift.Count != 0)
                 {
                     double MovedTime = 0.0;
-                    // With OR triggering, the smallest shift among the channels is used, and
-                    // otherwise the largest. The chosen shift moves every graph's origin by the
-                    // same amount, so the channels stay aligned with each other.
+                    // With OR triggering, the first channel to trigger (the largest shift) sets
+                    // the origin, and otherwise the last one (the smallest). The chosen shift moves
+                    // every graph's origin by the same amount, so the channels stay aligned with
+                    // each other.
                     if (HiokiHeader.TrigerOr)
-                    { MovedTime = TrigerShift.Min(); }
-                    else
                     { MovedTime = TrigerShift.Max(); }
+                    else
+                    { MovedTime = TrigerShift.Min(); }
                     foreach (GraphData Dat in DstData)
                     { Dat.EditOrigin(MovedTime, 0.0); }
                 }
